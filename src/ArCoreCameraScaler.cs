@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.SpatialTracking;
+
+[RequireComponent(typeof(TrackedPoseDriver))]
+public class ArCoreCameraScaler : MonoBehaviour {
+    private static Vector3 offset = Vector3.zero;
+
+    public static void SetOffset(Vector3 untransformedOffset) {
+        // The offset is stored already multiplied by 30 so it can be subtracted after scaling.
+        offset = untransformedOffset * 30f;
+    }
+
+    void Update() {
+        // This rescales localPosition in place. If nothing rewrites it between frames, the factor
+        // is applied again.
+        transform.localPosition = TransformPoint(transform.localPosition);
+    }
+
+    /// <summary>
+    /// Scales by 30, then shifts. InverseTransformPoint undoes both in reverse order. With zero
+    /// offset, (1,0,0) becomes (30,0,0).
+    /// </summary>
+    public static Vector3 TransformPoint(Vector3 pt) {
+        pt *= 30f;
+        pt -= offset;
+        return pt;
+    }
+    public static Vector3 InverseTransformPoint(Vector3 pt) {
+        pt += offset;
+        pt /= 30f;
+        return pt;
+    }
+}

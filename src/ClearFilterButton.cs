@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ClearFilterButton : MonoBehaviour
+{
+	void Start ()
+    {
+		
+	}
+	
+	void Update ()
+    {
+		
+	}
+}

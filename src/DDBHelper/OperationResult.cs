@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace DDBHelper
+{
+	public delegate void OperationResultDelegate(WWW www);
+}

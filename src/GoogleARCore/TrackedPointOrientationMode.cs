@@ -1,0 +1,11 @@
+namespace GoogleARCore
+{
+	/// <summary>
+	/// Values match ApiTrackedPointOrientationMode, so keep both in step.
+	/// </summary>
+	public enum TrackedPointOrientationMode
+	{
+		Identity,
+		SurfaceNormal
+	}
+}

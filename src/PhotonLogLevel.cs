@@ -1,0 +1,9 @@
+public enum PhotonLogLevel
+{
+	/// <summary>
+	/// Levels grow in verbosity, so ErrorsOnly at 0 logs the least.
+	/// </summary>
+	ErrorsOnly,
+	Informational,
+	Full
+}

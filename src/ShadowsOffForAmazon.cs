@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour, so only its presence on an object matters.
+/// </summary>
+public class ShadowsOffForAmazon : MonoBehaviour {
+}

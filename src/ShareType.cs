@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms.Impl;
+
+/// <summary>
+/// Destinations a result can be shared to.
+/// </summary>
+public enum ShareType {GENERAL, FACEBOOK, TWITTER}
