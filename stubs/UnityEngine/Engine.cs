@@ -23,7 +23,6 @@ namespace UnityEngine.StandIn {
 		internal static string pendingScene, activeScene = "";
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
-		public static event Action OnReset;
 
 		public static void Reset() {
 			objects = new List<GameObject>();
@@ -42,7 +41,9 @@ namespace UnityEngine.StandIn {
 			AudioSource.played.Clear();
 			Input.touches = new Touch[0];
 			PlayerPrefs.Load();
-			OnReset?.Invoke();
+			Random.InitState(0);
+			SceneManager.Reset();
+			EventSystems.EventSystem.current = null;
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; if (!sceneOrder.Contains(name)) sceneOrder.Add(name); }
@@ -66,18 +67,18 @@ namespace UnityEngine.StandIn {
 			keysHeld.Clear(); keysHeld.UnionWith(pressed);
 			pressed.Clear();
 			foreach (var mb in Live()) if (!mb.started && mb.onEnabled) { mb.started = true; Call(mb, "Start"); }
-			foreach (var mb in Live()) Call(mb, "FixedUpdate");
+			foreach (var mb in Live(true)) Call(mb, "FixedUpdate");
 			Physics.Simulate(FrameTime);
-			foreach (var mb in Live()) Call(mb, "Update");
+			foreach (var mb in Live(true)) Call(mb, "Update");
 			AI.NavMeshAgent.Tick(Time.deltaTime);
 			RunInvokes();
 			RunCoroutines(false);
-			foreach (var mb in Live()) Call(mb, "LateUpdate");
+			foreach (var mb in Live(true)) Call(mb, "LateUpdate");
 			RunCoroutines(true);
 			EndOfFrame();
 		}
 
-		static IEnumerable<MonoBehaviour> Live() => behaviours.ToArray().Where(mb => !mb.destroyed && mb.onEnabled);
+		static IEnumerable<MonoBehaviour> Live(bool started = false) => behaviours.ToArray().Where(mb => !mb.destroyed && mb.onEnabled && (mb.started || !started));
 
 		internal static void EndOfFrame() {
 			foreach (var d in doomed.ToArray()) if (d.at <= Time.time) { doomed.Remove(d); DestroyNow(d.obj); }
@@ -230,7 +231,7 @@ namespace UnityEngine.StandIn {
 			foreach (var g in SceneObjects().ToArray()) {
 				if (!g.activeInHierarchy) continue;
 				if (t.IsInstanceOfType(g)) yield return g;
-				foreach (var c in g.components) if (t.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled)) yield return c;
+				foreach (var c in g.components.ToArray()) if (t.IsInstanceOfType(c) && !c.destroyed) yield return c;
 			}
 		}
 
@@ -306,6 +307,7 @@ namespace UnityEngine.StandIn {
 			return g;
 		}
 
+		static readonly Type[] stops = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
 		static readonly Dictionary<Type, FieldInfo[]> allFields = new Dictionary<Type, FieldInfo[]>();
 		// Engine types copy their whole state; game types copy their serialized fields, as Unity does.
 		internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, bool engine) {
@@ -314,7 +316,7 @@ namespace UnityEngine.StandIn {
 			if (t.Assembly == typeof(Engine).Assembly) {
 				if (!allFields.TryGetValue(t, out fs)) {
 					var l = new List<FieldInfo>();
-					for (var b = t; b != typeof(Object) && b != typeof(Component) && b != typeof(Behaviour) && b != typeof(object) && b != null; b = b.BaseType)
+					for (var b = t; b != null && b.Assembly == typeof(Engine).Assembly && !stops.Contains(b); b = b.BaseType)
 						l.AddRange(b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsInitOnly));
 					allFields[t] = fs = l.ToArray();
 				}

@@ -61,25 +61,20 @@ namespace UnityEngine {
 		public static Vector3 Normalize(Vector3 v) => v.normalized;
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float SqrMagnitude(Vector3 a) => a.sqrMagnitude;
-		public static float Magnitude(Vector3 a) => a.magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 		public static Vector3 Project(Vector3 v, Vector3 n) { float d = Dot(n, n); return d < 1e-10f ? zero : n * (Dot(v, n) / d); }
-		public static Vector3 ProjectOnPlane(Vector3 v, Vector3 n) => v - Project(v, n);
-		public static Vector3 Reflect(Vector3 v, Vector3 n) => v - 2 * Dot(v, n) * n;
 		public static float Angle(Vector3 a, Vector3 b) {
 			float d = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
 			return d < 1e-15f ? 0 : (float)Math.Acos(Mathf.Clamp(Dot(a, b) / d, -1, 1)) * Mathf.Rad2Deg;
 		}
-		public static float SignedAngle(Vector3 a, Vector3 b, Vector3 axis) => Angle(a, b) * Math.Sign(Dot(axis, Cross(a, b)));
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => Lerp(a, b, t);
 		public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) { Vector3 v = b - a; float m = v.magnitude; return m <= d || m == 0 ? b : a + v / m * d; }
-		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 		public static Vector3 SmoothDamp(Vector3 cur, Vector3 target, ref Vector3 vel, float smoothTime) {
 			Vector3 r = new Vector3();
 			for (int i = 0; i < 3; i++) { float v = vel[i]; r[i] = Mathf.SmoothDamp(cur[i], target[i], ref v, smoothTime); vel[i] = v; }
@@ -212,11 +207,6 @@ namespace UnityEngine {
 			for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) { float s = 0; for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j]; r[i, j] = s; }
 			return r;
 		}
-		public Vector3 MultiplyPoint(Vector3 p) {
-			Vector3 r = MultiplyVector(p);
-			float w = this[3, 0] * p.x + this[3, 1] * p.y + this[3, 2] * p.z + this[3, 3];
-			return new Vector3(r.x + this[0, 3], r.y + this[1, 3], r.z + this[2, 3]) / (w == 0 ? 1 : w);
-		}
 		public Vector3 MultiplyPoint3x4(Vector3 p) => MultiplyVector(p) + new Vector3(this[0, 3], this[1, 3], this[2, 3]);
 		public Vector3 MultiplyVector(Vector3 v) => new Vector3(this[0, 0] * v.x + this[0, 1] * v.y + this[0, 2] * v.z, this[1, 0] * v.x + this[1, 1] * v.y + this[1, 2] * v.z, this[2, 0] * v.x + this[2, 1] * v.y + this[2, 2] * v.z);
 		public Matrix4x4 inverse {
@@ -279,18 +269,6 @@ namespace UnityEngine {
 		public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 	}
 
-	public static class ColorUtility {
-		public static string ToHtmlStringRGB(Color c) { Color32 k = c; return string.Format("{0:X2}{1:X2}{2:X2}", k.r, k.g, k.b); }
-		public static string ToHtmlStringRGBA(Color c) { Color32 k = c; return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", k.r, k.g, k.b, k.a); }
-		public static bool TryParseHtmlString(string s, out Color c) {
-			c = Color.white;
-			s = s.TrimStart('#');
-			if ((s.Length != 6 && s.Length != 8) || !uint.TryParse(s, System.Globalization.NumberStyles.HexNumber, null, out uint v)) return false;
-			if (s.Length == 6) v = v << 8 | 0xff;
-			c = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
-			return true;
-		}
-	}
 
 	public struct Rect {
 		public float x, y, width, height;
@@ -307,7 +285,6 @@ namespace UnityEngine {
 		public Vector2 max => new Vector2(xMax, yMax);
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 	}
 
 	public struct Bounds {
@@ -323,7 +300,6 @@ namespace UnityEngine {
 		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 		public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 		public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
-		public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
 		public bool IntersectRay(Ray r) => IntersectRay(r, out _);
 		public bool IntersectRay(Ray r, out float dist) {
 			float t0 = 0, t1 = float.MaxValue;
@@ -365,7 +341,6 @@ namespace UnityEngine {
 		public Plane(Vector3 a, Vector3 b, Vector3 c) : this(Vector3.Cross(b - a, c - a), a) { }
 		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
 		public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0;
-		public Vector3 ClosestPointOnPlane(Vector3 p) => p - normal * GetDistanceToPoint(p);
 		public bool Raycast(Ray r, out float enter) {
 			float v = Vector3.Dot(r.direction, normal), d = -Vector3.Dot(r.origin, normal) - distance;
 			if (Math.Abs(v) < 1e-9f) { enter = 0; return false; }
@@ -403,7 +378,6 @@ namespace UnityEngine {
 		public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
@@ -414,11 +388,7 @@ namespace UnityEngine {
 		public static float Repeat(float t, float len) => Clamp(t - Floor(t / len) * len, 0, len);
 		public static float PingPong(float t, float len) { t = Repeat(t, len * 2); return len - Abs(t - len); }
 		public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360); return d > 180 ? d - 360 : d; }
-		public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
 		public static float MoveTowards(float a, float b, float d) => Abs(b - a) <= d ? b : a + Sign(b - a) * d;
-		public static float MoveTowardsAngle(float a, float b, float d) { float dl = DeltaAngle(a, b); return -d < dl && dl < d ? b : MoveTowards(a, a + dl, d); }
-		public static float SmoothStep(float a, float b, float t) { t = Clamp01(t); t = -2 * t * t * t + 3 * t * t; return b * t + a * (1 - t); }
-		public static bool Approximately(float a, float b) => Abs(b - a) < Math.Max(1e-6f * Math.Max(Abs(a), Abs(b)), 1.1e-44f);
 		public static float SmoothDamp(float cur, float target, ref float vel, float smoothTime) {
 			smoothTime = Math.Max(0.0001f, smoothTime);
 			float o = 2f / smoothTime, x = o * Time.deltaTime, e = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
@@ -463,8 +433,6 @@ namespace UnityEngine {
 			if (!extra.Contains(name)) extra.Add(name);
 			return 8 + extra.IndexOf(name);
 		}
-		public static string LayerToName(int l) => l < names.Length ? names[l] : l - 8 < extra.Count && l >= 8 ? extra[l - 8] : "";
-		public static int GetMask(params string[] ns) { int m = 0; foreach (var n in ns) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 
 	[Serializable]
@@ -476,9 +444,9 @@ namespace UnityEngine {
 	[Serializable]
 	public class AnimationCurve {
 		public Keyframe[] keys;
+		public AnimationCurve() { keys = new Keyframe[0]; }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => Linear(t0, v0, t1, v1);
 		public int length => keys.Length;
 		public float Evaluate(float t) {
 			if (keys == null || keys.Length == 0) return 0;
@@ -498,7 +466,6 @@ namespace UnityEngine {
 	public class Gradient {
 		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
 		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-		public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
 		public Color Evaluate(float t) {
 			Color c = colorKeys[colorKeys.Length - 1].color;
 			for (int i = 0; i < colorKeys.Length; i++)

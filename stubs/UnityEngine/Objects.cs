@@ -7,7 +7,6 @@ using System.Reflection;
 using UnityEngine.StandIn;
 
 namespace UnityEngine {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
 
@@ -16,7 +15,6 @@ namespace UnityEngine {
 		internal int id = ++lastId;
 		internal bool destroyed;
 		string objName = "";
-		public HideFlags hideFlags;
 		public virtual string name { get { return objName; } set { objName = value; } }
 		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -124,7 +122,6 @@ namespace UnityEngine {
 			return null;
 		}
 		public static GameObject FindGameObjectWithTag(string t) => FindGameObjectsWithTag(t).FirstOrDefault();
-		public static GameObject FindWithTag(string t) => FindGameObjectWithTag(t);
 		public static GameObject[] FindGameObjectsWithTag(string t) => Engine.SceneObjects().Where(g => g.tag == t && g.activeInHierarchy).ToArray();
 		internal override void CopyFrom(Object src, Dictionary<Object, Object> map) { }
 	}
@@ -182,9 +179,6 @@ namespace UnityEngine {
 			return new Vector3(ls.x == 0 ? 0 : p.x / ls.x, ls.y == 0 ? 0 : p.y / ls.y, ls.z == 0 ? 0 : p.z / ls.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 		public void Translate(Vector3 v, Space s = Space.Self) => position += s == Space.Self ? TransformDirection(v) : v;
 		public void Translate(float x, float y, float z, Space s = Space.Self) => Translate(new Vector3(x, y, z), s);
 		public void Rotate(Vector3 euler, Space s = Space.Self) {
@@ -195,11 +189,6 @@ namespace UnityEngine {
 		public void Rotate(Vector3 axis, float angle, Space s = Space.Self) {
 			if (s == Space.Self) localRotation = lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Vector3 p) => LookAt(p, Vector3.up);
 		public void LookAt(Vector3 p, Vector3 up) { if (p != position) rotation = Quaternion.LookRotation(p - position, up); }
 		public void LookAt(Transform t) => LookAt(t.position);
@@ -208,7 +197,6 @@ namespace UnityEngine {
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-		public bool IsChildOf(Transform t) { for (var p = this; p != null; p = p.parentT) if (p == t) return true; return false; }
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldStays) {
 			Vector3 wp = position, ws = lossyScale;
@@ -227,8 +215,6 @@ namespace UnityEngine {
 		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 		public void SetSiblingIndex(int i) { if (parentT == null) return; var c = parentT.children; c.Remove(this); c.Insert(Mathf.Clamp(i, 0, c.Count), this); }
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 		public Transform Find(string path) => FindPath(path, false);
 		internal Transform FindPath(string path, bool self) {
 			var parts = path.Trim('/').Split('/');
@@ -259,12 +245,6 @@ namespace UnityEngine {
 			}
 		}
 		public Rect rect { get { Vector2 s = Size; return new Rect(-Vector2.Scale(s, pivot), s); } }
-		public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size) { Vector2 s = sizeDelta; s[(int)axis] = size - (Size[(int)axis] - sizeDelta[(int)axis]); sizeDelta = s; }
 		public enum Axis { Horizontal, Vertical }
-		public void GetWorldCorners(Vector3[] corners) {
-			Rect r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
 	}
 }

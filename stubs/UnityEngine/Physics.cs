@@ -7,7 +7,6 @@ using UnityEngine.StandIn;
 namespace UnityEngine {
 	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 	public enum ForceMode { Force, Acceleration, Impulse = 1, VelocityChange = 2 }
-	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
 
 	public struct RaycastHit {
 		public Vector3 point, normal;
@@ -28,11 +27,9 @@ namespace UnityEngine {
 		public ContactPoint[] contacts { get; internal set; }
 	}
 
-	public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
 
 	public abstract class Collider : Component {
 		public bool enabled = true, isTrigger;
-		public PhysicMaterial material, sharedMaterial;
 		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 		internal bool Live => enabled && !destroyed && go.activeInHierarchy;
 		// Shape as a segment with a radius (sphere, capsule) or an oriented box.
@@ -114,11 +111,8 @@ namespace UnityEngine {
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic, useGravity = true, detectCollisions = true;
 		public float mass = 1, drag, angularDrag = 0.05f;
-		public RigidbodyConstraints constraints;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 p) => transform.position = p;
-		public void MoveRotation(Quaternion q) => transform.rotation = q;
 		public void AddForce(Vector3 f, ForceMode m = ForceMode.Force) {
 			if (isKinematic) return;
 			velocity += m == ForceMode.Impulse ? f / mass : m == ForceMode.VelocityChange ? f : m == ForceMode.Acceleration ? f * Time.fixedDeltaTime : f / mass * Time.fixedDeltaTime;
@@ -130,7 +124,6 @@ namespace UnityEngine {
 			AddForce((d.normalized + Vector3.up * up).normalized * force * (1 - d.magnitude / radius), m);
 		}
 		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 	}
 
 	public static class Physics {
@@ -178,12 +171,6 @@ namespace UnityEngine {
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float max = float.PositiveInfinity, int mask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => SphereCast(ray.origin, radius, ray.direction, out hit, max, mask, q);
 		public static Collider[] OverlapSphere(Vector3 p, float r, int mask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
 			All().Where(c => Pass(c, mask, q) && Geometry.Overlap(c, p, p, r)).ToArray();
-		public static int OverlapSphereNonAlloc(Vector3 p, float r, Collider[] results, int mask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) {
-			var all = OverlapSphere(p, r, mask, q);
-			int n = Math.Min(all.Length, results.Length);
-			Array.Copy(all, results, n);
-			return n;
-		}
 		public static bool CheckSphere(Vector3 p, float r, int mask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => OverlapSphere(p, r, mask, q).Length > 0;
 		public static Collider[] OverlapBox(Vector3 c, Vector3 half, Quaternion rot = default, int mask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) {
 			if (rot == default(Quaternion)) rot = Quaternion.identity;

@@ -34,7 +34,6 @@ namespace UnityEngine {
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
 		public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-		public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		public Ray ViewportPointToRay(Vector3 v) {
 			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
 			return orthographic ? new Ray(near, transform.forward) : new Ray(transform.position, near - transform.position);
@@ -46,12 +45,10 @@ namespace UnityEngine {
 
 	public class Shader : Object {
 		public static Shader Find(string name) => new Shader { name = name };
-		public static int PropertyToID(string name) => name.GetHashCode();
 		internal static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 		public static void SetGlobalFloat(string n, float v) => globals[n] = v;
 		public static void SetGlobalInt(string n, int v) => globals[n] = v;
 		public static void SetGlobalVector(string n, Vector4 v) => globals[n] = v;
-		public static void SetGlobalColor(string n, Color v) => globals[n] = v;
 	}
 
 	public class Material : Object {
@@ -67,7 +64,6 @@ namespace UnityEngine {
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public bool HasProperty(string n) => true;
 		public void SetColor(string n, Color c) => props[n] = c;
 		public Color GetColor(string n) => Get(n, Color.white);
 		public void SetFloat(string n, float f) => props[n] = f;
@@ -75,39 +71,22 @@ namespace UnityEngine {
 		public void SetInt(string n, int i) => props[n] = (float)i;
 		public int GetInt(string n) => (int)GetFloat(n);
 		public void SetVector(string n, Vector4 v) => props[n] = v;
-		public Vector4 GetVector(string n) => Get(n, Vector4.zero);
 		public void SetTexture(string n, Texture t) => props[n] = t;
 		public Texture GetTexture(string n) => Get<Texture>(n, null);
 		public void SetTextureScale(string n, Vector2 v) => props[n + "_ST"] = v;
 		public Vector2 GetTextureScale(string n) => Get(n + "_ST", Vector2.one);
 		public void SetTextureOffset(string n, Vector2 v) => props[n + "_Offset"] = v;
 		public Vector2 GetTextureOffset(string n) => Get(n + "_Offset", Vector2.zero);
-		public void EnableKeyword(string k) { if (!shaderKeywords.Contains(k)) shaderKeywords = shaderKeywords.Append(k).ToArray(); }
-		public void DisableKeyword(string k) => shaderKeywords = shaderKeywords.Where(x => x != k).ToArray();
-		public bool IsKeywordEnabled(string k) => shaderKeywords.Contains(k);
 		public void CopyPropertiesFromMaterial(Material m) { props = new Dictionary<string, object>(m.props); shaderKeywords = m.shaderKeywords.ToArray(); }
 		internal override void CopyFrom(Object src, Dictionary<Object, Object> map) { var m = (Material)src; CopyPropertiesFromMaterial(m); shader = m.shader; renderQueue = m.renderQueue; }
 	}
 
-	public class MaterialPropertyBlock {
-		internal readonly Material values = new Material();
-		public void SetColor(string n, Color c) => values.SetColor(n, c);
-		public void SetFloat(string n, float f) => values.SetFloat(n, f);
-		public void SetVector(string n, Vector4 v) => values.SetVector(n, v);
-		public Color GetColor(string n) => values.GetColor(n);
-		public float GetFloat(string n) => values.GetFloat(n);
-		public void Clear() { }
-	}
 
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object {
 		public virtual int width { get; set; } = 4;
 		public virtual int height { get; set; } = 4;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
 	}
 
 	public class Texture2D : Texture {
@@ -118,15 +97,11 @@ namespace UnityEngine {
 		public static Texture2D whiteTexture => new Texture2D(4, 4);
 		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color[] GetPixels() => (Color[])pixels.Clone();
-		public void SetPixels(Color[] c) => pixels = (Color[])c.Clone();
 		public void ReadPixels(Rect r, int x, int y, bool mip = true) { }
 		public void Apply() { }
 		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
 		// A blank image: an uncompressed 1-bit-deep-free PNG is not drawn here, so the bytes only carry the size.
 		public byte[] EncodeToPNG() => BitConverter.GetBytes(width).Concat(BitConverter.GetBytes(height)).ToArray();
-		public byte[] EncodeToJPG(int q = 75) => EncodeToPNG();
-		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
 		internal override void CopyFrom(Object src, Dictionary<Object, Object> map) { var t = (Texture2D)src; width = t.width; height = t.height; pixels = (Color[])t.pixels.Clone(); }
 	}
 
@@ -134,8 +109,6 @@ namespace UnityEngine {
 		public static RenderTexture active;
 		public RenderTexture(int w, int h, int depth) { width = w; height = h; }
 		internal RenderTexture() { }
-		public static RenderTexture GetTemporary(int w, int h, int depth = 0) => new RenderTexture(w, h, depth);
-		public static void ReleaseTemporary(RenderTexture t) { }
 		public bool Create() => true;
 		public void Release() { }
 	}
@@ -159,7 +132,6 @@ namespace UnityEngine {
 			foreach (var v in vertices) b.Encapsulate(v);
 			bounds = b;
 		}
-		public void RecalculateNormals() { }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
 	}
 
@@ -173,7 +145,6 @@ namespace UnityEngine {
 		public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
 		public int sortingOrder;
 		public Material[] sharedMaterials = { new Material() };
-		MaterialPropertyBlock block;
 		bool instanced;
 		public Material sharedMaterial { get { return sharedMaterials.FirstOrDefault(); } set { sharedMaterials = new[] { value }; } }
 		// Reading material gives this renderer its own copy, as Unity does.
@@ -186,13 +157,9 @@ namespace UnityEngine {
 		public Bounds bounds {
 			get { var m = GetComponent<MeshFilter>()?.sharedMesh; var b = m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.one); return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, transform.lossyScale)); }
 		}
-		public void SetPropertyBlock(MaterialPropertyBlock b) => block = b;
-		public void GetPropertyBlock(MaterialPropertyBlock b) { if (block != null) b.values.CopyPropertiesFromMaterial(block.values); }
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; public Transform[] bones = new Transform[0]; public Transform rootBone; }
-	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
 
 	public class LineRenderer : Renderer {
 		Vector3[] points = new Vector3[0];
@@ -204,9 +171,6 @@ namespace UnityEngine {
 		public void SetPosition(int i, Vector3 p) => points[i] = p;
 		public Vector3 GetPosition(int i) => points[i];
 		public void SetPositions(Vector3[] p) { positionCount = p.Length; Array.Copy(p, points, p.Length); }
-		public int GetPositions(Vector3[] p) { Array.Copy(points, p, Math.Min(p.Length, points.Length)); return points.Length; }
-		public void SetVertexCount(int n) => positionCount = n;
-		public void SetWidth(float a, float b) { startWidth = a; endWidth = b; }
 	}
 
 	public class TrailRenderer : Renderer {
@@ -217,8 +181,6 @@ namespace UnityEngine {
 		public void Clear() { }
 	}
 
-	public enum LightType { Spot, Directional, Point }
-	public class Light : Behaviour { public float intensity = 1, range = 10, shadowStrength = 1; public Color color = Color.white; public LightType type = LightType.Point; }
 
 	public struct AnimatorStateInfo {
 		internal string state;
@@ -244,15 +206,10 @@ namespace UnityEngine {
 		public void SetFloat(string n, float v) => ps[n] = v;
 		public void SetFloat(string n, float v, float damp, float dt) => ps[n] = v;
 		public float GetFloat(string n) => ps.TryGetValue(n, out var v) && v is float f ? f : 0;
-		public void SetInteger(string n, int v) => ps[n] = v;
-		public int GetInteger(string n) => ps.TryGetValue(n, out var v) && v is int i ? i : 0;
 		public void SetTrigger(string n) => ps[n] = true;
 		public void ResetTrigger(string n) => ps.Remove(n);
 		public void Play(string s, int layer = -1, float t = 0) { state = s; playedAt = Time.time - t; }
 		public void CrossFade(string s, float d, int layer = -1, float t = 0) => Play(s, layer, t);
-		public void CrossFadeInFixedTime(string s, float d, int layer = -1, float t = 0) => Play(s, layer, t);
-		public void SetLayerWeight(int l, float w) { }
-		public void Rebind() { }
 		public void Update(float dt) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state, normalizedTime = (Time.time - playedAt) * speed };
 	}
@@ -280,26 +237,16 @@ namespace UnityEngine {
 
 
 	public class ParticleSystem : Component {
-		public class MinMaxCurve {
-			public float constant, constantMin, constantMax;
-			public static implicit operator MinMaxCurve(float f) => new MinMaxCurve { constant = f, constantMin = f, constantMax = f };
+		[Serializable] public class MinMaxGradient {
+			public Color color;
+			public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient { color = c };
 		}
-		public class MinMaxGradient {
-			public Color color, colorMin, colorMax;
-			public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient { color = c, colorMin = c, colorMax = c };
-		}
-		public class MainModule {
+		[Serializable] public class MainModule {
 			public MinMaxGradient startColor = Color.white;
-			public MinMaxCurve startSize = 1f, startLifetime = 5f, startSpeed = 5f, startRotation = 0f;
-			public float duration = 5, simulationSpeed = 1, startSizeMultiplier = 1, startLifetimeMultiplier = 1, startSpeedMultiplier = 1;
-			public bool loop = true, playOnAwake = true;
-			public int maxParticles = 1000;
+			public float duration = 5;
+			public bool loop = true;
 		}
-		public class EmissionModule { public bool enabled = true; public MinMaxCurve rateOverTime = 10f; public float rateOverTimeMultiplier = 10; }
-		public class ShapeModule { public bool enabled = true; public float radius = 1, angle = 25; }
-		public readonly MainModule main = new MainModule();
-		public readonly EmissionModule emission = new EmissionModule();
-		public readonly ShapeModule shape = new ShapeModule();
+		public MainModule main = new MainModule();
 		bool playing, paused;
 		float playedAt;
 		int count;
@@ -327,32 +274,25 @@ namespace UnityEngine {
 		public static AudioClip Create(string n, int samples, int ch, int freq, bool stream) => new AudioClip { name = n, frequency = freq, length = (float)samples / freq };
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1, pitch = 1, spatialBlend, minDistance = 1, maxDistance = 500, panStereo, time;
 		public bool loop, mute, playOnAwake = true, ignoreListenerPause;
-		public AudioRolloffMode rolloffMode;
 		float playedAt = float.NegativeInfinity;
 		bool playing;
 		// The clips played, in order (the tests may read them).
 		public static readonly List<string> played = new List<string>();
 		public bool isPlaying => playing && (loop || Time.time - playedAt < (clip != null ? clip.length : 0) / Math.Max(1e-4f, Math.Abs(pitch)));
 		public void Play() { playing = true; playedAt = Time.time; if (clip != null) played.Add(clip.name); }
-		public void PlayDelayed(float d) => Play();
 		public void PlayOneShot(AudioClip c, float v = 1) { if (c != null) played.Add(c.name); }
 		public void Stop() => playing = false;
 		public void Pause() => playing = false;
-		public void UnPause() => playing = true;
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p, float v = 1) { if (c != null) played.Add(c.name); }
 	}
 
-	public class AudioListener : Behaviour { public static float volume = 1; public static bool pause; }
 }
 
 namespace UnityEngine.Rendering {
 	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-	public enum BlendMode { Zero, One, DstColor, SrcColor, OneMinusDstColor, SrcAlpha, OneMinusSrcColor, DstAlpha, OneMinusDstAlpha, SrcAlphaSaturate, OneMinusSrcAlpha }
-	public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
 }

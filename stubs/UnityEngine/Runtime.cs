@@ -153,27 +153,20 @@ namespace UnityEngine {
 		public static bool GetKey(KeyCode k) => Engine.keysHeld.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => Engine.keysDown.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => Engine.keysUp.Contains(k);
-		public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
-		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
 		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
 		public static int touchCount => touches.Length;
-		public static Touch GetTouch(int i) => touches[i];
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public static class Screen {
 		public static int width = 1920, height = 1080;
 		public static float dpi = 320;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 		public static Rect safeArea => new Rect(0, 0, width, height);
 	}
 
-	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 
 	public static class Application {
@@ -181,7 +174,6 @@ namespace UnityEngine {
 		public static readonly List<string> openedUrls = new List<string>();
 		public static void OpenURL(string url) => openedUrls.Add(url);
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static int targetFrameRate = -1;
 		public static bool isEditor => false;
 		public static bool isPlaying => true;
@@ -205,23 +197,16 @@ namespace UnityEngine {
 		public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
 		public static void LogWarning(object m) => Log(m);
 		public static void LogWarning(object m, Object ctx) => Log(m);
-		public static void LogWarningFormat(string f, params object[] a) => Log(string.Format(f, a));
 		public static void LogError(object m) => Console.Error.WriteLine("Error: " + m);
 		public static void LogError(object m, Object ctx) => LogError(m);
 		public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
-		public static void LogException(Exception e) => Engine.Fail(e);
 		public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-		public static void Assert(bool c) { }
 	}
 
 	public static class Gizmos {
 		public static Color color;
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawSphere(Vector3 c, float r) { }
-		public static void DrawWireSphere(Vector3 c, float r) { }
-		public static void DrawCube(Vector3 c, Vector3 s) { }
-		public static void DrawWireCube(Vector3 c, Vector3 s) { }
 		public static void DrawWireMesh(Mesh m, Vector3 p, Quaternion r, Vector3 s) { }
 	}
 
@@ -266,7 +251,6 @@ namespace UnityEngine {
 		public static string GetString(string k, string d = "") => prefs.TryGetValue(k, out var v) && v is string s ? s : d;
 		public static bool HasKey(string k) => prefs.ContainsKey(k);
 		public static void DeleteKey(string k) { if (prefs.Remove(k)) Save(); }
-		public static void DeleteAll() { prefs.Clear(); Save(); }
 	}
 
 	public static class Resources {
@@ -277,24 +261,16 @@ namespace UnityEngine {
 			if (o is GameObject g && typeof(Component).IsAssignableFrom(t)) return g.GetComponent(t);
 			return t.IsInstanceOfType(o) ? o : null;
 		}
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
 	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string h) { } }
-	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string t) { } }
-	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int l) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute { public readonly Type type; public RequireComponent(Type t) { type = t; } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } public AddComponentMenu(string m, int o) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string n) { } }
 }
 
 namespace UnityEngine.SceneManagement {
@@ -311,7 +287,7 @@ namespace UnityEngine.SceneManagement {
 		public static void LoadScene(string name) => Engine.LoadScene(name);
 		public static void LoadScene(string name, LoadSceneMode mode) => Engine.LoadScene(name);
 		public static void LoadScene(int index) => Engine.LoadScene(Engine.sceneOrder[index]);
-		public static AsyncOperation LoadSceneAsync(string name) { Engine.LoadScene(name); return new AsyncOperation(); }
+		internal static void Reset() => sceneLoaded = null;
 		internal static void Loaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
 	}
 }

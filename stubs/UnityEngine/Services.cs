@@ -13,13 +13,6 @@ using UnityEngine.SocialPlatforms;
 using UnityEngine.StandIn;
 
 namespace UnityEngine {
-	public class WWWForm {
-		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-		public void AddField(string k, string v) => fields.Add(new KeyValuePair<string, string>(k, v));
-		public void AddField(string k, int v) => AddField(k, v.ToString());
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value))));
-	}
 
 	// Makes the real HTTP request (a POST when there is a body); it is done by the next frame, so runs repeat.
 	public class WWW : CustomYieldInstruction, IDisposable {
@@ -27,7 +20,6 @@ namespace UnityEngine {
 		readonly Task<(int code, string reason, byte[] body, Dictionary<string, string> headers)> task;
 		public string url { get; }
 		public WWW(string url) : this(url, null, new Dictionary<string, string>()) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] post) : this(url, post, new Dictionary<string, string>()) { }
 		public WWW(string url, byte[] post, Dictionary<string, string> headers) {
 			this.url = url;
@@ -67,7 +59,6 @@ namespace UnityEngine {
 		public Texture2D texture => new Texture2D(4, 4);
 		public void Dispose() { }
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace("+", " "));
 	}
 
 	public struct NetworkPlayer {
@@ -95,7 +86,6 @@ namespace UnityEngine {
 			Read(JsonDocument.Parse(json).RootElement, ref o);
 			return o;
 		}
-		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
 
 		static IEnumerable<FieldInfo> Fields(Type t) {
 			var l = new List<FieldInfo>();
@@ -238,7 +228,6 @@ namespace UnityEngine.SocialPlatforms.Impl {
 
 namespace UnityEngine.SocialPlatforms.GameCenter {
 	public class GameCenterPlatform : Local {
-		public static void ShowDefaultAchievementCompletionBanner(bool v) { }
 	}
 }
 
@@ -270,7 +259,6 @@ namespace UnityEngine.SpatialTracking {
 
 namespace UnityEngine.AI {
 	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
-	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
 
 	public struct NavMeshHit {
 		public Vector3 position, normal;
@@ -282,8 +270,6 @@ namespace UnityEngine.AI {
 	public class NavMeshPath {
 		public Vector3[] corners { get; internal set; } = new Vector3[0];
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-		public int GetCornersNonAlloc(Vector3[] r) { int n = Math.Min(r.Length, corners.Length); Array.Copy(corners, r, n); return n; }
-		public void ClearCorners() { corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
 	}
 
 	public struct OffMeshLinkData {
@@ -299,7 +285,6 @@ namespace UnityEngine.AI {
 		public int area;
 	}
 
-	public class NavMeshObstacle : Behaviour { public bool carving; public Vector3 center, size = Vector3.one; public float radius = 0.5f, height = 2; }
 
 	// The walkable surface is the flat floor y = floorHeight, everywhere; paths are straight lines.
 	public static class NavMesh {
@@ -330,7 +315,6 @@ namespace UnityEngine.AI {
 		public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
 		public bool updatePosition = true, updateRotation = true, autoBraking = true, autoTraverseOffMeshLink = true, isStopped;
 		public int areaMask = NavMesh.AllAreas, avoidancePriority = 50;
-		public ObstacleAvoidanceType obstacleAvoidanceType;
 		Vector3 next, dest;
 		bool placed, moving;
 		void Place() { if (!placed) { placed = true; next = NavMesh.OnFloor(transform.position); } }
@@ -349,9 +333,7 @@ namespace UnityEngine.AI {
 		public Vector3 desiredVelocity => velocity;
 		public Vector3 steeringTarget => destination;
 		public bool Warp(Vector3 p) { placed = true; next = NavMesh.OnFloor(p); moving = false; velocity = Vector3.zero; if (updatePosition) transform.position = next; return true; }
-		public void ResetPath() { moving = false; velocity = Vector3.zero; }
 		public void Stop() => isStopped = true;
-		public void Resume() => isStopped = false;
 		public void CompleteOffMeshLink() { }
 		public bool CalculatePath(Vector3 t, NavMeshPath p) => NavMesh.CalculatePath(nextPosition, t, areaMask, p);
 		internal static void Tick(float dt) {

@@ -12,7 +12,6 @@ namespace UnityEngine.Events {
 
 	[Serializable]
 	public class UnityEventBase {
-		public int GetPersistentEventCount() => 0;
 	}
 
 	[Serializable]
@@ -65,13 +64,6 @@ namespace UnityEngine.EventSystems {
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData e); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData e); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData e); }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData e); }
-	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData e); }
 
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get; set; }
@@ -87,10 +79,8 @@ namespace UnityEngine.EventSystems {
 }
 
 namespace UnityEngine {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
 	public class Canvas : Behaviour {
-		public RenderMode renderMode;
 		public Camera worldCamera;
 		public int sortingOrder;
 		public bool overrideSorting, pixelPerfect;
@@ -108,18 +98,6 @@ namespace UnityEngine {
 
 	public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
 
-	public static class RectTransformUtility {
-		public static bool ScreenPointToLocalPointInRectangle(RectTransform r, Vector2 screen, Camera cam, out Vector2 local) {
-			Vector3 w = cam == null ? (Vector3)screen : cam.ScreenToWorldPoint(new Vector3(screen.x, screen.y, cam.nearClipPlane));
-			local = r.InverseTransformPoint(w);
-			return true;
-		}
-		public static bool RectangleContainsScreenPoint(RectTransform r, Vector2 screen, Camera cam = null) {
-			ScreenPointToLocalPointInRectangle(r, screen, cam, out var l);
-			return r.rect.Contains(l);
-		}
-		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 p) => cam == null ? (Vector2)p : (Vector2)cam.WorldToScreenPoint(p);
-	}
 
 	public struct UIVertex {
 		public Vector3 position, normal;
@@ -129,14 +107,7 @@ namespace UnityEngine {
 		public static UIVertex simpleVert => new UIVertex { color = Color.white };
 	}
 
-	public class Font : Object {
-		public static Font CreateDynamicFontFromOSFont(string n, int size) => new Font { name = n };
-	}
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum VerticalWrapMode { Truncate, Overflow }
 }
 
 namespace UnityEngine.UI {
@@ -145,9 +116,6 @@ namespace UnityEngine.UI {
 		public int currentVertCount => verts.Count;
 		public void GetUIVertexStream(List<UIVertex> s) { s.Clear(); s.AddRange(verts); }
 		public void AddUIVertexTriangleStream(List<UIVertex> s) => verts.AddRange(s);
-		public void PopulateUIVertex(ref UIVertex v, int i) => v = verts[i];
-		public void SetUIVertex(UIVertex v, int i) => verts[i] = v;
-		public void AddVert(UIVertex v) => verts.Add(v);
 		public void Clear() => verts.Clear();
 	}
 
@@ -158,8 +126,6 @@ namespace UnityEngine.UI {
 		public abstract void ModifyMesh(VertexHelper vh);
 	}
 
-	public class Shadow : BaseMeshEffect { public Color effectColor = new Color(0, 0, 0, 0.5f); public Vector2 effectDistance = new Vector2(1, -1); public override void ModifyMesh(VertexHelper vh) { } }
-	public class Outline : Shadow { }
 
 	public abstract class Graphic : UIBehaviour {
 		public Color color = Color.white;
@@ -168,12 +134,6 @@ namespace UnityEngine.UI {
 		public RectTransform rectTransform => (RectTransform)transform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
 		public virtual Texture mainTexture => null;
-		public void SetAllDirty() { }
-		public void SetVerticesDirty() { }
-		public void SetMaterialDirty() { }
-		public void SetNativeSize() { }
-		public void CrossFadeAlpha(float a, float d, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, a);
-		public void CrossFadeColor(Color c, float d, bool ignoreTimeScale, bool useAlpha) => color = c;
 	}
 
 	public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
@@ -181,14 +141,9 @@ namespace UnityEngine.UI {
 	public class Text : MaskableGraphic {
 		string t = "";
 		public virtual string text { get { return t; } set { t = value ?? ""; } }
-		public Font font;
 		public int fontSize = 14;
-		public FontStyle fontStyle;
-		public TextAnchor alignment;
 		public bool supportRichText = true, resizeTextForBestFit;
 		public float lineSpacing = 1;
-		public HorizontalWrapMode horizontalOverflow;
-		public VerticalWrapMode verticalOverflow;
 		public float preferredWidth => text.Length * fontSize * 0.5f;
 		public float preferredHeight => (text.Count(c => c == '\n') + 1) * fontSize * lineSpacing;
 	}
@@ -205,29 +160,13 @@ namespace UnityEngine.UI {
 		public override Texture mainTexture => sprite?.texture;
 	}
 
-	public class RawImage : MaskableGraphic {
-		public Texture texture;
-		public Rect uvRect = new Rect(0, 0, 1, 1);
-		public override Texture mainTexture => texture;
-	}
 
-	public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-	public class RectMask2D : UIBehaviour { }
 
-	[Serializable]
-	public struct ColorBlock {
-		public Color normalColor, highlightedColor, pressedColor, disabledColor;
-		public float colorMultiplier, fadeDuration;
-		public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.grey, disabledColor = Color.grey, colorMultiplier = 1, fadeDuration = 0.1f };
-	}
 
 	public class Selectable : UIBehaviour {
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		bool inter = true;
 		public bool interactable { get { return inter; } set { inter = value; } }
 		public Graphic targetGraphic;
-		public Transition transition = Transition.ColorTint;
-		public ColorBlock colors = ColorBlock.defaultColorBlock;
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		// Clickable when interactable, active and no parent CanvasGroup forbids it.
 		public virtual bool IsInteractable() => inter && isActiveAndEnabled && GetComponentsInParent<CanvasGroup>().All(g => g.interactable);
@@ -245,9 +184,6 @@ namespace UnityEngine.UI {
 	public class ToggleGroup : UIBehaviour {
 		public bool allowSwitchOff;
 		internal readonly List<Toggle> toggles = new List<Toggle>();
-		public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
-		public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
-		public void SetAllTogglesOff() { foreach (var t in toggles.ToArray()) t.isOn = false; }
 		internal void Turned(Toggle on) { foreach (var t in toggles.ToArray()) if (t != on && t.isOn) t.isOn = false; }
 	}
 
@@ -259,7 +195,6 @@ namespace UnityEngine.UI {
 		bool on;
 		public ToggleGroup group { get { return g; } set { g?.toggles.Remove(this); g = value; g?.toggles.Add(this); if (on) g?.Turned(this); } }
 		public bool isOn { get { return on; } set { Set(value, true); } }
-		public void SetIsOnWithoutNotify(bool v) => Set(v, false);
 		void Set(bool v, bool notify) {
 			if (on == v) return;
 			if (!v && g != null && !g.allowSwitchOff && g.toggles.Count(t => t.isOn) <= 1 && g.toggles.Contains(this)) return;
@@ -292,8 +227,6 @@ namespace UnityEngine.UI {
 			get { return t; }
 			set { string v = value ?? ""; if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit); if (v == t) return; t = v; if (textComponent != null) textComponent.text = v; onValueChanged.Invoke(v); }
 		}
-		public void ActivateInputField() => isFocused = true;
-		public void DeactivateInputField() => isFocused = false;
 		// A user typing: each character passes the validator, then the edit ends.
 		public void Type(string s) {
 			isFocused = true;
@@ -322,11 +255,6 @@ namespace UnityEngine.UI {
 		public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, v); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
 	}
 
-	public class Scrollbar : Selectable {
-		[Serializable] public class ScrollEvent : UnityEvent<float> { }
-		public ScrollEvent onValueChanged = new ScrollEvent();
-		public float value, size = 0.2f;
-	}
 
 	public class ScrollRect : UIBehaviour {
 		public enum MovementType { Unrestricted, Elastic, Clamped }
@@ -336,13 +264,11 @@ namespace UnityEngine.UI {
 		public float scrollSensitivity = 1, decelerationRate = 0.135f, elasticity = 0.1f;
 		public MovementType movementType = MovementType.Elastic;
 		public Vector2 velocity;
-		public Scrollbar horizontalScrollbar, verticalScrollbar;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 		Vector2 pos = new Vector2(0, 1);
 		public Vector2 normalizedPosition { get { return pos; } set { if (pos == value) return; pos = value; onValueChanged.Invoke(pos); } }
 		public float horizontalNormalizedPosition { get { return pos.x; } set { normalizedPosition = new Vector2(value, pos.y); } }
 		public float verticalNormalizedPosition { get { return pos.y; } set { normalizedPosition = new Vector2(pos.x, value); } }
-		public void StopMovement() => velocity = Vector2.zero;
 	}
 
 	public class Dropdown : Selectable {
@@ -359,51 +285,16 @@ namespace UnityEngine.UI {
 		public void RefreshShownValue() { if (captionText != null) captionText.text = v < options.Count ? options[v].text : ""; }
 		public void AddOptions(List<string> o) { options.AddRange(o.Select(s => new OptionData(s))); RefreshShownValue(); }
 		public void AddOptions(List<OptionData> o) { options.AddRange(o); RefreshShownValue(); }
-		public void ClearOptions() { options.Clear(); v = 0; RefreshShownValue(); }
 	}
 
-	public class CanvasScaler : UIBehaviour {
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public ScaleMode uiScaleMode;
-		public Vector2 referenceResolution = new Vector2(800, 600);
-		public float matchWidthOrHeight, scaleFactor = 1;
-	}
 
-	public class GraphicRaycaster : UIBehaviour { }
 
 	public class LayoutElement : UIBehaviour {
 		public bool ignoreLayout;
 		public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1;
 	}
 
-	public abstract class LayoutGroup : UIBehaviour {
-		public RectOffset padding = new RectOffset();
-		public TextAnchor childAlignment;
-	}
-	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup {
-		public float spacing;
-		public bool childForceExpandWidth = true, childForceExpandHeight = true, childControlWidth, childControlHeight;
-	}
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize = new Vector2(100, 100), spacing; }
-	public class ContentSizeFitter : UIBehaviour {
-		public enum FitMode { Unconstrained, MinSize, PreferredSize }
-		public FitMode horizontalFit, verticalFit;
-	}
-	public static class LayoutRebuilder {
-		public static void ForceRebuildLayoutImmediate(RectTransform r) { }
-		public static void MarkLayoutForRebuild(RectTransform r) { }
-	}
 }
 
 namespace UnityEngine {
-	[Serializable]
-	public class RectOffset {
-		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int l, int r, int t, int b) { left = l; right = r; top = t; bottom = b; }
-		public int horizontal => left + right;
-		public int vertical => top + bottom;
-	}
 }
