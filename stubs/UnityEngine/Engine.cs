@@ -38,6 +38,8 @@ namespace UnityEngine.StandIn {
 			Physics.Reset();
 			Application.Reset();
 			Social.requests.Clear();
+			SocialPlatforms.Local.signedIn = Environment.GetEnvironmentVariable("GAME_SIGNED_IN") == "1";
+			Social.Active = new SocialPlatforms.Local();
 			AudioSource.played.Clear();
 			Input.touches = new Touch[0];
 			PlayerPrefs.Load();
@@ -182,11 +184,11 @@ namespace UnityEngine.StandIn {
 			var list = new List<FieldInfo>();
 			for (var b = t; b != null && b != typeof(MonoBehaviour) && b != typeof(object); b = b.BaseType)
 				list.AddRange(b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized));
+					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))));
 			return serialized[t] = list.ToArray();
 		}
 
-		static bool SerializableClass(Type t) => t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsArray && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace != "System" && t.GetConstructor(Type.EmptyTypes) != null;
+		static bool SerializableClass(Type t) => t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsArray && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace != "System" && t.GetConstructor(Type.EmptyTypes) != null;
 
 		// Unset serialized fields get what Unity's scene loading gives them: "" for strings, empty arrays and lists,
 		// new serializable class instances, and a blank placeholder object for engine-typed references.
@@ -217,8 +219,8 @@ namespace UnityEngine.StandIn {
 			if (t.IsAbstract || t == typeof(Object) || t == typeof(MonoBehaviour)) return null;
 			assetDepth++;
 			try {
-				if (t == typeof(GameObject)) return new GameObject(name);
-				if (typeof(Component).IsAssignableFrom(t)) { var g = new GameObject(name); return g.GetComponent(t) ?? AddComponent(g, t, false); }
+				if (t == typeof(GameObject)) return new GameObject(name) { blank = true };
+				if (typeof(Component).IsAssignableFrom(t)) { var g = new GameObject(name) { blank = true }; return g.GetComponent(t) ?? AddComponent(g, t, false); }
 				var o = (Object)Activator.CreateInstance(t, true);
 				o.name = name;
 				return o;
@@ -275,7 +277,7 @@ namespace UnityEngine.StandIn {
 			var map = new Dictionary<Object, Object>();
 			GameObject root = CloneTree(src, map);
 			root.name = src.name + "(Clone)";
-			foreach (var kv in map) if (kv.Key is Component sc) ((Component)kv.Value).CopyFrom(sc, map);
+			foreach (var kv in map.ToArray()) if (kv.Key is Component sc) ((Component)kv.Value).CopyFrom(sc, map);
 			var t = root.transform;
 			if (parent != null) {
 				t.parentT = parent; parent.children.Add(t);
@@ -287,7 +289,7 @@ namespace UnityEngine.StandIn {
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map) {
-			var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, selfActive = src.selfActive };
+			var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, selfActive = src.selfActive, blank = src.blank };
 			if (src.transform is RectTransform) MakeRect(g);
 			map[src] = g;
 			map[src.transform] = g.transform;
@@ -327,7 +329,15 @@ namespace UnityEngine.StandIn {
 
 		static object CopyValue(object v, Dictionary<Object, Object> map) {
 			if (v == null) return null;
-			if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+			if (v is Object o) {
+				if (map.TryGetValue(o, out var m)) return m;
+				// A placeholder belongs to its component: each copy gets its own.
+				if ((o as GameObject ?? (o as Component)?.go)?.blank == true) {
+					assetDepth++;
+					try { return map[o] = Clone(o, null, null, null); } finally { assetDepth--; }
+				}
+				return o;
+			}
 			Type t = v.GetType();
 			if (v is Array a) {
 				var r = Array.CreateInstance(t.GetElementType(), a.Length);

@@ -46,7 +46,7 @@ namespace UnityEngine {
 
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
-		internal bool asset, keep, selfActive = true;
+		internal bool asset, keep, blank, selfActive = true;
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; internal set; }

@@ -91,7 +91,7 @@ namespace UnityEngine {
 			var l = new List<FieldInfo>();
 			for (var b = t; b != null && b != typeof(object) && b != typeof(MonoBehaviour); b = b.BaseType)
 				l.InsertRange(0, b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && Serializable(f.FieldType)));
+					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && Serializable(f.FieldType)));
 			return l;
 		}
 		static bool Serializable(Type t) {
@@ -99,7 +99,7 @@ namespace UnityEngine {
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (typeof(Object).IsAssignableFrom(t)) return false;
-			return (t.IsSerializable || t.Assembly == typeof(Object).Assembly) && t.Namespace != "System" && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
+			return (t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(Object).Assembly) && t.Namespace != "System" && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static void Write(StringBuilder sb, object v) {
@@ -195,7 +195,7 @@ namespace UnityEngine.SocialPlatforms {
 
 	// The device's game service: signed in when the setting (env var GAME_SIGNED_IN=1, or signedIn) says so.
 	public class Local : ISocialPlatform {
-		public static bool signedIn = Environment.GetEnvironmentVariable("GAME_SIGNED_IN") == "1";
+		public static bool signedIn;
 		public ILocalUser localUser { get; } = new Impl.LocalUser();
 		public void ReportScore(long score, string board, Action<bool> done) { Social.requests.Add("ReportScore " + board + " " + score); done?.Invoke(localUser.authenticated); }
 		public void ReportProgress(string id, double progress, Action<bool> done) { Social.requests.Add("ReportProgress " + id + " " + progress); done?.Invoke(localUser.authenticated); }
