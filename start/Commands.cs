@@ -35,7 +35,7 @@ namespace Start {
 					Engine.Run(F(Arg(w, 1, line)));
 					return "";
 				case "quit":
-					Application.Quit();
+					Engine.Quit();
 					return "";
 				default:
 					return "unknown command: " + w[0];
