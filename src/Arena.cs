@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ExtensionMethods;
 using UnityEngine.AI;
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 

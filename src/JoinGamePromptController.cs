@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Events;
-using Layers;
 using UnityEngine;
 
 /// <summary>

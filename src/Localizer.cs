@@ -97,7 +97,7 @@ public class Localizer : MonoBehaviour {
 	/// translation here is not replaced by English. An unknown id returns an empty string,
 	/// uppercased if asked.
 	/// </summary>
-	public static string String(string id, bool allcaps, params string[] replacements)
+	public static string String(string id, bool allcaps = false, params string[] replacements)
 	{
 		SystemLanguage language = Localizer.CurrentSystemLanguage();
 		
