@@ -1,3 +1,4 @@
+using Crosstales.BadWord;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

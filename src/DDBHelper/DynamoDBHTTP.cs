@@ -20,6 +20,10 @@ namespace DDBHelper
         private static DynamoDBHTTP _instance;
         public string AWS_ACCESS_KEY_ID = "AWSACCESSKEY";
         public string AWS_SECRET_ACCESS_KEY = "AWSSECRETKEYUPDATEME";
+        [SerializeField]
+        private string host = "dynamodb.us-east-2.amazonaws.com";
+        [SerializeField]
+        private string endpointUri = "https://dynamodb.us-east-2.amazonaws.com/";
 
         public DynamoDBHTTP()
         {
@@ -41,7 +45,6 @@ namespace DDBHelper
         {
             // AWS settings
             string service = "dynamodb";
-            string host = "dynamodb.us-east-2.amazonaws.com";
             string region = "us-east-2";
 
             Dictionary<string, string> h2 = new Dictionary<string, string>();
@@ -91,7 +94,7 @@ namespace DDBHelper
                                         "\n" + "/" +
                                         "\n" + // query
                                         "\n" + @"content-type:" + @"application/x-amz-json-1.0" +
-                                        "\n" + @"host:" + @"dynamodb.us-east-2.amazonaws.com" +
+                                        "\n" + @"host:" + host +
                                         "\n" + @"x-amz-date:" + dateString +
                                         "\n" + @"x-amz-target:" + targetString +
                                         "\n\n" + canonicalHeaders +
@@ -149,7 +152,6 @@ namespace DDBHelper
             h2.Add("Cache-Control", "no-cache, no-store, must-revalidate");
             h2.Add("Pragma", "no-cache");
             h2.Add("Expires", "0");
-            string endpointUri = "https://dynamodb.us-east-2.amazonaws.com/";
             WWW www = new WWW(endpointUri, Encoding.UTF8.GetBytes(payload), h2);
 
             // The coroutine runs on this component, so it stops if the object is disabled or

@@ -1,4 +1,5 @@
 using System;
+namespace Crosstales.BadWord;
 
 [Flags]
 public enum ManagerMask

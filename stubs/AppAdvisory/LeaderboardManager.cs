@@ -1,0 +1,24 @@
+// Stand-in for AppAdvisory's leaderboard: opens the platform's board through Social and records that it was shown.
+using UnityEngine;
+
+namespace AppAdvisory.social {
+	public static class LeaderboardManager {
+		public static string LEADERBOARDID;
+		public static bool LEADERBOARD_INIT_IS_INITIALIZED;
+		public static int shown;
+
+		public static void Init() {
+		}
+
+		public static void ShowLeaderboardUI() {
+			shown++;
+			Social.ShowLeaderboardUI();
+		}
+	}
+}
+
+// GameController imports this namespace and uses none of it.
+namespace AppAdvisory.utils {
+	static class Imported {
+	}
+}

@@ -1,0 +1,32 @@
+// Stand-in for VoxelBusters' native share sheet: records each share and answers that it was shared.
+using System.Collections.Generic;
+
+namespace VoxelBusters.NativePlugins {
+	public enum eShareResult { CLOSED, SHARED }
+
+	public delegate void SharingCompletion(eShareResult result);
+
+	public class ShareSheet {
+		public string Text;
+		public string URL;
+	}
+
+	public class UI {
+		public void SetPopoverPointAtLastTouchPosition() {
+		}
+	}
+
+	public class Sharing {
+		public static readonly List<ShareSheet> shared = new List<ShareSheet>();
+
+		public void ShowView(ShareSheet sheet, SharingCompletion onCompletion) {
+			shared.Add(sheet);
+			onCompletion(eShareResult.SHARED);
+		}
+	}
+
+	public static class NPBinding {
+		public static readonly UI UI = new UI();
+		public static readonly Sharing Sharing = new Sharing();
+	}
+}
