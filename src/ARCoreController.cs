@@ -88,7 +88,7 @@ public class ARCoreController : MonoBehaviour {
     private void DoQuit() {
         GameController.arMode = false;
         quitButton.OnClick();
-        ArSupportWrapper.Instance().StartSession(active:false);
+        ArSupportWrapper.Instance().StartSession(start:false);
     }
     /// <summary>
     /// Show an Android toast message.

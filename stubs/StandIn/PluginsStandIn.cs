@@ -19,6 +19,5 @@ public static class PluginsStandIn {
 		NotificationManager.cancelled = 0;
 		LeaderboardManager.LEADERBOARDID = null;
 		LeaderboardManager.LEADERBOARD_INIT_IS_INITIALIZED = false;
-		LeaderboardManager.shown = 0;
 	}
 }
