@@ -101,11 +101,15 @@ namespace UnityEngine {
 
 	public struct Vector4 {
 		public float x, y, z, w;
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		public Vector4(float x, float y, float z, float w = 0) { this.x = x; this.y = y; this.z = z; this.w = w; }
 		public static Vector4 zero => new Vector4();
 		public static Vector4 one => new Vector4(1, 1, 1, 1);
 		public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
 		public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
+		public static bool operator ==(Vector4 a, Vector4 b) => a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w;
+		public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
+		public override bool Equals(object o) => o is Vector4 v && this == v;
+		public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2 ^ w.GetHashCode() >> 1;
 		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
 		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
 		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
