@@ -42,11 +42,6 @@ namespace UnityEngine {
 		public bool IsInvoking(string method) => Engine.IsInvoking(this, method);
 	}
 
-	public class ScriptableObject : Object {
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(Type t) { var o = (ScriptableObject)Activator.CreateInstance(t, true); o.name = t.Name; return o; }
-	}
-
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }

@@ -61,18 +61,6 @@ namespace UnityEngine {
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
 	}
 
-	// The Android Java bridge: no Java runs here, so statics and calls answer null.
-	public delegate void AndroidJavaRunnable();
-	public class AndroidJavaObject : IDisposable {
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string method, params object[] args) { }
-		public T Call<T>(string method, params object[] args) => default;
-		public T GetStatic<T>(string field) => default;
-		public T CallStatic<T>(string method, params object[] args) => default;
-		public void Dispose() { }
-	}
-	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
-
 	public struct NetworkPlayer {
 		public string ipAddress => "127.0.0.1";
 		public string externalIP => "127.0.0.1";
