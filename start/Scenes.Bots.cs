@@ -55,7 +55,7 @@ namespace Start {
 
 			// The kill feed: "killer killed killee".
 			DeathMessageQueue feed = Build.Obj("KillFeed", hud, false).AddComponent<DeathMessageQueue>();
-			Build.Set(feed, "animator", feed.gameObject.AddComponent<Animator>());
+			Build.Set(feed, "animator", AnimatorStates.Add(feed.gameObject, "DeathMessage_Idle", "On", "DeathMessage_On", 2f, null));
 			Build.Set(feed, "killerText", Build.Label(feed.transform, "Killer", ""));
 			Build.Set(feed, "killedText", Build.Label(feed.transform, "Killed", ""));
 			Build.Set(feed, "killeeText", Build.Label(feed.transform, "Killee", ""));
