@@ -23,6 +23,7 @@ namespace Start {
 				});
 			}
 			Engine.RegisterScene("Tutorial", () => BuildTutorial());
+			RegisterResourcesMenus();
 			RegisterPrefabsCharacter();
 			RegisterPrefabsMatch();
 			RegisterPrefabsLoot();
@@ -55,6 +56,7 @@ namespace Start {
 		static partial void BuildLoot(GameObject arena);
 		static partial void BuildBots(GameObject arena);
 		static partial void BuildTutorial();
+		static partial void RegisterResourcesMenus();
 		static partial void RegisterPrefabsCharacter();
 		static partial void RegisterPrefabsMatch();
 		static partial void RegisterPrefabsLoot();
