@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using AppAdvisory.social;
-using AppAdvisory.utils;
 using DDBHelper;
 using LitJson;
 using UnityEngine;

@@ -17,6 +17,16 @@ namespace Start {
 				case "show": return Show();
 				case "click": return Click(Arg(w, 1, line));
 				case "type": return Type(Arg(w, 1, line), w.Length > 2 ? w[2] : "");
+				case "touch": {
+					string[] p = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					EasyTouch.StandInTouch(int.Parse(p[1]), new Vector2(F(p[2]) * Screen.width, F(p[3]) * Screen.height));
+					Engine.Step();
+					return "";
+				}
+				case "release":
+					EasyTouch.StandInRelease(int.Parse(Arg(w, 1, line)));
+					Engine.Step();
+					return "";
 				case "key":
 					Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(w, 1, line), true));
 					Engine.Step();

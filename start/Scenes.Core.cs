@@ -18,7 +18,13 @@ namespace Start {
 			loc.SetActive(true);
 
 			GameObject db = Build.Obj("DynamoDBHTTP", null, false);
-			db.AddComponent<DDBHelper.DynamoDBHTTP>();
+			DDBHelper.DynamoDBHTTP ddb = db.AddComponent<DDBHelper.DynamoDBHTTP>();
+			// The DynamoDB server (dynalite on this machine, see README) when GAME_DYNAMODB_URL names it.
+			string dbUrl = Environment.GetEnvironmentVariable("GAME_DYNAMODB_URL");
+			if (!string.IsNullOrEmpty(dbUrl)) {
+				Build.Set(ddb, "endpointUri", dbUrl);
+				Build.Set(ddb, "host", new Uri(dbUrl).Authority);
+			}
 			db.SetActive(true);
 
 			GameObject trophies = Build.Obj("TrophiesManager", null, false);

@@ -14,9 +14,3 @@ namespace AppAdvisory.social {
 		}
 	}
 }
-
-// GameController imports this namespace and uses none of it.
-namespace AppAdvisory.utils {
-	static class Imported {
-	}
-}
