@@ -30,7 +30,7 @@ public class CoinDinger : MonoBehaviour {
 			// The shrinking smooth time speeds the coin up as it travels.
 			timeToGo -= Time.deltaTime;
 		} else {
-			SoundManager.PlaySound2D( isPremium ? GameSound.Menu_PlaycoinDing : GameSound.Menu_CoinDing, 1.0f );
+			SoundManager.PlaySound2D( isPremium ? GameSound.Menu_Coin_ChaChing : GameSound.Menu_CoinEarn, 1.0f );
 			ObjectPoolManager.DestroyPooled( gameObject );
 			if ( onComplete != null ) {
 				onComplete();

@@ -1,11 +1,3 @@
-using UnityEngine;
-using UnityEngine.EventSystems;
-
-using Calvenor.Games.GunRain;
-using Calvenor.Games.GunRain.GamePlay;
-
-using Calvenor.Notifications;
-
 /// <summary>
 /// Describes how one goal type can be rolled. It gives separate min and max ranges for global and
 /// single-run scope, and a weight for choosing between goals.
