@@ -74,6 +74,7 @@ namespace UnityEngine.StandIn {
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (var mb in Live(true)) Call(mb, "LateUpdate");
+			foreach (var mb in Live(true)) if (mb.GetComponent<Camera>() is Camera c && c.enabled) Call(mb, "OnPostRender");
 			RunCoroutines(true);
 			EndOfFrame();
 		}
