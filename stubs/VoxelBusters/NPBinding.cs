@@ -9,6 +9,11 @@ namespace VoxelBusters.NativePlugins {
 	public class ShareSheet {
 		public string Text;
 		public string URL;
+		public UnityEngine.Texture2D image;
+
+		public void AttachImage(UnityEngine.Texture2D texture) {
+			image = texture;
+		}
 	}
 
 	public class UI {
