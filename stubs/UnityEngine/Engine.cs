@@ -21,8 +21,8 @@ namespace UnityEngine.StandIn {
 		static readonly Dictionary<string, Func<Object>> resources = new Dictionary<string, Func<Object>>();
 		static Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 		internal static string pendingScene, activeScene = "";
-		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+		// A pressed key goes down and up again within the next frame (a tap).
+		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
 
 		public static void Reset() {
 			objects = new List<GameObject>();
@@ -32,7 +32,7 @@ namespace UnityEngine.StandIn {
 			invokes = new List<(MonoBehaviour, string, float, float)>();
 			loaded = new Dictionary<string, Object>();
 			pendingScene = null; activeScene = "";
-			keysDown.Clear(); keysUp.Clear(); keysHeld.Clear(); pressed.Clear();
+			keys.Clear(); pressed.Clear();
 			Errors.Clear();
 			Time.Reset();
 			Physics.Reset();
@@ -64,9 +64,7 @@ namespace UnityEngine.StandIn {
 
 		public static void Step() {
 			Time.Advance(FrameTime);
-			keysUp.Clear(); keysUp.UnionWith(keysHeld.Except(pressed));
-			keysDown.Clear(); keysDown.UnionWith(pressed.Except(keysHeld));
-			keysHeld.Clear(); keysHeld.UnionWith(pressed);
+			keys.Clear(); keys.UnionWith(pressed);
 			pressed.Clear();
 			foreach (var mb in Live()) if (!mb.started && mb.onEnabled) { mb.started = true; Call(mb, "Start"); }
 			foreach (var mb in Live(true)) Call(mb, "FixedUpdate");

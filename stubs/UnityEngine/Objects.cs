@@ -21,7 +21,8 @@ namespace UnityEngine {
 		public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
 		public override int GetHashCode() => id;
 		static bool Dead(Object o) => (object)o == null || o.destroyed;
-		public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
+		// A destroyed object equals null, as in Unity; two objects are equal when they are the same one.
+		public static bool operator ==(Object a, Object b) => (object)a == null ? Dead(b) : (object)b == null ? a.destroyed : ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => !Dead(o);
 

@@ -206,7 +206,10 @@ namespace UnityEngine {
 				Bounds ab = a.bounds;
 				foreach (var b in all) {
 					if (a == b || now.ContainsKey((b, a)) || a.attachedRigidbody == b.attachedRigidbody || ignored.Contains((a, b))) continue;
-					if (ab.Intersects(b.bounds) && Geometry.Overlap(a, b)) now[(a, b)] = a.isTrigger || b.isTrigger;
+					bool trigger = a.isTrigger || b.isTrigger;
+					// Collisions need a body that physics moves; triggers fire for kinematic bodies too.
+					if (!trigger && a.attachedRigidbody.isKinematic && (b.attachedRigidbody == null || b.attachedRigidbody.isKinematic)) continue;
+					if (ab.Intersects(b.bounds) && Geometry.Overlap(a, b)) now[(a, b)] = trigger;
 				}
 			}
 			var old = contacts;

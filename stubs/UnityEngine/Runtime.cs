@@ -150,9 +150,9 @@ namespace UnityEngine {
 	}
 
 	public static class Input {
-		public static bool GetKey(KeyCode k) => Engine.keysHeld.Contains(k);
-		public static bool GetKeyDown(KeyCode k) => Engine.keysDown.Contains(k);
-		public static bool GetKeyUp(KeyCode k) => Engine.keysUp.Contains(k);
+		public static bool GetKey(KeyCode k) => Engine.keys.Contains(k);
+		public static bool GetKeyDown(KeyCode k) => Engine.keys.Contains(k);
+		public static bool GetKeyUp(KeyCode k) => Engine.keys.Contains(k);
 		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
 		public static int touchCount => touches.Length;
