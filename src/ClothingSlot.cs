@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Clothing;
+using static Clothing;
 
 /// <summary>
 /// Shows the equipped outfit in one panel and, when a pickup is being compared, that pickup's
@@ -70,8 +70,8 @@ public class ClothingSlot : MonoBehaviour {
 
 		// Old parts are recycled before new ones are spawned; otherwise the bounds below would
 		// include them.
-		Clothing.Clothing[] prevClothing = clothingParentTransform.GetComponentsInChildren<Clothing.Clothing>();
-		foreach ( Clothing.Clothing cl in prevClothing ) {
+		Clothing[] prevClothing = clothingParentTransform.GetComponentsInChildren<Clothing>();
+		foreach ( Clothing cl in prevClothing ) {
 			cl.Recycle();
 		}
 
@@ -87,7 +87,7 @@ public class ClothingSlot : MonoBehaviour {
 
 		List<MeshRenderer> rends = new List<MeshRenderer>();
 		foreach ( ClothingDescriptor cd in withDescriptor.clothingParts ) {
-			Clothing.Clothing newPart = PrefabFactory.Instance().CreateClothingPrefab( cd.id ).GetComponent<Clothing.Clothing>();
+			Clothing newPart = PrefabFactory.Instance().CreateClothingPrefab( cd.id ).GetComponent<Clothing>();
 			if ( newPart != null ) {
 
 				newPart.transform.SetParent( clothingParentTransform );
@@ -179,7 +179,7 @@ public class ClothingSlot : MonoBehaviour {
 		scalerTransform.localScale = Vector3.one * finalScale;
 
 		// Backpacks are turned 180 degrees, presumably so their visible side faces the viewer.
-		if ( withDescriptor.type == Clothing.Clothing.Type.BACKPACK ) {
+		if ( withDescriptor.type == Clothing.Type.BACKPACK ) {
 			scalerTransform.localRotation = Quaternion.Euler( 0, 180, 0 );
 		}
 
@@ -221,8 +221,8 @@ public class ClothingSlot : MonoBehaviour {
 				}
 			}
 
-			Clothing.Clothing[] prevClothing = comparisonClothingParentTransform.GetComponentsInChildren<Clothing.Clothing>();
-			foreach ( Clothing.Clothing cl in prevClothing ) {
+			Clothing[] prevClothing = comparisonClothingParentTransform.GetComponentsInChildren<Clothing>();
+			foreach ( Clothing cl in prevClothing ) {
 				cl.Recycle();
 			}
 
@@ -236,7 +236,7 @@ public class ClothingSlot : MonoBehaviour {
 
 			List<MeshRenderer> compRends = new List<MeshRenderer>();
 			foreach ( ClothingDescriptor cd in forPickup.descriptor.clothingParts ) {
-				Clothing.Clothing newPart = PrefabFactory.Instance().CreateClothingPrefab( cd.id ).GetComponent<Clothing.Clothing>();
+				Clothing newPart = PrefabFactory.Instance().CreateClothingPrefab( cd.id ).GetComponent<Clothing>();
 				if ( newPart != null ) {
 
 					newPart.transform.SetParent( comparisonClothingParentTransform );
@@ -313,7 +313,7 @@ public class ClothingSlot : MonoBehaviour {
 			comparisonClothingParentTransform.SetParent( comparisonScalerTransform, true );
 			comparisonScalerTransform.localScale = Vector3.one * compFinalScale;
 
-			if ( forPickup.descriptor.type == Clothing.Clothing.Type.BACKPACK ) {
+			if ( forPickup.descriptor.type == Clothing.Type.BACKPACK ) {
 				comparisonScalerTransform.localRotation = Quaternion.Euler( 0, 180, 0 );
 			}
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Clothing;
 
 /// <summary>
 /// Test scene that keeps re-dressing spinning bodies with random clothing and toggling head states.
@@ -9,7 +8,7 @@ public class ClothingTester : MonoBehaviour {
 
 	[SerializeField] private Head[] heads;
 	[SerializeField] private Body[] bodies;
-	[SerializeField] private Clothing.Clothing[] clothing;
+	[SerializeField] private Clothing[] clothing;
 
 	void Start () {
 
@@ -45,7 +44,7 @@ public class ClothingTester : MonoBehaviour {
 			foreach (Body body in bodies) {
 				// Each body gets its own instance, since one Clothing object can be rigged to only
 				// one body.
-				Clothing.Clothing cld = Instantiate( clothing[clothingIndex] );
+				Clothing cld = Instantiate( clothing[clothingIndex] );
 				cld.gameObject.SetActive( true );
 				body.RigClothing( cld, true, true );
 			}

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class HeadPanel : MonoBehaviour
 {
     [SerializeField] private Transform entryParent;
-    [SerializeField] private HeadPanelEntry entryProto;
+    [SerializeField] private CharacterPanelEntry entryProto;
     [SerializeField] private Button dismissButton;
     [SerializeField] private ScrollRect scrollRect;
     [SerializeField] private Image loadingBar;
