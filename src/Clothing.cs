@@ -138,20 +138,6 @@ public class Clothing : MonoBehaviour {
 	// parts are dropped. With purgeExistingItems the body's items of the same type go first. The
 	// item itself then stays under the body pivot.
 	public void Rig(Transform headPivot, Transform normalHead, Transform shootingHead, Transform bodyPivot, Transform rightArmPivot, Transform leftArmPivot, Transform rightLegPivot, Transform leftLegPivot, bool male, bool purgeExistingItems, bool unused) {
-		if (purgeExistingItems) {
-			Body body = bodyPivot.GetComponentInParent<Body>();
-			foreach (ClothingPart part in body.GetComponentsInChildren<ClothingPart>(true)) {
-				if (part.type == type) {
-					Destroy(part.gameObject);
-				}
-			}
-			foreach (Clothing clothing in body.GetComponentsInChildren<Clothing>(true)) {
-				if (clothing != this && clothing.type == type) {
-					Destroy(clothing.gameObject);
-				}
-			}
-		}
-
 		Transform[] pivots;
 		switch (type) {
 		case Type.HAT:
@@ -167,6 +153,21 @@ public class Clothing : MonoBehaviour {
 		default:
 			pivots = new Transform[] { bodyPivot };
 			break;
+		}
+
+		if (purgeExistingItems) {
+			foreach (Transform pivot in pivots) {
+				foreach (ClothingPart part in pivot.GetComponentsInChildren<ClothingPart>(true)) {
+					if (part.type == type) {
+						Destroy(part.gameObject);
+					}
+				}
+			}
+			foreach (Clothing clothing in bodyPivot.GetComponentsInChildren<Clothing>(true)) {
+				if (clothing.type == type) {
+					Destroy(clothing.gameObject);
+				}
+			}
 		}
 
 		foreach (ClothingPart part in GetComponentsInChildren<ClothingPart>(true)) {
