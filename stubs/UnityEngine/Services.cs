@@ -86,7 +86,6 @@ namespace UnityEngine {
 			Read(JsonDocument.Parse(json).RootElement, ref o);
 			return o;
 		}
-		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
 
 		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
 
