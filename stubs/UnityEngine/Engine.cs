@@ -328,6 +328,8 @@ namespace UnityEngine.StandIn {
 
 		static object CopyValue(object v, Dictionary<Object, Object> map) {
 			if (v == null) return null;
+			// A listener set in the scene (a UnityEvent's call) on an object of the tree calls the copy.
+			if (v is Delegate d) return d.Target is Object dt && map.TryGetValue(dt, out var dm) ? Delegate.CreateDelegate(d.GetType(), dm, d.Method) : d;
 			if (v is Object o) {
 				if (map.TryGetValue(o, out var m)) return m;
 				// A placeholder belongs to its component: each copy gets its own.

@@ -16,7 +16,7 @@ namespace UnityEngine.Events {
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase {
-		readonly List<UnityAction> calls = new List<UnityAction>();
+		List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction a) => calls.Add(a);
 		public void RemoveListener(UnityAction a) => calls.Remove(a);
 		public void RemoveAllListeners() => calls.Clear();
@@ -25,7 +25,7 @@ namespace UnityEngine.Events {
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase {
-		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> a) => calls.Add(a);
 		public void RemoveListener(UnityAction<T0> a) => calls.Remove(a);
 		public void RemoveAllListeners() => calls.Clear();
@@ -34,7 +34,7 @@ namespace UnityEngine.Events {
 
 	[Serializable]
 	public class UnityEvent<T0, T1> : UnityEventBase {
-		readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
+		List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
 		public void AddListener(UnityAction<T0, T1> a) => calls.Add(a);
 		public void RemoveListener(UnityAction<T0, T1> a) => calls.Remove(a);
 		public void RemoveAllListeners() => calls.Clear();
