@@ -102,7 +102,7 @@ public class TutorialManager : MatchManager
 		}));
 		
 		// Input stays frozen until step 2 unfreezes it.
-		InputManager.Freeze();
+		InputManager2.Freeze();
 	}
 	
 	protected override void Start()
@@ -215,7 +215,7 @@ public class TutorialManager : MatchManager
 			prompt1.SetActive(false);
             SoundManager.PlaySound2D(GameSound.Menu_Forward);
 			
-			InputManager.Unfreeze();
+			InputManager2.Unfreeze();
 			UIManager.Instance().ShowGameplayUI();
 			// A 15-second fallback, so a player who never does the task is not stuck.
 			StartCoroutine(WaitThenDo(15f, () => {
@@ -227,13 +227,13 @@ public class TutorialManager : MatchManager
 			prompt2.SetActive(true);
             UIManager.Instance().HideGameplayUI();
             SoundManager.PlaySound2D(GameSound.Menu_Switch);
-            InputManager.Freeze();
+            InputManager2.Freeze();
 			break;
 		case 4:
 			prompt2.SetActive(false);
 			SoundManager.PlaySound2D(GameSound.Menu_Forward);
 			
-			InputManager.Unfreeze();
+			InputManager2.Unfreeze();
 			UIManager.Instance().ShowGameplayUI();
 			StartCoroutine(WaitThenDo(15f, () => {
 				if (tutorialStep == 4)
@@ -244,7 +244,7 @@ public class TutorialManager : MatchManager
 			
 			prompt3.SetActive(true);
 			SoundManager.PlaySound2D(GameSound.Menu_Switch);
-			InputManager.Freeze();
+			InputManager2.Freeze();
 			UIManager.Instance().HideGameplayUI();
 
             // Five SMGs are spread about 72 degrees apart around the player, 2 to 5 units away,
@@ -270,7 +270,7 @@ public class TutorialManager : MatchManager
 			prompt3.SetActive(false);
 			SoundManager.PlaySound2D(GameSound.Menu_Forward);
 			
-			InputManager.Unfreeze();
+			InputManager2.Unfreeze();
 			UIManager.Instance().ShowGameplayUI();
 			smgAnimator.SetBool("Tutorial", true);
 			StartCoroutine(WaitThenDo(15f, () => {
@@ -310,7 +310,7 @@ public class TutorialManager : MatchManager
 
 			prompt4.SetActive(true);
 			SoundManager.PlaySound2D(GameSound.Menu_Switch);
-			InputManager.Freeze();
+			InputManager2.Freeze();
 			smgAnimator.SetBool("Tutorial", false);
 			UIManager.Instance().HideGameplayUI();
 			
@@ -319,7 +319,7 @@ public class TutorialManager : MatchManager
 			prompt4.SetActive(false);
 			SoundManager.PlaySound2D(GameSound.Menu_Forward);
 			
-			InputManager.Unfreeze();
+			InputManager2.Unfreeze();
 			UIManager.Instance().ShowGameplayUI();
 			
 			StartCoroutine(WaitThenDo(15f, () => {
@@ -345,7 +345,7 @@ public class TutorialManager : MatchManager
             prompt5_a.SetActive(true);
 			SoundManager.PlaySound2D(GameSound.Menu_Switch);
 			UIManager.Instance().HideGameplayUI();
-			InputManager.Freeze();
+			InputManager2.Freeze();
             
             break;
         case 10:
@@ -381,7 +381,7 @@ public class TutorialManager : MatchManager
 			prompt5.SetActive(false);
 			SoundManager.PlaySound2D(GameSound.Menu_Forward);
 			UIManager.Instance().ShowGameplayUI();
-			InputManager.Unfreeze();
+			InputManager2.Unfreeze();
 			
 			// Ends the fight after 180 seconds if the bots are not all gone by then.
 			StartCoroutine(WaitThenDo(180f, () => {
@@ -420,7 +420,7 @@ public class TutorialManager : MatchManager
             }
 			
 			UIManager.Instance().HideGameplayUI();
-			InputManager.Freeze();
+			InputManager2.Freeze();
 			break;
 		case 13:
 
@@ -605,7 +605,7 @@ public class TutorialManager : MatchManager
             case LootArea.LootType.WEAPONS:
                 GunPickup gP = GunPickup.CreateRandom(rarity);
 
-                gP.Drop(NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, (UnityEngine.Random.Range(0, 2) == 0 ? (Quaternion.Euler(Vector3.forward * 180)) : Quaternion.identity) * Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                gP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, (UnityEngine.Random.Range(0, 2) == 0 ? (Quaternion.Euler(Vector3.forward * 180)) : Quaternion.identity) * Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
                 
                 if (gP.GetGunType() != Gun.Type.INVALID)
                 {
@@ -631,7 +631,7 @@ public class TutorialManager : MatchManager
             case LootArea.LootType.CLOTHING:
                 ClothingPickup cP = ClothingPickup.CreateRandom(rarity);
 
-                cP.Drop(NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                cP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                 break;
 
@@ -658,19 +658,19 @@ public class TutorialManager : MatchManager
                         });
 
                     AmmoPickup aP = AmmoPickup.Create(type);
-                    aP.Drop(NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                    aP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                     break;
 
                 case 1:
                     HealthPickup hP = HealthPickup.Create();
-                    hP.Drop(NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                    hP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                     break;
 
                 case 2:
                     GrenadePickup gPp = GrenadePickup.Create();
-                    gPp.Drop(NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                    gPp.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                     break;
                 }

@@ -292,7 +292,7 @@ public class UIManager : Photon.PunBehaviour
     /// </summary>
     public void PopulateTeammateUI(List<NetworkedPlayer> teammates)
     {
-        if (MatchManager.Instance().gameType == MatchManager.GameType.SOLO)
+        if (MatchManager.Instance().gameType == GameType.SOLO)
             return;
 
         if (TeammateList.Instance != null)
@@ -503,7 +503,7 @@ public class UIManager : Photon.PunBehaviour
 
         if (MatchManager.Instance().MatchStarted())
         {
-            if (MatchManager.Instance().gameType == MatchManager.GameType.SOLO)
+            if (MatchManager.Instance().gameType == GameType.SOLO)
             {
                 if (MatchManager.Instance().MatchStarted() && displayCount <= 1)
                 {
@@ -596,7 +596,7 @@ public class UIManager : Photon.PunBehaviour
 
         CoverScreen();
 
-        if (MatchManager.Instance().gameType == MatchManager.GameType.SOLO)
+        if (MatchManager.Instance().gameType == GameType.SOLO)
         {
             MenuMatchOverMP.Instance().Populate(MatchManager.Instance().RemainingPlayers(), MatchManager.Instance().TotalPlayers());
         }

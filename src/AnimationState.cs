@@ -1,0 +1,7 @@
+public enum AnimationState
+{
+	IDLE,
+	IDLE_SHOOT,
+	RUN,
+	RUN_SHOOT
+}
