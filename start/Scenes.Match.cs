@@ -1,0 +1,252 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Start {
+	// Battle maps and the match prefabs, in their plainest working form: a flat 200 x 200 floor with a
+	// few blocks (layer 10), spawn points, the play area wall, the HUD and the cameras.
+	public static partial class Scenes {
+		static partial void RegisterPrefabsMatch() {
+			Engine.RegisterResource("Prefabs/Player", () => PlayerPrefab(typeof(NetworkedPlayer)));
+			Engine.RegisterResource("Prefabs/BulletTracer", TracerPrefab);
+			Engine.RegisterResource("Prefabs/Impact", () => {
+				GameObject impact = Build.Obj("Impact", null);
+				impact.AddComponent<ImpactEffect>();
+				return impact;
+			});
+			foreach (Gun.Type type in new[] { Gun.Type.PISTOL, Gun.Type.SMG, Gun.Type.SHOTGUN, Gun.Type.RIFLE }) {
+				Gun.Type gunType = type;
+				Engine.RegisterResource("Prefabs/Guns/" + gunType, () => GunPrefab(gunType));
+			}
+		}
+
+		// A player of the given NetworkedPlayer type: a capsule on the Players layer, its model (with the
+		// health bar) and its gun's FireEffect. The bots' prefab is made from it too.
+		static GameObject PlayerPrefab(System.Type type) {
+			GameObject go = Build.Obj(type.Name, null);
+			go.layer = LayerMask.NameToLayer("Players");
+			go.AddComponent<PhotonView>();
+			CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+			capsule.center = Vector3.up;
+			capsule.height = 2;
+			capsule.radius = 0.5f;
+			Transform model = Build.Obj("model", go.transform).transform;
+			GameObject bar = Build.Obj("HealthBar", model);
+			bar.transform.localPosition = Vector3.up * 2.5f;
+			HealthBar healthBar = bar.AddComponent<HealthBar>();
+			Build.Set(healthBar, "fill", bar.AddComponent<Image>());
+			Build.Set(healthBar, "numberText", Build.Label(bar.transform, "Number", ""));
+			GameObject fire = Build.Obj("FireEffect", go.transform);
+			fire.transform.localPosition = Vector3.up * 1.2f;
+			FireEffect fireEffect = fire.AddComponent<FireEffect>();
+			Build.Set(fireEffect, "tracer_standard", ((GameObject)Resources.Load("Prefabs/BulletTracer")).GetComponent<BulletTracer>());
+			NetworkedPlayer player = (NetworkedPlayer)go.AddComponent(type);
+			Build.Set(fireEffect, "shooter", player);
+			player.fireEffect = fireEffect;
+			Build.Set(player, "model", model);
+			return go;
+		}
+
+		static GameObject TracerPrefab() {
+			GameObject go = Build.Obj("BulletTracer", null);
+			BulletTracer tracer = go.AddComponent<BulletTracer>();
+			GameObject basic = Build.Obj("basic", go.transform);
+			Build.Set(tracer, "basicEffect", basic);
+			Build.Set(tracer, "rangeEndEffect", Build.Obj("rangeEnd", go.transform));
+			Build.Set(tracer, "trailRenderer", basic.AddComponent<TrailRenderer>());
+			Build.Set(tracer, "animator", go.AddComponent<Animator>());
+			Build.Set(tracer, "speed", 80f);
+			Build.Set(tracer, "layerMask", (LayerMask)(1 | 1 << 10 | 1 << LayerMask.NameToLayer("Players")));
+			Build.Set(tracer, "destroyEffect", (GameObject)Resources.Load("Prefabs/Impact"));
+			return go;
+		}
+
+		static GameObject GunPrefab(Gun.Type type) {
+			GameObject go = Build.Obj("Gun " + type, null);
+			Gun gun = go.AddComponent<Gun>();
+			Build.Set(gun, "muzzleFlash", Build.Obj("muzzle", go.transform).AddComponent<ParticleSystem>());
+			Build.Set(gun, "defaultAttachments", new GunAttachment[0]);
+			GameObject attack = Build.Obj("attack", go.transform);
+			attack.transform.localPosition = Vector3.forward * 0.5f;
+			attack.AddComponent<AttackTransform>();
+			return go;
+		}
+
+		static GameObject Block(Transform parent, string name, Vector3 position, Vector3 size, int layer) {
+			GameObject go = Build.Obj(name, parent);
+			go.layer = layer;
+			go.transform.position = position;
+			go.AddComponent<BoxCollider>().size = size;
+			return go;
+		}
+
+		static T Scene<T>(string name, Transform parent = null) where T : Component {
+			GameObject go = Build.Obj(name, parent, false);
+			go.AddComponent<PhotonView>();
+			return go.AddComponent<T>();
+		}
+
+		static partial void BuildBattleMap(int n) {
+			Arena arena = Scene<Arena>("Arena");
+			GameObject arenaGo = arena.gameObject;
+			Transform origin = Build.Obj("origin", arenaGo.transform).transform;
+			origin.position = new Vector3(-100, 0, -100);
+			Transform right = Build.Obj("right", arenaGo.transform).transform;
+			right.position = new Vector3(100, 0, -100);
+			Transform forward = Build.Obj("forward", arenaGo.transform).transform;
+			forward.position = new Vector3(-100, 0, 100);
+			Build.Set(arena, "origin", origin);
+			Build.Set(arena, "right", right);
+			Build.Set(arena, "forward", forward);
+			arena.lootAreas = new LootArea[0];
+			Block(arenaGo.transform, "Floor", Vector3.down * 0.5f, new Vector3(200, 1, 200), 0);
+			// Each map has its own few blocks, and spawn points on a ring around the middle.
+			for (int i = 0; i < 4 + n; i++) {
+				float angle = i * 360f / (4 + n);
+				Block(arenaGo.transform, "Block" + i, Quaternion.Euler(0, angle, 0) * Vector3.forward * (20 + 10 * n) + Vector3.up, new Vector3(4, 2, 4), 10);
+			}
+			for (int i = 0; i < 8; i++) {
+				GameObject spawn = Build.Obj("SpawnPoint" + i, arenaGo.transform);
+				spawn.transform.position = Quaternion.Euler(0, i * 45f + 22.5f, 0) * Vector3.forward * 60;
+				spawn.AddComponent<SpawnPoint>();
+			}
+			BuildLoot(arenaGo);
+			BuildBots(arenaGo);
+
+			PlayAreaWall wall = Scene<PlayAreaWall>("PlayAreaWall");
+			GameObject stage = Build.Obj("stage", wall.transform);
+			Build.Set(wall, "stages", new[] { stage });
+			GameObject line = Build.Obj("SafeAreaLine", wall.transform);
+			Build.Obj("line", line.transform).AddComponent<LineRenderer>();
+			Build.Set(wall, "safeLines", new[] { line.AddComponent<SafeAreaLine>() });
+			Build.Set(wall, "safeZoneTransform", Build.Obj("SafeZone", null).transform);
+
+			Build.Obj("Colliders", null).AddComponent<ColliderDictionaryManager>();
+
+			GameObject rig = Build.Obj("CameraRig", null, false);
+			rig.AddComponent<FollowPlayer>();
+			GameObject cam = Build.Obj("Main Camera", rig.transform, false);
+			cam.tag = "MainCamera";
+			cam.transform.localRotation = Quaternion.Euler(57, 0, 0);
+			cam.AddComponent<Camera>();
+			cam.AddComponent<GameCamera>();
+			cam.SetActive(true);
+			GameObject capture = Build.Obj("KillCapture", null);
+			Build.Obj("Camera", capture.transform, false).AddComponent<Camera>().gameObject.AddComponent<KillCaptureCamera>().gameObject.SetActive(true);
+			GameObject uiCam = Build.Obj("UICamera", null);
+			uiCam.tag = "UICamera";
+			Camera uiCamera = Build.Obj("Camera", uiCam.transform).AddComponent<Camera>();
+
+			BuildHud(uiCamera);
+			arenaGo.SetActive(true);
+			wall.gameObject.SetActive(true);
+			rig.SetActive(true);
+			Scene<MatchManager>("MatchManager").gameObject.SetActive(true);
+		}
+
+		// The HUD: the start panel with the countdown and the spawn map; the gameplay group with the
+		// sticks, the weapon, clothing, grenade and health slots, counters, messages and the minimap;
+		// spectating; the screen cover.
+		static void BuildHud(Camera uiCamera) {
+			UIManager ui = Scene<UIManager>("HUD");
+			Transform hud = ui.transform;
+			Canvas canvas = Build.Obj("Canvas", hud).AddComponent<Canvas>();
+			canvas.worldCamera = uiCamera;
+			Transform c = canvas.transform;
+
+			GameObject startPanel = Build.Obj("StartPanel", c);
+			Build.Set(ui, "startPanel", startPanel);
+			Build.Set(ui, "startProgressBar", Build.Obj("Progress", startPanel.transform).AddComponent<Image>());
+			Build.Set(ui, "progressCurve", AnimationCurve.Linear(0, 0, 1, 1));
+			Build.Set(ui, "onlineLoadingMessage", Build.Obj("OnlineLoading", startPanel.transform));
+			Build.Set(ui, "offlineLoadingMessage", Build.Obj("OfflineLoading", startPanel.transform));
+			GameObject spawnMap = Build.Obj("SpawnMap", startPanel.transform, false);
+			SpawnSelector spawnSelector = spawnMap.AddComponent<SpawnSelector>();
+			Build.Set(spawnSelector, "map", spawnMap.AddComponent<RectTransform>());
+			Build.Set(spawnSelector, "mainMarker", Marker(spawnMap.transform, "Me"));
+			Build.Set(spawnSelector, "markers", new[] { Marker(spawnMap.transform, "Mate1"), Marker(spawnMap.transform, "Mate2"), Marker(spawnMap.transform, "Mate3"), Marker(spawnMap.transform, "Mate4") });
+			spawnMap.SetActive(true);
+
+			GameObject gameplay = Build.Obj("Gameplay", c);
+			Build.Set(ui, "gameplayUI", gameplay);
+			Build.Set(ui, "gameplayGroup", gameplay.AddComponent<CanvasGroup>());
+			Build.Set(ui, "playerCountRemaining", Build.Label(gameplay.transform, "PlayersLeft", ""));
+			Build.Set(ui, "healthText", Build.Label(gameplay.transform, "HealthPacks", "0/2"));
+			Build.Set(ui, "grenadeText", Build.Label(gameplay.transform, "Grenades", "0/2"));
+			MessageQueue messages = Build.Obj("Messages", gameplay.transform).AddComponent<MessageQueue>();
+			Build.Set(messages, "messageText", Build.Label(messages.transform, "Message", ""));
+			Build.Set(ui, "messageQueue", messages);
+			GameObject deaths = Build.Obj("Deaths", gameplay.transform, false);
+			DeathMessageQueue deathQueue = deaths.AddComponent<DeathMessageQueue>();
+			Build.Set(deathQueue, "killerText", Build.Label(deaths.transform, "Killer", ""));
+			Build.Set(deathQueue, "killedText", Build.Label(deaths.transform, "Killed", ""));
+			Build.Set(deathQueue, "killeeText", Build.Label(deaths.transform, "Killee", ""));
+			deaths.SetActive(true);
+			Build.Set(ui, "deathMessageQueue", deathQueue);
+
+			string[] gunNames = { "Pistol", "SMG", "Shotgun", "Rifle" };
+			string[] slotFields = { "pistolSlot", "smgSlot", "shotgunSlot", "rifleSlot" };
+			string[] highlightFields = { "pistolHighlight", "smgHighlight", "shotgunHighlight", "rifleHighlight" };
+			for (int i = 0; i < 4; i++) {
+				int gunType = i + 1;
+				GameObject slot = Build.Obj(gunNames[i] + "Slot", gameplay.transform, false);
+				WeaponSlot weaponSlot = slot.AddComponent<WeaponSlot>();
+				Build.Set(weaponSlot, "ammoText", Build.Label(slot.transform, "Ammo", ""));
+				Build.Set(weaponSlot, "ammoText_plus", Build.Label(slot.transform, "AmmoPlus", "+"));
+				Build.Button(slot.transform, "Button", gunNames[i], () => ui.GunButtonPressed(gunType));
+				slot.SetActive(true);
+				Build.Set(ui, slotFields[i], weaponSlot);
+				Build.Set(ui, highlightFields[i], Build.Obj("Highlight", slot.transform, false));
+			}
+			string[] clothingFields = { "headSlot", "faceSlot", "bodySlot", "legSlot", "footSlot", "backpackSlot" };
+			foreach (string field in clothingFields) {
+				GameObject slot = Build.Obj(field, gameplay.transform, false);
+				Build.Set(ui, field, slot.AddComponent<ClothingSlot>());
+				slot.SetActive(true);
+			}
+			GameObject grenades = Build.Obj("GrenadeSlot", gameplay.transform, false);
+			GrenadeSlot grenadeSlot = grenades.AddComponent<GrenadeSlot>();
+			Build.Button(grenades.transform, "Throw", "Grenade", grenadeSlot.UseGrenade);
+			grenades.SetActive(true);
+			Build.Set(ui, "grenadeSlot", grenadeSlot);
+			Build.Button(gameplay.transform, "Leave", "Leave", ui.EndGameButtonClicked);
+
+			GameObject miniMapGo = Build.Obj("MiniMap", gameplay.transform, false);
+			MiniMap miniMap = miniMapGo.AddComponent<MiniMap>();
+			Build.Set(miniMap, "map", miniMapGo.AddComponent<RectTransform>());
+			Build.Set(miniMap, "playerMarker", Build.Obj("Player", miniMapGo.transform).AddComponent<RectTransform>());
+			Build.Set(miniMap, "safeZone", Build.Obj("SafeZone", miniMapGo.transform).AddComponent<RectTransform>());
+			Build.Set(miniMap, "playWall", Build.Obj("Wall", miniMapGo.transform).AddComponent<RectTransform>());
+			Build.Set(miniMap, "teammateMarkers", new RectTransform[0]);
+			GameObject time = Build.Obj("Time", miniMapGo.transform);
+			Build.Set(miniMap, "timeObject", time);
+			Build.Set(miniMap, "timeText", Build.Label(time.transform, "Text", ""));
+			miniMapGo.SetActive(true);
+
+			GameObject sticks = Build.Obj("Sticks", gameplay.transform, false);
+			InputManager2 input = sticks.AddComponent<InputManager2>();
+			foreach (string field in new[] { "leftThumbImage", "leftOrigin", "rightThumbImage", "rightOrigin" }) {
+				Build.Set(input, field, Build.Obj(field, sticks.transform).AddComponent<Image>());
+			}
+			Build.Set(input, "uiCanvas", canvas);
+			sticks.SetActive(true);
+
+			GameObject spectate = Build.Obj("Spectate", c, false);
+			Build.Set(ui, "spectateGroup", spectate.AddComponent<CanvasGroup>());
+			Build.Set(ui, "spectateText", Build.Label(spectate.transform, "Spectating", ""));
+			Build.Set(ui, "spectateButtons", new[] {
+				Build.Button(spectate.transform, "Prev", "<", ui.SpectatePrev).gameObject,
+				Build.Button(spectate.transform, "Next", ">", ui.SpectateNext).gameObject });
+			GameObject cover = Build.Obj("Cover", c, false);
+			Build.Set(ui, "screenCover", cover.AddComponent<CanvasGroup>());
+			Build.Set(ui, "teammateIconColors", new[] { Color.cyan, Color.yellow, Color.magenta, Color.green });
+			hud.gameObject.SetActive(true);
+		}
+
+		static Image Marker(Transform parent, string name) {
+			Image marker = Build.Obj(name, parent, false).AddComponent<Image>();
+			Build.Label(marker.transform, "Name", "");
+			return marker;
+		}
+	}
+}
