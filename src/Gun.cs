@@ -73,14 +73,14 @@ public class Gun : MonoBehaviour
 	/// </summary>
 	public static GunDescriptor GenerateBonusDescriptor()
 	{
-		return Generate((Type)UnityEngine.Random.Range((int)Type.SMG, (int)Type.RIFLE + 1), Rarity.RARE);
+		return GenerateDescriptor((Type)UnityEngine.Random.Range((int)Type.SMG, (int)Type.RIFLE + 1), Rarity.RARE);
 	}
 
 	/// <summary>
 	/// Each stat is 1 to 4 plus 3 for each step of rarity; capacity grows a quarter a step. Rifles
 	/// fire bursts of 3, and half of the rare guns are silenced.
 	/// </summary>
-	public static GunDescriptor Generate(Type type, Rarity rarity)
+	public static GunDescriptor GenerateDescriptor(Type type, Rarity rarity)
 	{
 		GunDescriptor descriptor = new GunDescriptor();
 		descriptor.type = type;

@@ -68,8 +68,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	private bool registeredAsTeammate, teamSpawnShown;
 	private Dictionary<Clothing.Type, Clothing.ClothingComboDescriptor> armor = new Dictionary<Clothing.Type, Clothing.ClothingComboDescriptor>();
 	private float armorStat, speedStat, visibilityStat, capacityStat, healthStat, grenadeStat;
-	private List<ClothingPickup> clothingComparisons = new List<ClothingPickup>();
-	private List<GrenadePickup> grenadeComparisons = new List<GrenadePickup>();
+	private List<WorldPickup> compared = new List<WorldPickup>();
 
 	/// <summary>
 	/// This client's own player, dressed as the character menu left it.
@@ -139,9 +138,12 @@ public class NetworkedPlayer : Photon.PunBehaviour
 
 	protected virtual void OnDestroy()
 	{
-		foreach (Collider c in colliders)
+		if (ColliderDictionaryManager.Instance != null)
 		{
-			ColliderDictionaryManager.Instance.Deregister<NetworkedPlayer>(c);
+			foreach (Collider c in colliders)
+			{
+				ColliderDictionaryManager.Instance.Deregister<NetworkedPlayer>(c);
+			}
 		}
 		photonViewDictionary.Remove(photonView);
 	}
@@ -985,31 +987,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 		return true;
 	}
 
-	public void RegisterGrenadePickupForComparison(GrenadePickup pickup)
-	{
-		grenadeComparisons.Add(pickup);
-		UIManager.Instance().SetGrenadePickupComparison(pickup);
-	}
-
-	public void DeregisterGrenadePickupForComparison(GrenadePickup pickup)
-	{
-		grenadeComparisons.Remove(pickup);
-		UIManager.Instance().SetGrenadePickupComparison(grenadeComparisons.Count > 0 ? grenadeComparisons[grenadeComparisons.Count - 1] : null);
-	}
-
 	//=========================================== Clothing ===========================================
-
-	public void RegisterClothingForComparison(ClothingPickup pickup)
-	{
-		clothingComparisons.Add(pickup);
-		UIManager.Instance().SetClothingComparison(pickup.GetClothingType(), pickup);
-	}
-
-	public void DeregisterClothingForComparison(ClothingPickup pickup)
-	{
-		clothingComparisons.Remove(pickup);
-		UIManager.Instance().SetClothingComparison(pickup.GetClothingType(), clothingComparisons.FindLast(c => c.GetClothingType() == pickup.GetClothingType()));
-	}
 
 	/// <summary>
 	/// Armour from a pickup replaces the piece of its type; the stats of all pieces add up.
@@ -1045,6 +1023,72 @@ public class NetworkedPlayer : Photon.PunBehaviour
 				TutorialManager.Current().PlayerPickedUpArmor();
 			}
 		}
+	}
+
+	//========================================= Comparisons =========================================
+
+	/// <summary>
+	/// The pickups this client's player stands by; the slot of each kind compares the latest one.
+	/// </summary>
+	private T LastCompared<T>(Predicate<T> match) where T : WorldPickup
+	{
+		for (int i = compared.Count - 1; i >= 0; i--)
+		{
+			T pickup = compared[i] as T;
+			if (pickup != null && match(pickup))
+			{
+				return pickup;
+			}
+		}
+		return null;
+	}
+
+	public void RegisterGunForComparison(GunPickup pickup)
+	{
+		compared.Add(pickup);
+		UIManager.Instance().SetWeaponComparison(pickup.GetGunType(), pickup);
+	}
+
+	public void DeregisterGunForComparison(GunPickup pickup)
+	{
+		compared.Remove(pickup);
+		UIManager.Instance().SetWeaponComparison(pickup.GetGunType(), LastCompared<GunPickup>(p => p.GetGunType() == pickup.GetGunType()));
+	}
+
+	public void RegisterClothingForComparison(ClothingPickup pickup)
+	{
+		compared.Add(pickup);
+		UIManager.Instance().SetClothingComparison(pickup.GetClothingType(), pickup);
+	}
+
+	public void DeregisterClothingForComparison(ClothingPickup pickup)
+	{
+		compared.Remove(pickup);
+		UIManager.Instance().SetClothingComparison(pickup.GetClothingType(), LastCompared<ClothingPickup>(p => p.GetClothingType() == pickup.GetClothingType()));
+	}
+
+	public void RegisterHealthPickupForComparison(HealthPickup pickup)
+	{
+		compared.Add(pickup);
+		UIManager.Instance().SetHealthPickupComparison(pickup);
+	}
+
+	public void DeregisterHealthPickupForComparison(HealthPickup pickup)
+	{
+		compared.Remove(pickup);
+		UIManager.Instance().SetHealthPickupComparison(LastCompared<HealthPickup>(p => true));
+	}
+
+	public void RegisterGrenadePickupForComparison(GrenadePickup pickup)
+	{
+		compared.Add(pickup);
+		UIManager.Instance().SetGrenadePickupComparison(pickup);
+	}
+
+	public void DeregisterGrenadePickupForComparison(GrenadePickup pickup)
+	{
+		compared.Remove(pickup);
+		UIManager.Instance().SetGrenadePickupComparison(LastCompared<GrenadePickup>(p => true));
 	}
 
 	//============================================ Crate ============================================

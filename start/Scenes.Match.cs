@@ -80,14 +80,15 @@ namespace Start {
 			return go;
 		}
 
-		static T Scene<T>(string name, Transform parent = null) where T : Component {
-			GameObject go = Build.Obj(name, parent, false);
-			go.AddComponent<PhotonView>();
+		// A scene object with its own PhotonView id (900 up, clear of the ids PUN hands out).
+		static T Scene<T>(string name, int viewId) where T : Component {
+			GameObject go = Build.Obj(name, null, false);
+			go.AddComponent<PhotonView>().viewID = viewId;
 			return go.AddComponent<T>();
 		}
 
 		static partial void BuildBattleMap(int n) {
-			Arena arena = Scene<Arena>("Arena");
+			Arena arena = Scene<Arena>("Arena", 901);
 			GameObject arenaGo = arena.gameObject;
 			Transform origin = Build.Obj("origin", arenaGo.transform).transform;
 			origin.position = new Vector3(-100, 0, -100);
@@ -110,10 +111,7 @@ namespace Start {
 				spawn.transform.position = Quaternion.Euler(0, i * 45f + 22.5f, 0) * Vector3.forward * 60;
 				spawn.AddComponent<SpawnPoint>();
 			}
-			BuildLoot(arenaGo);
-			BuildBots(arenaGo);
-
-			PlayAreaWall wall = Scene<PlayAreaWall>("PlayAreaWall");
+			PlayAreaWall wall = Scene<PlayAreaWall>("PlayAreaWall", 902);
 			GameObject stage = Build.Obj("stage", wall.transform);
 			Build.Set(wall, "stages", new[] { stage });
 			GameObject line = Build.Obj("SafeAreaLine", wall.transform);
@@ -138,17 +136,19 @@ namespace Start {
 			Camera uiCamera = Build.Obj("Camera", uiCam.transform).AddComponent<Camera>();
 
 			BuildHud(uiCamera);
+			BuildLoot(arenaGo);
+			BuildBots(arenaGo);
 			arenaGo.SetActive(true);
 			wall.gameObject.SetActive(true);
 			rig.SetActive(true);
-			Scene<MatchManager>("MatchManager").gameObject.SetActive(true);
+			Scene<MatchManager>("MatchManager", 903).gameObject.SetActive(true);
 		}
 
 		// The HUD: the start panel with the countdown and the spawn map; the gameplay group with the
-		// sticks, the weapon, clothing, grenade and health slots, counters, messages and the minimap;
-		// spectating; the screen cover.
+		// sticks, the players left, messages, the minimap and the leave button; the screen cover. The
+		// slots, the kill feed and spectating come with the loot and the bots.
 		static void BuildHud(Camera uiCamera) {
-			UIManager ui = Scene<UIManager>("HUD");
+			UIManager ui = Scene<UIManager>("HUD", 904);
 			Transform hud = ui.transform;
 			Canvas canvas = Build.Obj("Canvas", hud).AddComponent<Canvas>();
 			canvas.worldCamera = uiCamera;
@@ -171,44 +171,9 @@ namespace Start {
 			Build.Set(ui, "gameplayUI", gameplay);
 			Build.Set(ui, "gameplayGroup", gameplay.AddComponent<CanvasGroup>());
 			Build.Set(ui, "playerCountRemaining", Build.Label(gameplay.transform, "PlayersLeft", ""));
-			Build.Set(ui, "healthText", Build.Label(gameplay.transform, "HealthPacks", "0/2"));
-			Build.Set(ui, "grenadeText", Build.Label(gameplay.transform, "Grenades", "0/2"));
 			MessageQueue messages = Build.Obj("Messages", gameplay.transform).AddComponent<MessageQueue>();
 			Build.Set(messages, "messageText", Build.Label(messages.transform, "Message", ""));
 			Build.Set(ui, "messageQueue", messages);
-			GameObject deaths = Build.Obj("Deaths", gameplay.transform, false);
-			DeathMessageQueue deathQueue = deaths.AddComponent<DeathMessageQueue>();
-			Build.Set(deathQueue, "killerText", Build.Label(deaths.transform, "Killer", ""));
-			Build.Set(deathQueue, "killedText", Build.Label(deaths.transform, "Killed", ""));
-			Build.Set(deathQueue, "killeeText", Build.Label(deaths.transform, "Killee", ""));
-			deaths.SetActive(true);
-			Build.Set(ui, "deathMessageQueue", deathQueue);
-
-			string[] gunNames = { "Pistol", "SMG", "Shotgun", "Rifle" };
-			string[] slotFields = { "pistolSlot", "smgSlot", "shotgunSlot", "rifleSlot" };
-			string[] highlightFields = { "pistolHighlight", "smgHighlight", "shotgunHighlight", "rifleHighlight" };
-			for (int i = 0; i < 4; i++) {
-				int gunType = i + 1;
-				GameObject slot = Build.Obj(gunNames[i] + "Slot", gameplay.transform, false);
-				WeaponSlot weaponSlot = slot.AddComponent<WeaponSlot>();
-				Build.Set(weaponSlot, "ammoText", Build.Label(slot.transform, "Ammo", ""));
-				Build.Set(weaponSlot, "ammoText_plus", Build.Label(slot.transform, "AmmoPlus", "+"));
-				Build.Button(slot.transform, "Button", gunNames[i], () => ui.GunButtonPressed(gunType));
-				slot.SetActive(true);
-				Build.Set(ui, slotFields[i], weaponSlot);
-				Build.Set(ui, highlightFields[i], Build.Obj("Highlight", slot.transform, false));
-			}
-			string[] clothingFields = { "headSlot", "faceSlot", "bodySlot", "legSlot", "footSlot", "backpackSlot" };
-			foreach (string field in clothingFields) {
-				GameObject slot = Build.Obj(field, gameplay.transform, false);
-				Build.Set(ui, field, slot.AddComponent<ClothingSlot>());
-				slot.SetActive(true);
-			}
-			GameObject grenades = Build.Obj("GrenadeSlot", gameplay.transform, false);
-			GrenadeSlot grenadeSlot = grenades.AddComponent<GrenadeSlot>();
-			Build.Button(grenades.transform, "Throw", "Grenade", grenadeSlot.UseGrenade);
-			grenades.SetActive(true);
-			Build.Set(ui, "grenadeSlot", grenadeSlot);
 			Build.Button(gameplay.transform, "Leave", "Leave", ui.EndGameButtonClicked);
 
 			GameObject miniMapGo = Build.Obj("MiniMap", gameplay.transform, false);
@@ -231,12 +196,6 @@ namespace Start {
 			Build.Set(input, "uiCanvas", canvas);
 			sticks.SetActive(true);
 
-			GameObject spectate = Build.Obj("Spectate", c, false);
-			Build.Set(ui, "spectateGroup", spectate.AddComponent<CanvasGroup>());
-			Build.Set(ui, "spectateText", Build.Label(spectate.transform, "Spectating", ""));
-			Build.Set(ui, "spectateButtons", new[] {
-				Build.Button(spectate.transform, "Prev", "<", ui.SpectatePrev).gameObject,
-				Build.Button(spectate.transform, "Next", ">", ui.SpectateNext).gameObject });
 			GameObject cover = Build.Obj("Cover", c, false);
 			Build.Set(ui, "screenCover", cover.AddComponent<CanvasGroup>());
 			Build.Set(ui, "teammateIconColors", new[] { Color.cyan, Color.yellow, Color.magenta, Color.green });
