@@ -136,9 +136,8 @@ namespace Start {
 			Camera uiCamera = Build.Obj("Camera", uiCam.transform).AddComponent<Camera>();
 
 			BuildHud(uiCamera);
-			BuildLoot(arenaGo);
-			BuildBots(arenaGo);
 			arenaGo.SetActive(true);
+			arena = arenaGo;
 			wall.gameObject.SetActive(true);
 			rig.SetActive(true);
 			Scene<MatchManager>("MatchManager", 903).gameObject.SetActive(true);
