@@ -1,0 +1,85 @@
+using System.Linq;
+using Start;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests {
+	// From the start menu into an easy solo match, through its countdown.
+	static NetworkedPlayer Play() {
+		Boot.Fresh();
+		foreach (string c in new[] { "click Play", "click Skip", "click Solo", "click Easy", "wait 8" }) Commands.Run(c);
+		Assert.True(NetworkedPlayer.myPlayer.IsAlive());
+		return NetworkedPlayer.myPlayer;
+	}
+
+	static void Hit(NetworkedPlayer target, NetworkedPlayer shooter, float damage) {
+		target.photonView.RPC("HitCheck", PhotonTargets.All, damage, target.transform.position, Vector3.forward, shooter.photonView.viewID, shooter.AiPhotonViewId(), 0d, 0d);
+	}
+
+	[Fact]
+	public void SoloMatchFromStartMenuToResults() {
+		NetworkedPlayer me = Play();
+		Vector3 start = me.transform.position;
+		foreach (string c in new[] { "touch 0 0.2 0.3", "touch 0 0.2 0.5", "wait 1", "release 0" }) Commands.Run(c);
+		Assert.True(me.transform.position.z - start.z > 3);
+
+		// An SMG, as a gun pickup hands it over; the aim stick fires it.
+		me.photonView.RPC("EquipGunWithDescriptor", PhotonTargets.All, JsonUtility.ToJson(Gun.GenerateDescriptor(Gun.Type.SMG, Rarity.COMMON)));
+		int ammo = me.smgAmmo;
+		Assert.Contains("SmgSlot/Ammo: " + ammo, Commands.Show());
+		foreach (string c in new[] { "touch 1 0.7 0.3", "touch 1 0.8 0.3", "wait 2", "release 1" }) Commands.Run(c);
+		Assert.True(me.smgAmmo < ammo);
+		Assert.Contains("SmgSlot/Ammo: " + me.smgAmmo, Commands.Show());
+
+		// Outside the play area the wall takes health until the player dies; then the results.
+		ServerSideSettings.CurrentSettings().zoneDamages = new[] { 0.5f };
+		PlayAreaWall.playZoneActive = true;
+		PlayAreaWall.playZoneCenter = me.transform.position + Vector3.right * 50;
+		PlayAreaWall.playZoneRadius = 10;
+		int coins = GameController.numCoins;
+		Commands.Run("wait 6");
+		Assert.True(me == null || me.isDead);
+		Assert.Equal(MenuType.MP_MATCH_OVER, MenusManager.Instance().GetCurMenuType());
+		Assert.Matches("#[0-9]+/20", Commands.Show());
+		Assert.True(GameController.numCoins > coins);
+		Assert.Equal(1, GameController.playerStats.offlineMatches);
+	}
+
+	[Fact]
+	public void ArmourCutsDamageAndNoHealthKills() {
+		NetworkedPlayer me = Play();
+		AIPlayer bot = Object.FindObjectsOfType<AIPlayer>().First(b => b.IsAlive());
+		float health = me.healthTarget;
+		Hit(me, bot, 20);
+		Assert.Equal(health - 0.2f, me.healthTarget, 3);
+		Clothing.ClothingComboDescriptor vest = new Clothing.ClothingComboDescriptor();
+		vest.type = Clothing.Type.BODY_ARMOR;
+		vest.armorStat = 10;
+		vest.clothingParts = new Clothing.ClothingDescriptor[0];
+		me.photonView.RPC("EquipClothingWithDescriptor", PhotonTargets.All, JsonUtility.ToJson(vest));
+		Hit(me, bot, 20);
+		Assert.Equal(health - 0.3f, me.healthTarget, 3);
+
+		// The last bot standing... the player kills every bot and wins.
+		int left = MatchManager.Instance().RemainingPlayers();
+		Hit(bot, me, 1000);
+		Assert.True(bot.isDead);
+		Assert.Equal(left - 1, MatchManager.Instance().RemainingPlayers());
+		Assert.Equal(1, MatchManager.Instance().MyKills());
+		Assert.True(me.IsAlive());
+	}
+
+	[Fact]
+	public void TheZoneHurtsOnlyOutsideIt() {
+		NetworkedPlayer me = Play();
+		PlayAreaWall.playZoneActive = true;
+		PlayAreaWall.playZoneRadius = 10;
+		PlayAreaWall.stage_static = 1;
+		PlayAreaWall.playZoneCenter = me.transform.position;
+		me.ProcessPlayArea();
+		Assert.Equal(1f, me.healthTarget);
+		PlayAreaWall.playZoneCenter = me.transform.position + Vector3.right * 20;
+		me.ProcessPlayArea();
+		Assert.Equal(1f - 0.018f * Time.deltaTime, me.healthTarget, 5);
+	}
+}
