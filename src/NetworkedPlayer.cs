@@ -145,7 +145,10 @@ public class NetworkedPlayer : Photon.PunBehaviour
 				ColliderDictionaryManager.Instance.Deregister<NetworkedPlayer>(c);
 			}
 		}
-		photonViewDictionary.Remove(photonView);
+		if (photonView != null)
+		{
+			photonViewDictionary.Remove(photonView);
+		}
 	}
 
 	/// <summary>

@@ -137,7 +137,7 @@ namespace Start {
 
 			BuildHud(uiCamera);
 			arenaGo.SetActive(true);
-			arena = arenaGo;
+			Scenes.arena = arenaGo;
 			wall.gameObject.SetActive(true);
 			rig.SetActive(true);
 			Scene<MatchManager>("MatchManager", 903).gameObject.SetActive(true);
