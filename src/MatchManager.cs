@@ -135,7 +135,8 @@ public class MatchManager : Photon.PunBehaviour
 	}
 
 	/// <summary>
-	/// Leaves the room and the arena for the results menu; a second call does nothing.
+	/// Leaves the room and the arena for the results menu; a second call does nothing. From now on
+	/// Play matchmakes instead of making the first game.
 	/// </summary>
 	public virtual void EndMatch()
 	{
@@ -144,6 +145,7 @@ public class MatchManager : Photon.PunBehaviour
 			return;
 		}
 		GameController.IncrementMatchRun();
+		PlayerPrefs.SetInt("hasPlayedFirstGame", 1);
 		Leave(MenuType.MP_MATCH_OVER);
 	}
 
