@@ -23,7 +23,7 @@ public class GameNameScript : MonoBehaviour
             }
             else
             {
-                text.text = "Game: " + room.name;
+                text.text = "Game: " + room.Name;
             }
         }
     }
