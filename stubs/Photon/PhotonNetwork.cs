@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
@@ -410,6 +409,7 @@ public static class PhotonNetwork
 		return found;
 	}
 
+	// An exception is logged and the other receivers still get the call, as the engine does with its messages.
 	static void Invoke(MethodInfo method, object target, object[] args)
 	{
 		try
@@ -418,7 +418,7 @@ public static class PhotonNetwork
 		}
 		catch (TargetInvocationException e)
 		{
-			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			Debug.LogException(e.InnerException);
 		}
 	}
 
