@@ -23,7 +23,6 @@ namespace UnityEngine.StandIn {
 		internal static string pendingScene, activeScene = "";
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
-		public static event Action OnReset;
 
 		public static void Reset() {
 			objects = new List<GameObject>();
@@ -39,10 +38,14 @@ namespace UnityEngine.StandIn {
 			Physics.Reset();
 			Application.Reset();
 			Social.requests.Clear();
+			SocialPlatforms.Local.signedIn = Environment.GetEnvironmentVariable("GAME_SIGNED_IN") == "1";
+			Social.Active = new SocialPlatforms.Local();
 			AudioSource.played.Clear();
 			Input.touches = new Touch[0];
 			PlayerPrefs.Load();
-			OnReset?.Invoke();
+			Random.InitState(0);
+			SceneManager.Reset();
+			EventSystems.EventSystem.current = null;
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; if (!sceneOrder.Contains(name)) sceneOrder.Add(name); }
@@ -66,18 +69,18 @@ namespace UnityEngine.StandIn {
 			keysHeld.Clear(); keysHeld.UnionWith(pressed);
 			pressed.Clear();
 			foreach (var mb in Live()) if (!mb.started && mb.onEnabled) { mb.started = true; Call(mb, "Start"); }
-			foreach (var mb in Live()) Call(mb, "FixedUpdate");
+			foreach (var mb in Live(true)) Call(mb, "FixedUpdate");
 			Physics.Simulate(FrameTime);
-			foreach (var mb in Live()) Call(mb, "Update");
+			foreach (var mb in Live(true)) Call(mb, "Update");
 			AI.NavMeshAgent.Tick(Time.deltaTime);
 			RunInvokes();
 			RunCoroutines(false);
-			foreach (var mb in Live()) Call(mb, "LateUpdate");
+			foreach (var mb in Live(true)) Call(mb, "LateUpdate");
 			RunCoroutines(true);
 			EndOfFrame();
 		}
 
-		static IEnumerable<MonoBehaviour> Live() => behaviours.ToArray().Where(mb => !mb.destroyed && mb.onEnabled);
+		static IEnumerable<MonoBehaviour> Live(bool started = false) => behaviours.ToArray().Where(mb => !mb.destroyed && mb.onEnabled && (mb.started || !started));
 
 		internal static void EndOfFrame() {
 			foreach (var d in doomed.ToArray()) if (d.at <= Time.time) { doomed.Remove(d); DestroyNow(d.obj); }
@@ -181,11 +184,11 @@ namespace UnityEngine.StandIn {
 			var list = new List<FieldInfo>();
 			for (var b = t; b != null && b != typeof(MonoBehaviour) && b != typeof(object); b = b.BaseType)
 				list.AddRange(b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized));
+					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))));
 			return serialized[t] = list.ToArray();
 		}
 
-		static bool SerializableClass(Type t) => t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsArray && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace != "System" && t.GetConstructor(Type.EmptyTypes) != null;
+		static bool SerializableClass(Type t) => t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsArray && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace != "System" && t.GetConstructor(Type.EmptyTypes) != null;
 
 		// Unset serialized fields get what Unity's scene loading gives them: "" for strings, empty arrays and lists,
 		// new serializable class instances, and a blank placeholder object for engine-typed references.
@@ -216,8 +219,8 @@ namespace UnityEngine.StandIn {
 			if (t.IsAbstract || t == typeof(Object) || t == typeof(MonoBehaviour)) return null;
 			assetDepth++;
 			try {
-				if (t == typeof(GameObject)) return new GameObject(name);
-				if (typeof(Component).IsAssignableFrom(t)) { var g = new GameObject(name); return g.GetComponent(t) ?? AddComponent(g, t, false); }
+				if (t == typeof(GameObject)) return new GameObject(name) { blank = true };
+				if (typeof(Component).IsAssignableFrom(t)) { var g = new GameObject(name) { blank = true }; return g.GetComponent(t) ?? AddComponent(g, t, false); }
 				var o = (Object)Activator.CreateInstance(t, true);
 				o.name = name;
 				return o;
@@ -230,7 +233,7 @@ namespace UnityEngine.StandIn {
 			foreach (var g in SceneObjects().ToArray()) {
 				if (!g.activeInHierarchy) continue;
 				if (t.IsInstanceOfType(g)) yield return g;
-				foreach (var c in g.components) if (t.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled)) yield return c;
+				foreach (var c in g.components.ToArray()) if (t.IsInstanceOfType(c) && !c.destroyed) yield return c;
 			}
 		}
 
@@ -274,7 +277,7 @@ namespace UnityEngine.StandIn {
 			var map = new Dictionary<Object, Object>();
 			GameObject root = CloneTree(src, map);
 			root.name = src.name + "(Clone)";
-			foreach (var kv in map) if (kv.Key is Component sc) ((Component)kv.Value).CopyFrom(sc, map);
+			foreach (var kv in map.ToArray()) if (kv.Key is Component sc) ((Component)kv.Value).CopyFrom(sc, map);
 			var t = root.transform;
 			if (parent != null) {
 				t.parentT = parent; parent.children.Add(t);
@@ -286,7 +289,7 @@ namespace UnityEngine.StandIn {
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map) {
-			var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, selfActive = src.selfActive };
+			var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, selfActive = src.selfActive, blank = src.blank };
 			if (src.transform is RectTransform) MakeRect(g);
 			map[src] = g;
 			map[src.transform] = g.transform;
@@ -306,6 +309,7 @@ namespace UnityEngine.StandIn {
 			return g;
 		}
 
+		static readonly Type[] stops = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
 		static readonly Dictionary<Type, FieldInfo[]> allFields = new Dictionary<Type, FieldInfo[]>();
 		// Engine types copy their whole state; game types copy their serialized fields, as Unity does.
 		internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, bool engine) {
@@ -314,7 +318,7 @@ namespace UnityEngine.StandIn {
 			if (t.Assembly == typeof(Engine).Assembly) {
 				if (!allFields.TryGetValue(t, out fs)) {
 					var l = new List<FieldInfo>();
-					for (var b = t; b != typeof(Object) && b != typeof(Component) && b != typeof(Behaviour) && b != typeof(object) && b != null; b = b.BaseType)
+					for (var b = t; b != null && b.Assembly == typeof(Engine).Assembly && !stops.Contains(b); b = b.BaseType)
 						l.AddRange(b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsInitOnly));
 					allFields[t] = fs = l.ToArray();
 				}
@@ -325,7 +329,15 @@ namespace UnityEngine.StandIn {
 
 		static object CopyValue(object v, Dictionary<Object, Object> map) {
 			if (v == null) return null;
-			if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+			if (v is Object o) {
+				if (map.TryGetValue(o, out var m)) return m;
+				// A placeholder belongs to its component: each copy gets its own.
+				if ((o as GameObject ?? (o as Component)?.go)?.blank == true) {
+					assetDepth++;
+					try { return map[o] = Clone(o, null, null, null); } finally { assetDepth--; }
+				}
+				return o;
+			}
 			Type t = v.GetType();
 			if (v is Array a) {
 				var r = Array.CreateInstance(t.GetElementType(), a.Length);

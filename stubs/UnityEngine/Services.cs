@@ -13,13 +13,6 @@ using UnityEngine.SocialPlatforms;
 using UnityEngine.StandIn;
 
 namespace UnityEngine {
-	public class WWWForm {
-		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-		public void AddField(string k, string v) => fields.Add(new KeyValuePair<string, string>(k, v));
-		public void AddField(string k, int v) => AddField(k, v.ToString());
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value))));
-	}
 
 	// Makes the real HTTP request (a POST when there is a body); it is done by the next frame, so runs repeat.
 	public class WWW : CustomYieldInstruction, IDisposable {
@@ -27,7 +20,6 @@ namespace UnityEngine {
 		readonly Task<(int code, string reason, byte[] body, Dictionary<string, string> headers)> task;
 		public string url { get; }
 		public WWW(string url) : this(url, null, new Dictionary<string, string>()) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] post) : this(url, post, new Dictionary<string, string>()) { }
 		public WWW(string url, byte[] post, Dictionary<string, string> headers) {
 			this.url = url;
@@ -67,7 +59,6 @@ namespace UnityEngine {
 		public Texture2D texture => new Texture2D(4, 4);
 		public void Dispose() { }
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace("+", " "));
 	}
 
 	public struct NetworkPlayer {
@@ -95,13 +86,14 @@ namespace UnityEngine {
 			Read(JsonDocument.Parse(json).RootElement, ref o);
 			return o;
 		}
+
 		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
 
 		static IEnumerable<FieldInfo> Fields(Type t) {
 			var l = new List<FieldInfo>();
 			for (var b = t; b != null && b != typeof(object) && b != typeof(MonoBehaviour); b = b.BaseType)
 				l.InsertRange(0, b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && Serializable(f.FieldType)));
+					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && Serializable(f.FieldType)));
 			return l;
 		}
 		static bool Serializable(Type t) {
@@ -109,7 +101,7 @@ namespace UnityEngine {
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (typeof(Object).IsAssignableFrom(t)) return false;
-			return (t.IsSerializable || t.Assembly == typeof(Object).Assembly) && t.Namespace != "System" && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
+			return (t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(Object).Assembly) && t.Namespace != "System" && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static void Write(StringBuilder sb, object v) {
@@ -205,7 +197,7 @@ namespace UnityEngine.SocialPlatforms {
 
 	// The device's game service: signed in when the setting (env var GAME_SIGNED_IN=1, or signedIn) says so.
 	public class Local : ISocialPlatform {
-		public static bool signedIn = Environment.GetEnvironmentVariable("GAME_SIGNED_IN") == "1";
+		public static bool signedIn;
 		public ILocalUser localUser { get; } = new Impl.LocalUser();
 		public void ReportScore(long score, string board, Action<bool> done) { Social.requests.Add("ReportScore " + board + " " + score); done?.Invoke(localUser.authenticated); }
 		public void ReportProgress(string id, double progress, Action<bool> done) { Social.requests.Add("ReportProgress " + id + " " + progress); done?.Invoke(localUser.authenticated); }
@@ -238,7 +230,6 @@ namespace UnityEngine.SocialPlatforms.Impl {
 
 namespace UnityEngine.SocialPlatforms.GameCenter {
 	public class GameCenterPlatform : Local {
-		public static void ShowDefaultAchievementCompletionBanner(bool v) { }
 	}
 }
 
@@ -270,7 +261,6 @@ namespace UnityEngine.SpatialTracking {
 
 namespace UnityEngine.AI {
 	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
-	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
 
 	public struct NavMeshHit {
 		public Vector3 position, normal;
@@ -282,8 +272,6 @@ namespace UnityEngine.AI {
 	public class NavMeshPath {
 		public Vector3[] corners { get; internal set; } = new Vector3[0];
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-		public int GetCornersNonAlloc(Vector3[] r) { int n = Math.Min(r.Length, corners.Length); Array.Copy(corners, r, n); return n; }
-		public void ClearCorners() { corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
 	}
 
 	public struct OffMeshLinkData {
@@ -299,7 +287,6 @@ namespace UnityEngine.AI {
 		public int area;
 	}
 
-	public class NavMeshObstacle : Behaviour { public bool carving; public Vector3 center, size = Vector3.one; public float radius = 0.5f, height = 2; }
 
 	// The walkable surface is the flat floor y = floorHeight, everywhere; paths are straight lines.
 	public static class NavMesh {
@@ -330,7 +317,6 @@ namespace UnityEngine.AI {
 		public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
 		public bool updatePosition = true, updateRotation = true, autoBraking = true, autoTraverseOffMeshLink = true, isStopped;
 		public int areaMask = NavMesh.AllAreas, avoidancePriority = 50;
-		public ObstacleAvoidanceType obstacleAvoidanceType;
 		Vector3 next, dest;
 		bool placed, moving;
 		void Place() { if (!placed) { placed = true; next = NavMesh.OnFloor(transform.position); } }
@@ -349,9 +335,7 @@ namespace UnityEngine.AI {
 		public Vector3 desiredVelocity => velocity;
 		public Vector3 steeringTarget => destination;
 		public bool Warp(Vector3 p) { placed = true; next = NavMesh.OnFloor(p); moving = false; velocity = Vector3.zero; if (updatePosition) transform.position = next; return true; }
-		public void ResetPath() { moving = false; velocity = Vector3.zero; }
 		public void Stop() => isStopped = true;
-		public void Resume() => isStopped = false;
 		public void CompleteOffMeshLink() { }
 		public bool CalculatePath(Vector3 t, NavMeshPath p) => NavMesh.CalculatePath(nextPosition, t, areaMask, p);
 		internal static void Tick(float dt) {
