@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 public static class PhotonNetwork
 {
@@ -418,7 +419,8 @@ public static class PhotonNetwork
 		}
 		catch (TargetInvocationException e)
 		{
-			Debug.LogException(e.InnerException);
+			Engine.Errors.Add(e.InnerException);
+			Console.Error.WriteLine("Exception: " + e.InnerException);
 		}
 	}
 
