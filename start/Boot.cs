@@ -18,6 +18,7 @@ namespace Start {
 		public static void Begin() {
 			Engine.Reset();
 			PhotonStandIn.Reset();
+			PluginsStandIn.Reset();
 			Scenes.Register();
 			SceneManager.LoadScene("Main");
 			Engine.Step();
