@@ -18,7 +18,9 @@ namespace Start {
 				case "click": return Click(Arg(w, 1, line));
 				case "type": return Type(Arg(w, 1, line), w.Length > 2 ? w[2] : "");
 				case "key":
+					// A press: down in one frame, up in the next (GameController's Escape reads GetKeyUp).
 					Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(w, 1, line), true));
+					Engine.Step();
 					Engine.Step();
 					return "";
 				case "wait":

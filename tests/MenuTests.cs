@@ -15,7 +15,6 @@ public class MenuTests {
 		Assert.Equal(MenuType.CHARACTER, MenusManager.Instance().GetCurMenuType());
 		Assert.True(Shown(MenuType.CHARACTER) && !Shown(MenuType.START));
 		Commands.Run("key Escape");
-		Commands.Run("wait 0.1");
 		Assert.Equal(MenuType.START, MenusManager.Instance().GetCurMenuType());
 		Assert.True(Shown(MenuType.START) && !Shown(MenuType.CHARACTER));
 	}
