@@ -131,13 +131,13 @@ namespace UnityEngine {
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 		public Vector3 eulerAngles {
 			get {
-				Vector3 f = this * Vector3.forward, u = this * Vector3.up;
-				float ex = (float)Math.Asin(Mathf.Clamp(-f.y, -1, 1)) * Mathf.Rad2Deg;
-				float ey = (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg;
-				Vector3 u0 = Euler(ex, ey, 0) * Vector3.up, r0 = Euler(ex, ey, 0) * Vector3.right;
-				float ez = (float)Math.Atan2(-Vector3.Dot(u, r0), Vector3.Dot(u, u0)) * Mathf.Rad2Deg;
-				if (Math.Abs(f.y) > 0.9999f) { ey = (float)Math.Atan2(-(this * Vector3.right).z, (this * Vector3.right).x) * -Mathf.Rad2Deg; ez = 0; }
-				return new Vector3(Mathf.Repeat(ex, 360), Mathf.Repeat(ey, 360), Mathf.Repeat(ez, 360));
+				double X = x, Y = y, Z = z, W = w;
+				double m02 = 2 * (X * Z + W * Y), m12 = 2 * (Y * Z - W * X), m22 = 1 - 2 * (X * X + Y * Y);
+				double m10 = 2 * (X * Y + W * Z), m11 = 1 - 2 * (X * X + Z * Z), m00 = 1 - 2 * (Y * Y + Z * Z), m20 = 2 * (X * Z - W * Y);
+				double sx = Math.Max(-1, Math.Min(1, -m12)), ex = Math.Asin(sx), ey, ez = 0;
+				if (Math.Abs(sx) < 0.9999999) { ey = Math.Atan2(m02, m22); ez = Math.Atan2(m10, m11); }
+				else ey = Math.Atan2(-m20, m00);
+				return new Vector3(Mathf.Repeat((float)(ex * 180 / Math.PI), 360), Mathf.Repeat((float)(ey * 180 / Math.PI), 360), Mathf.Repeat((float)(ez * 180 / Math.PI), 360));
 			}
 			set { this = Euler(value); }
 		}
