@@ -88,8 +88,6 @@ namespace UnityEngine {
 		}
 		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
 
-		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
-
 		static IEnumerable<FieldInfo> Fields(Type t) {
 			var l = new List<FieldInfo>();
 			for (var b = t; b != null && b != typeof(object) && b != typeof(MonoBehaviour); b = b.BaseType)
