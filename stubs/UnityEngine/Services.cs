@@ -86,6 +86,7 @@ namespace UnityEngine {
 			Read(JsonDocument.Parse(json).RootElement, ref o);
 			return o;
 		}
+		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
 
 		static IEnumerable<FieldInfo> Fields(Type t) {
 			var l = new List<FieldInfo>();
