@@ -147,11 +147,9 @@ namespace UnityEngine.StandIn {
 		}
 
 		internal static Component AddComponent(GameObject g, Type t, bool fill) {
-			if (t == typeof(Transform)) return g.transform;
-			if (t == typeof(RectTransform)) return MakeRect(g);
+			if (typeof(Transform).IsAssignableFrom(t)) return g.transform;
 			foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
 				if (g.GetComponent(rc.type) == null && !rc.type.IsAbstract) AddComponent(g, rc.type, fill);
-			if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(t) || t == typeof(Canvas) || t == typeof(CanvasGroup)) MakeRect(g);
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.go = g;
 			g.components.Add(c);
@@ -161,19 +159,6 @@ namespace UnityEngine.StandIn {
 				Refresh(mb, g.activeInHierarchy);
 			}
 			return c;
-		}
-
-		internal static RectTransform MakeRect(GameObject g) {
-			if (g.transform is RectTransform r) return r;
-			r = new RectTransform { go = g };
-			var old = g.transform;
-			r.localPosition = old.localPosition; r.localRotation = old.localRotation; r.localScale = old.localScale;
-			r.parentT = old.parentT;
-			if (old.parentT != null) old.parentT.children[old.parentT.children.IndexOf(old)] = r;
-			foreach (var ch in old.children) { ch.parentT = r; r.children.Add(ch); }
-			g.components[g.components.IndexOf(old)] = r;
-			g.transform = r;
-			return r;
 		}
 
 		// Serialized fields as Unity sees them: public or [SerializeField], not static, const, readonly or [NonSerialized].
@@ -289,7 +274,6 @@ namespace UnityEngine.StandIn {
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map) {
 			var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, selfActive = src.selfActive, blank = src.blank };
-			if (src.transform is RectTransform) MakeRect(g);
 			map[src] = g;
 			map[src.transform] = g.transform;
 			foreach (var c in src.components) {

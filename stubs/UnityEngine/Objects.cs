@@ -55,7 +55,8 @@ namespace UnityEngine {
 		public GameObject(string name, params Type[] types) {
 			this.name = name;
 			asset = Engine.assetDepth > 0;
-			transform = types.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
+			// Every object gets a RectTransform, so UI code finds one wherever the scene builder made it.
+			transform = new RectTransform();
 			transform.go = this;
 			components.Add(transform);
 			Engine.objects.Add(this);
@@ -78,7 +79,6 @@ namespace UnityEngine {
 		public Component AddComponent(Type t) => Engine.AddComponent(this, t, true);
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type t) {
-			if (t == typeof(RectTransform)) Engine.MakeRect(this);
 			foreach (var c in components) if (!c.destroyed && t.IsInstanceOfType(c)) return c;
 			return null;
 		}
@@ -228,7 +228,7 @@ namespace UnityEngine {
 		internal override void CopyFrom(Object src, Dictionary<Object, Object> map) {
 			var s = (Transform)src;
 			lp = s.lp; lr = s.lr; ls = s.ls;
-			if (this is RectTransform r && s is RectTransform sr) Engine.CopyFields(sr, r, map, true);
+			Engine.CopyFields(s, this, map, true);
 		}
 	}
 
