@@ -18,6 +18,7 @@ namespace Start {
 				Engine.RegisterScene("battleMap" + n, () => {
 					arena = null;
 					BuildBattleMap(n);
+					BuildArMap();
 					BuildLoot(arena);
 					BuildBots(arena);
 				});
@@ -53,6 +54,7 @@ namespace Start {
 		static partial void BuildLobby(Transform canvas);
 		static partial void BuildAr(Transform canvas);
 		static partial void BuildBattleMap(int n);
+		static partial void BuildArMap();
 		static partial void BuildLoot(GameObject arena);
 		static partial void BuildBots(GameObject arena);
 		static partial void BuildTutorial();

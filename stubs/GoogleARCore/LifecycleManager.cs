@@ -1,15 +1,14 @@
 // Stand-in for ARCore's internal session manager: keeps the device's state (ARCore installed, tracking, the session's configuration, the plane found).
 using GoogleARCore;
 using UnityEngine;
+using UnityEngine.SpatialTracking;
 
 namespace GoogleARCoreInternal {
 	public class LifecycleManager {
 		public static LifecycleManager Instance { get; private set; } = new LifecycleManager();
 
 		public static ApkAvailabilityStatus apkAvailability = ApkAvailabilityStatus.SupportedInstalled;
-		// The device camera, half a metre above a table and looking down at 45 degrees, and the table's top.
-		public static Vector3 devicePosition = new Vector3(0f, 0.5f, 0f);
-		public static Quaternion deviceRotation = Quaternion.Euler(45f, 0f, 0f);
+		// The table's top, in front of the device camera (half a metre above the table, looking down at 45 degrees).
 		public static Vector3 planeCenter = new Vector3(0f, 0f, 0.5f);
 		public static Vector2 planeSize = new Vector2(1f, 1f);
 
@@ -25,6 +24,8 @@ namespace GoogleARCoreInternal {
 		internal static void Reset() {
 			Instance = new LifecycleManager();
 			apkAvailability = ApkAvailabilityStatus.SupportedInstalled;
+			TrackedPoseDriver.devicePosition = new Vector3(0f, 0.5f, 0f);
+			TrackedPoseDriver.deviceRotation = Quaternion.Euler(45f, 0f, 0f);
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for ARCore's session API: a device with ARCore installed that tracks and finds one table-top plane in front of its camera.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SpatialTracking;
 using GoogleARCoreInternal;
 
 namespace GoogleARCore {
@@ -75,8 +76,8 @@ namespace GoogleARCore {
 			var plane = LifecycleManager.Instance.plane;
 			if (plane == null) return false;
 			float t = Mathf.Tan(verticalFov * 0.5f * Mathf.Deg2Rad);
-			var dir = LifecycleManager.deviceRotation * new Vector3((x / Screen.width * 2f - 1f) * t * Screen.width / Screen.height, (y / Screen.height * 2f - 1f) * t, 1f);
-			var from = LifecycleManager.devicePosition;
+			var dir = TrackedPoseDriver.deviceRotation * new Vector3((x / Screen.width * 2f - 1f) * t * Screen.width / Screen.height, (y / Screen.height * 2f - 1f) * t, 1f);
+			var from = TrackedPoseDriver.devicePosition;
 			if (dir.y >= 0f) return false;
 			var point = from + dir * ((plane.center.y - from.y) / dir.y);
 			bool inside = Mathf.Abs(point.x - plane.center.x) <= plane.size.x / 2f && Mathf.Abs(point.z - plane.center.z) <= plane.size.y / 2f;

@@ -250,11 +250,18 @@ namespace UnityEngine.Analytics {
 }
 
 namespace UnityEngine.SpatialTracking {
-	// The device's pose driver: no device moves the camera here.
+	// The device's pose driver: puts the camera at the device's pose (which the AR device stand-in sets) each frame.
 	public class TrackedPoseDriver : MonoBehaviour {
 		public enum TrackingType { RotationAndPosition, RotationOnly, PositionOnly }
 		public TrackingType trackingType;
 		public bool UseRelativeTransform;
+		public static Vector3 devicePosition;
+		public static Quaternion deviceRotation = Quaternion.identity;
+
+		void Update() {
+			transform.localPosition = devicePosition;
+			transform.localRotation = deviceRotation;
+		}
 	}
 }
 
