@@ -2,53 +2,61 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One place on screen where JoinGamePromptController offers a room or a friend's lobby. It stays
-/// up until the offer expires, is cleared, or is accepted with Join.
+/// One of JoinGamePromptController's prompts: offers a newly opened room, a friend's room or a
+/// friend's lobby for a few seconds, until it is accepted, cleared or expires.
 /// </summary>
 public class JoinGamePrompt : MonoBehaviour
 {
-	[SerializeField] GameObject panel;
-	[SerializeField] Text text;
+    [SerializeField]
+    private GameObject panel;
 
-	JoinGamePromptController.PromptInfo current;
+    [SerializeField]
+    private Text nameText;
 
-	public void Prompt(JoinGamePromptController.PromptInfo promptInfo)
-	{
-		current = promptInfo;
-		text.text = promptInfo.friend ? promptInfo.friendDisplayName : (string)promptInfo.roomInfo.CustomProperties["creator"];
-		panel.SetActive(true);
-	}
+    [SerializeField]
+    private float showTime = 5f;
 
-	void Update()
-	{
-		if (current != null && current.Expired())
-			Clear();
-	}
+    private JoinGamePromptController.PromptInfo promptInfo;
+    private float hideTime;
 
-	public void Clear()
-	{
-		if (current == null)
-			return;
-		current = null;
-		panel.SetActive(false);
-		JoinGamePromptController.Instance().DonePrompting();
-	}
+    public void Prompt(JoinGamePromptController.PromptInfo info)
+    {
+        promptInfo = info;
+        nameText.text = info.friend ? info.friendDisplayName : string.Empty;
+        hideTime = Time.time + showTime;
+        panel.SetActive(true);
+    }
 
-	public void Clear(string roomName)
-	{
-		if (current != null && current.roomInfo != null && current.roomInfo.Name == roomName)
-			Clear();
-	}
+    public void Clear()
+    {
+        if (promptInfo == null)
+            return;
+        promptInfo = null;
+        panel.SetActive(false);
+        JoinGamePromptController.Instance().DonePrompting();
+    }
 
-	public void Join()
-	{
-		JoinGamePromptController.PromptInfo info = current;
-		Clear();
-		if (info == null)
-			return;
-		if (!string.IsNullOrEmpty(info.lobbyId))
-			LobbyManager.Instance().TryGameLobby(info.lobbyId, true, GameType.COUNT);
-		else
-			NetworkManagerTorrinex.Instance().JoinGame(info.roomInfo.Name, false, info.friend, null);
-	}
+    public void Clear(string roomName)
+    {
+        if (promptInfo != null && promptInfo.roomInfo != null && string.Equals(promptInfo.roomInfo.Name, roomName))
+            Clear();
+    }
+
+    public void Accept()
+    {
+        JoinGamePromptController.PromptInfo info = promptInfo;
+        Clear();
+        if (info == null)
+            return;
+        if (!string.IsNullOrEmpty(info.lobbyId))
+            LobbyManager.Instance().CreateOrJoinGameLobby(info.lobbyId, true);
+        else
+            NetworkManagerTorrinex.Instance().JoinGame(info.roomInfo.Name, false, info.friend, null);
+    }
+
+    private void Update()
+    {
+        if (promptInfo != null && (Time.time >= hideTime || promptInfo.Expired()))
+            Clear();
+    }
 }
