@@ -6,6 +6,7 @@ public class MissionTests {
 	[Fact]
 	public void MissionIsStartedAdvancedByAMatchAndClaimedOnce() {
 		Boot.Fresh();
+		Commands.Run("wait 1");
 		MissionsManager.Mission m = MissionsManager.Instance().GetActiveMission(0);
 		int coins = GameController.numCoins;
 		Assert.Equal("", Commands.Run("click Mission0/Available/Start"));
@@ -24,6 +25,7 @@ public class MissionTests {
 	[Fact]
 	public void ExpiredMissionIsReplaced() {
 		Boot.Fresh();
+		Commands.Run("wait 1");
 		MissionsManager.Mission m = MissionsManager.Instance().GetActiveMission(1);
 		m.endDate = DateTime.Now.AddMinutes(-1).ToBinary();
 		Commands.Run("wait 1");

@@ -3,35 +3,45 @@ using UnityEngine;
 using Xunit;
 
 public class ShopTests {
+	static void Click(string name) {
+		Assert.Equal("", Commands.Run("click " + name));
+	}
+
+	static void OpenCharacterMenu() {
+		Boot.Fresh();
+		Commands.Run("wait 1");
+		Click("Character");
+	}
+
 	[Fact]
 	public void CoinsVideoAddsTwentyCoins() {
-		Boot.Fresh();
-		Commands.Run("click StartMenuTransitionButton");
-		int coins = GameController.numCoins;
-		Commands.Run("click WatchCoinsVideo");
-		Commands.Run("wait 5");
-		Assert.Equal(coins + 20, GameController.numCoins);
+		OpenCharacterMenu();
+		Click("WatchCoinsVideo");
+		Commands.Run("wait 3");
+		Assert.Equal(60, GameController.numCoins);
 	}
 
 	[Fact]
 	public void LootBoxSpendsGemsOnlyWhenThereAreEnough() {
-		Boot.Fresh();
-		Commands.Run("click StartMenuTransitionButton");
-		Commands.Run("click LootBox1");
+		OpenCharacterMenu();
+		Click("LootBox1");
 		Assert.Equal(0, GameController.numGems);
-		Assert.True(Object.FindObjectOfType<Purchaser>().transform.GetChild(0).gameObject.activeSelf);
+		Assert.True(Object.FindObjectOfType<Purchaser>().transform.Find("GemStore").gameObject.activeSelf);
 		GameController.GetGems(5);
-		Commands.Run("click LootBox1");
+		Click("LootBox1");
 		Assert.Equal(0, GameController.numGems);
-		string id = Object.FindObjectOfType<LootBoxMenuController>().GetComponentInChildren<UnityEngine.UI.Text>().text;
-		Assert.True(Clothing.IsIdUnlocked(id));
+		Assert.True(Clothing.IsIdUnlocked(Object.FindObjectOfType<LootBoxMenuController>().GetComponentInChildren<UnityEngine.UI.Text>().text));
 	}
 
 	[Fact]
 	public void UpgradeIsRefusedWithoutGems() {
-		Boot.Fresh();
-		Commands.Run("click StartMenuTransitionButton");
-		Commands.Run("click UpgradeSpeed");
+		OpenCharacterMenu();
+		Click("Speed");
+		Click("UpgradeSpeed");
 		Assert.Equal(0, GameController.speedLevel);
+		GameController.GetGems(5);
+		Click("UpgradeSpeed");
+		Assert.Equal(1, GameController.speedLevel);
+		Assert.Equal(0, GameController.numGems);
 	}
 }
