@@ -82,11 +82,13 @@ namespace UnityEngine {
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 		public static object FromJson(string json, Type t) {
 			if (string.IsNullOrEmpty(json)) return t.IsValueType ? Activator.CreateInstance(t) : null;
-			object o = Activator.CreateInstance(t, true);
+			object o = New(t);
 			Read(JsonDocument.Parse(json).RootElement, ref o);
 			return o;
 		}
 		public static void FromJsonOverwrite(string json, object o) => Read(JsonDocument.Parse(json).RootElement, ref o);
+		// A class without a parameterless constructor is made without one, as Unity's serializer does.
+		static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
 		static IEnumerable<FieldInfo> Fields(Type t) {
 			var l = new List<FieldInfo>();
@@ -128,7 +130,7 @@ namespace UnityEngine {
 				var fv = f.GetValue(v);
 				if (fv == null && f.FieldType == typeof(string)) fv = "";
 				else if (fv == null && f.FieldType.IsArray) fv = Array.CreateInstance(f.FieldType.GetElementType(), 0);
-				else if (fv == null && !f.FieldType.IsValueType) fv = typeof(IList).IsAssignableFrom(f.FieldType) ? Activator.CreateInstance(f.FieldType) : Activator.CreateInstance(f.FieldType, true);
+				else if (fv == null && !f.FieldType.IsValueType) fv = typeof(IList).IsAssignableFrom(f.FieldType) ? Activator.CreateInstance(f.FieldType) : New(f.FieldType);
 				Write(sb, fv);
 			}
 			sb.Append('}');
@@ -158,7 +160,7 @@ namespace UnityEngine {
 				return l;
 			}
 			if (p.ValueKind != JsonValueKind.Object) return cur;
-			object o = cur ?? Activator.CreateInstance(t, true);
+			object o = cur ?? New(t);
 			Read(p, ref o);
 			return o;
 		}
