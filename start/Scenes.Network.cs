@@ -7,7 +7,10 @@ namespace Start {
 	public static partial class Scenes {
 		static partial void BuildNetwork(Transform canvas) {
 			Build.Obj("NetworkManager", null, false).AddComponent<NetworkManagerTorrinex>().gameObject.SetActive(true);
-			Build.Obj("LobbyManager", null, false).AddComponent<LobbyManager>().gameObject.SetActive(true);
+			// The party lobby's manager and its screen (hidden until a lobby opens; the lobby's part fills it in).
+			LobbyManager lobbyManager = Build.Obj("LobbyManager", null, false).AddComponent<LobbyManager>();
+			Build.Set(lobbyManager, "gameLobbyMenu", Build.Obj("GameLobby", canvas, false).AddComponent<GameLobbyMenu>());
+			lobbyManager.gameObject.SetActive(true);
 
 			// The prompts: over the start menu, the death menu, and at the bottom of the others.
 			GameObject prompts = Build.Obj("JoinGamePromptController", null, false);
