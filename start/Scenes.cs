@@ -43,6 +43,7 @@ namespace Start {
 			BuildMissions(canvas);
 			BuildLobby(canvas);
 			BuildAr(canvas);
+			BuildCloud(canvas);
 		}
 
 		static partial void BuildCore(Transform canvas);
@@ -53,6 +54,7 @@ namespace Start {
 		static partial void BuildMissions(Transform canvas);
 		static partial void BuildLobby(Transform canvas);
 		static partial void BuildAr(Transform canvas);
+		static partial void BuildCloud(Transform canvas);
 		static partial void BuildBattleMap(int n);
 		static partial void BuildArMap();
 		static partial void BuildLoot(GameObject arena);
