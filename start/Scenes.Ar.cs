@@ -19,19 +19,6 @@ namespace Start {
 				return p;
 			});
 
-			// The prompts over the start menu, which the AR setup turns off.
-			if (Object.FindObjectOfType<JoinGamePromptController>() == null) {
-				GameObject prompts = Build.Obj("JoinGamePromptController", canvas, false);
-				JoinGamePromptController jc = prompts.AddComponent<JoinGamePromptController>();
-				foreach (string f in new[] { "startPrompt", "deathPrompt", "bottomPrompt" }) {
-					JoinGamePrompt jp = Build.Obj(f, prompts.transform).AddComponent<JoinGamePrompt>();
-					Build.Set(jp, "panel", Build.Obj("Panel", jp.transform, false));
-					Build.Set(jp, "nameText", Build.Label(jp.transform, "Name", ""));
-					Build.Set(jc, f, jp);
-				}
-				prompts.SetActive(true);
-			}
-
 			GameObject support = Build.Obj("ArSupport", null, false);
 			ArSupportWrapper wrapper = support.AddComponent<ArSupportWrapper>();
 			Build.Set(wrapper, "arCoreSessionConfig", ScriptableObject.CreateInstance<ARCoreSessionConfig>());

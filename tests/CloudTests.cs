@@ -40,8 +40,9 @@ public class CloudTests : IDisposable {
 	[Fact]
 	public void BackupThenRestoreOnAClearedProfile() {
 		Boot.Fresh();
+		Engine.Run(1f);
 		Local.signedIn = true;
-		string item = PrefabFactory.Instance().ClothingIds()[1];
+		string item = Array.Find(PrefabFactory.Instance().ClothingIds(), id => !Clothing.IsIdUnlocked(id));
 		Clothing.UnlockId(item);
 		GameController.numCoins = 321;
 		GameController.numGems = 12;
@@ -49,6 +50,7 @@ public class CloudTests : IDisposable {
 		Assert.Contains("CloudMessage/Message: Your items were backed up.", Cloud("Backup"));
 
 		Boot.Fresh();
+		Engine.Run(1f);
 		Local.signedIn = true;
 		Assert.False(Clothing.IsIdUnlocked(item));
 		Assert.Contains("CloudMessage/Message: Your items were restored.", Cloud("Restore"));
@@ -61,6 +63,7 @@ public class CloudTests : IDisposable {
 	[Fact]
 	public void RestoreStopsWhenSignInFailsOrNothingIsStored() {
 		Boot.Fresh();
+		Engine.Run(1f);
 		Local.signedIn = false;
 		Assert.Contains("CloudMessage/Message: Sign-in failed.", Cloud("Restore"));
 		Local.signedIn = true;
