@@ -12,7 +12,8 @@ namespace Tests {
 			string friendId = PlayerPrefs.GetString("friendId");
 			Assert.Equal(32, friendId.Length);
 			Assert.Matches("^(male|female)_head_0[0-3]$", PlayerPrefs.GetString("defaultHeadId"));
-			Assert.Contains("40", Commands.Run("show"));
+			Commands.Run("wait 1");
+			Assert.Contains("Coins: 40", Commands.Run("show"));
 
 			Commands.Run("quit");
 			Boot.Begin();
