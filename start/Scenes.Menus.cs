@@ -145,7 +145,9 @@ namespace Start {
 			StartMenuTransitionButton transition = toCharacter.gameObject.AddComponent<StartMenuTransitionButton>();
 			toCharacter.onClick.AddListener(transition.SwitchSound);
 			toCharacter.onClick.AddListener(transition.DoTransition);
-			Build.Set(start, "spendNotification", Build.Label(content, "SpendNotification", "!").gameObject);
+			GameObject spend = Build.Label(content, "SpendNotification", "!").gameObject;
+			spend.SetActive(false);
+			Build.Set(start, "spendNotification", spend);
 
 			Build.Button(content, "Stats", "Stats", statsWindow.Open);
 
@@ -189,7 +191,6 @@ namespace Start {
 
 			GameController gameController = UnityEngine.Object.FindObjectOfType<GameController>();
 			if (gameController != null) Build.Set(gameController, "bestScoresUI", bestScores);
-			if (CurrencyUI.Instance() != null) Build.Set(CurrencyUI.Instance(), "startMenuUI", start);
 
 			// The title animation's events.
 			titleAnim.Invoke("ShotgunBang", 0.2f);
