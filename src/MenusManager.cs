@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Shows one menu at a time: opening a menu by its MenuType closes the others and makes it the
@@ -25,6 +26,27 @@ public class MenusManager : MonoBehaviour
 	void Start()
 	{
 		OpenMenu(MenuType.START);
+	}
+
+	void OnEnable()
+	{
+		SceneManager.sceneLoaded += OnSceneLoaded;
+	}
+
+	void OnDisable()
+	{
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+	}
+
+	/// <summary>
+	/// A match or the tutorial has the whole screen: every menu closes while one runs.
+	/// </summary>
+	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		if (FindObjectOfType<MatchManager>() != null)
+		{
+			OpenMenu(MenuType.COUNT);
+		}
 	}
 
 	public static MenusManager Instance()

@@ -110,6 +110,13 @@ namespace Start {
 				if (!Matches(t, name)) continue;
 				Button b = t.GetComponent<Button>();
 				Toggle g = t.GetComponent<Toggle>();
+				// An active button drawn over it (its child, such as a lock) takes the click.
+				Button cover = b == null ? null : b.GetComponentsInChildren<Button>().FirstOrDefault(c => c != b);
+				if (cover != null) {
+					cover.onClick.Invoke();
+					Engine.Step();
+					return "covered by " + Path(cover.transform);
+				}
 				if (b != null) {
 					if (!b.interactable) return "locked: " + Path(t);
 					b.onClick.Invoke();

@@ -7,9 +7,14 @@ public class MenuTests {
 		return Scenes.menuRoots[type].gameObject.activeSelf;
 	}
 
+	static void Begin() {
+		Boot.Fresh();
+		Commands.Run("wait 0.1");
+	}
+
 	[Fact]
 	public void StartMenuToCharacterMenuAndBack() {
-		Boot.Fresh();
+		Begin();
 		Assert.True(Shown(MenuType.START));
 		Commands.Run("click Character");
 		Assert.Equal(MenuType.CHARACTER, MenusManager.Instance().GetCurMenuType());
@@ -21,10 +26,25 @@ public class MenuTests {
 
 	[Fact]
 	public void PlayerNameLosesBadWordsAndTagsAndEmptyBecomesRandom() {
-		Boot.Fresh();
+		Begin();
 		Commands.Run("type PlayerName <b>shit</b> <color=red>x</color>");
 		Assert.Equal("<>****<> <=red>x<>", PlayerPrefs.GetString("playerName"));
 		Commands.Run("type PlayerName   ");
 		Assert.Matches("^Soldier [0-9]{3}$", PlayerPrefs.GetString("playerName"));
+	}
+
+	[Fact]
+	public void HardAndProStayLockedUntilTheTrophiesAllowThem() {
+		Begin();
+		PlayerPrefs.SetInt("hasPlayedFirstGame", 1);
+		Commands.Run("click Offline");
+		Commands.Run("click Play");
+		Commands.Run("click Solo");
+		Assert.StartsWith("covered", Commands.Run("click Hard"));
+		TrophiesManager.trophyUnlocked = 1;
+		DifficultySelect.Instance().Show(false);
+		Assert.StartsWith("covered", Commands.Run("click Pro"));
+		Assert.Equal("", Commands.Run("click Hard"));
+		Assert.Equal(Difficulty.HARD, GameController.difficulty);
 	}
 }
