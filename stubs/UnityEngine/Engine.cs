@@ -10,7 +10,7 @@ namespace UnityEngine.StandIn {
 	public static class Engine {
 		public static float FrameTime = 0.02f;
 		public static readonly List<Exception> Errors = new List<Exception>();
-		internal static int assetDepth;
+		internal static int assetDepth, structure, moves;
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
@@ -108,6 +108,7 @@ namespace UnityEngine.StandIn {
 
 		// Lifecycle: Awake on first activation, OnEnable/OnDisable as the object's active state changes.
 		internal static void Refresh(GameObject g) {
+			structure++;
 			bool on = g.activeInHierarchy;
 			foreach (var c in g.components.ToArray()) if (c is MonoBehaviour mb) Refresh(mb, on);
 			foreach (var t in g.transform.children.ToArray()) Refresh(t.gameObject);
@@ -152,6 +153,7 @@ namespace UnityEngine.StandIn {
 				if (g.GetComponent(rc.type) == null && !rc.type.IsAbstract) AddComponent(g, rc.type, fill);
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.go = g;
+			structure++;
 			g.components.Add(c);
 			if (fill && t.Assembly != typeof(Engine).Assembly) FillPlaceholders(c);
 			if (c is MonoBehaviour mb) {
@@ -228,6 +230,7 @@ namespace UnityEngine.StandIn {
 
 		internal static void DestroyNow(Object o) {
 			if (o.destroyed) return;
+			structure++;
 			if (o is GameObject g) {
 				foreach (var ch in g.transform.children.ToArray()) DestroyNow(ch.gameObject);
 				foreach (var c in g.components.ToArray()) if (!(c is Transform)) DestroyNow(c);

@@ -195,44 +195,6 @@ namespace UnityEngine {
 		public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 	}
 
-	public struct Matrix4x4 {
-		float[] m; // row-major 4x4
-		float[] M => m ?? (m = new float[16]);
-		public float this[int r, int c] { get { return m == null ? 0 : m[r * 4 + c]; } set { M[r * 4 + c] = value; } }
-		public static Matrix4x4 identity { get { var r = new Matrix4x4(); for (int i = 0; i < 4; i++) r[i, i] = 1; return r; } }
-		public static Matrix4x4 TRS(Vector3 p, Quaternion q, Vector3 s) {
-			var r = identity;
-			Vector3 x = q * new Vector3(s.x, 0, 0), y = q * new Vector3(0, s.y, 0), z = q * new Vector3(0, 0, s.z);
-			for (int i = 0; i < 3; i++) { r[i, 0] = x[i]; r[i, 1] = y[i]; r[i, 2] = z[i]; r[i, 3] = p[i]; }
-			return r;
-		}
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
-			var r = new Matrix4x4();
-			for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) { float s = 0; for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j]; r[i, j] = s; }
-			return r;
-		}
-		public Vector3 MultiplyPoint3x4(Vector3 p) => MultiplyVector(p) + new Vector3(this[0, 3], this[1, 3], this[2, 3]);
-		public Vector3 MultiplyVector(Vector3 v) => new Vector3(this[0, 0] * v.x + this[0, 1] * v.y + this[0, 2] * v.z, this[1, 0] * v.x + this[1, 1] * v.y + this[1, 2] * v.z, this[2, 0] * v.x + this[2, 1] * v.y + this[2, 2] * v.z);
-		public Matrix4x4 inverse {
-			get {
-				var a = new double[4, 8];
-				for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) a[i, j] = this[i, j]; a[i, i + 4] = 1; }
-				for (int c = 0; c < 4; c++) {
-					int p = c;
-					for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-					if (Math.Abs(a[p, c]) < 1e-12) return new Matrix4x4();
-					for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[p, j]; a[p, j] = t; }
-					double d = a[c, c];
-					for (int j = 0; j < 8; j++) a[c, j] /= d;
-					for (int r = 0; r < 4; r++) if (r != c) { double f = a[r, c]; for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j]; }
-				}
-				var res = new Matrix4x4();
-				for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) res[i, j] = (float)a[i, j + 4];
-				return res;
-			}
-		}
-	}
-
 	public struct Color {
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }

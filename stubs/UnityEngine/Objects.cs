@@ -152,14 +152,18 @@ namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform>();
-		Vector3 lp, ls = Vector3.one;
-		Quaternion lr = Quaternion.identity;
+		Vector3 pos, scl = Vector3.one;
+		Quaternion rot = Quaternion.identity;
+		// When this transform last changed, for physics to know when a collider moved.
+		internal int stamp;
+		internal int WorldStamp() => parentT == null ? stamp : Math.Max(stamp, parentT.WorldStamp());
+		Vector3 lp { get { return pos; } set { pos = value; stamp = ++Engine.moves; } }
+		Vector3 ls { get { return scl; } set { scl = value; stamp = ++Engine.moves; } }
+		Quaternion lr { get { return rot; } set { rot = value; stamp = ++Engine.moves; } }
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value.normalized; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
-		public Matrix4x4 localToWorldMatrix => parentT == null ? Matrix4x4.TRS(lp, lr, ls) : parentT.localToWorldMatrix * Matrix4x4.TRS(lp, lr, ls);
-		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 		public Vector3 position {
 			get { return parentT == null ? lp : parentT.TransformPoint(lp); }
 			set { lp = parentT == null ? value : parentT.InverseTransformPoint(value); }
@@ -173,7 +177,7 @@ namespace UnityEngine {
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
+		public Vector3 TransformPoint(Vector3 p) { p = lp + lr * Vector3.Scale(ls, p); return parentT == null ? p : parentT.TransformPoint(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			if (parentT != null) p = parentT.InverseTransformPoint(p);
 			p = Quaternion.Inverse(lr) * (p - lp);
@@ -205,6 +209,7 @@ namespace UnityEngine {
 			parentT?.children.Remove(this);
 			parentT = p;
 			p?.children.Add(this);
+			stamp = ++Engine.moves;
 			if (worldStays) {
 				position = wp; rotation = wr;
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;

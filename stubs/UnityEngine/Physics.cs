@@ -30,25 +30,42 @@ namespace UnityEngine {
 
 	public abstract class Collider : Component {
 		public bool enabled = true, isTrigger;
-		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+		Rigidbody srb;
+		public Rigidbody attachedRigidbody { get { Sync(); return srb; } }
 		internal bool Live => enabled && !destroyed && go.activeInHierarchy;
 		// Shape as a segment with a radius (sphere, capsule) or an oriented box.
 		internal virtual bool IsBox => false;
-		internal virtual void Segment(out Vector3 a, out Vector3 b, out float r) { a = b = transform.position; r = 0; }
-		internal virtual void Box(out Vector3 c, out Quaternion q, out Vector3 half) { c = transform.position; q = transform.rotation; half = Vector3.zero; }
-		public Bounds bounds {
-			get {
-				if (IsBox) {
-					Box(out var c, out var q, out var h);
-					Vector3 x = q * new Vector3(h.x, 0, 0), y = q * new Vector3(0, h.y, 0), z = q * new Vector3(0, 0, h.z);
-					return new Bounds(c, 2 * new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z)));
-				}
-				Segment(out var a, out var b, out var r);
-				var bd = new Bounds(a, Vector3.zero);
-				bd.Encapsulate(b);
-				bd.Expand(2 * r);
-				return bd;
+		internal virtual void ShapeSegment(out Vector3 a, out Vector3 b, out float r) { a = b = transform.position; r = 0; }
+		internal virtual void ShapeBox(out Vector3 c, out Quaternion q, out Vector3 half) { c = transform.position; q = transform.rotation; half = Vector3.zero; }
+		// The world shape, taken again only when a transform, a collider's values or the hierarchy changed.
+		int stamp = -1, built = -1, seen = -1;
+		Vector3 sa, sb, sh;
+		Quaternion sq;
+		float sr;
+		internal void Changed() { stamp = -1; Engine.moves++; }
+		void Sync() {
+			if (seen == Engine.moves && built == Engine.structure) return;
+			seen = Engine.moves;
+			if (built != Engine.structure) { built = Engine.structure; srb = GetComponentInParent<Rigidbody>(); stamp = -1; }
+			int w = transform.WorldStamp();
+			if (stamp == w) return;
+			stamp = w;
+			if (IsBox) ShapeBox(out sa, out sq, out sh); else ShapeSegment(out sa, out sb, out sr);
+			sbounds = ShapeBounds();
+		}
+		internal void Segment(out Vector3 a, out Vector3 b, out float r) { Sync(); a = sa; b = sb; r = sr; }
+		internal void Box(out Vector3 c, out Quaternion q, out Vector3 half) { Sync(); c = sa; q = sq; half = sh; }
+		Bounds sbounds;
+		public Bounds bounds { get { Sync(); return sbounds; } }
+		Bounds ShapeBounds() {
+			if (IsBox) {
+				Vector3 x = sq * new Vector3(sh.x, 0, 0), y = sq * new Vector3(0, sh.y, 0), z = sq * new Vector3(0, 0, sh.z);
+				return new Bounds(sa, 2 * new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z)));
 			}
+			var bd = new Bounds(sa, Vector3.zero);
+			bd.Encapsulate(sb);
+			bd.Expand(2 * sr);
+			return bd;
 		}
 		public Vector3 ClosestPoint(Vector3 p) {
 			if (IsBox) return Geometry.ClosestOnBox(this, p);
@@ -60,9 +77,11 @@ namespace UnityEngine {
 	}
 
 	public class SphereCollider : Collider {
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override void Segment(out Vector3 a, out Vector3 b, out float r) {
+		Vector3 c;
+		float rad = 0.5f;
+		public Vector3 center { get { return c; } set { c = value; Changed(); } }
+		public float radius { get { return rad; } set { rad = value; Changed(); } }
+		internal override void ShapeSegment(out Vector3 a, out Vector3 b, out float r) {
 			a = b = transform.TransformPoint(center);
 			Vector3 s = transform.lossyScale;
 			r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
@@ -70,10 +89,14 @@ namespace UnityEngine {
 	}
 
 	public class CapsuleCollider : Collider {
-		public Vector3 center;
-		public float radius = 0.5f, height = 2;
-		public int direction = 1;
-		internal override void Segment(out Vector3 a, out Vector3 b, out float r) {
+		Vector3 c;
+		float rad = 0.5f, h = 2;
+		int dir = 1;
+		public Vector3 center { get { return c; } set { c = value; Changed(); } }
+		public float radius { get { return rad; } set { rad = value; Changed(); } }
+		public float height { get { return h; } set { h = value; Changed(); } }
+		public int direction { get { return dir; } set { dir = value; Changed(); } }
+		internal override void ShapeSegment(out Vector3 a, out Vector3 b, out float r) {
 			Vector3 s = transform.lossyScale, axis = Vector3.zero;
 			axis[direction] = 1;
 			float sa = Math.Abs(s[direction]), sr = Math.Max(Math.Abs(s[(direction + 1) % 3]), Math.Abs(s[(direction + 2) % 3]));
@@ -85,9 +108,11 @@ namespace UnityEngine {
 	}
 
 	public class BoxCollider : Collider {
-		public Vector3 center, size = Vector3.one;
+		Vector3 c, sz = Vector3.one;
+		public Vector3 center { get { return c; } set { c = value; Changed(); } }
+		public Vector3 size { get { return sz; } set { sz = value; Changed(); } }
 		internal override bool IsBox => true;
-		internal override void Box(out Vector3 c, out Quaternion q, out Vector3 half) {
+		internal override void ShapeBox(out Vector3 c, out Quaternion q, out Vector3 half) {
 			c = transform.TransformPoint(center); q = transform.rotation;
 			Vector3 s = transform.lossyScale;
 			half = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f;
@@ -96,10 +121,11 @@ namespace UnityEngine {
 
 	// A mesh collider is its mesh's bounding box.
 	public class MeshCollider : Collider {
-		public Mesh sharedMesh;
+		Mesh m;
+		public Mesh sharedMesh { get { return m; } set { m = value; Changed(); } }
 		public bool convex;
 		internal override bool IsBox => true;
-		internal override void Box(out Vector3 c, out Quaternion q, out Vector3 half) {
+		internal override void ShapeBox(out Vector3 c, out Quaternion q, out Vector3 half) {
 			Bounds b = sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
 			c = transform.TransformPoint(b.center); q = transform.rotation;
 			half = Vector3.Scale(b.extents, transform.lossyScale);
@@ -134,18 +160,28 @@ namespace UnityEngine {
 		static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
 
 		internal static void Reset() { ignored.Clear(); contacts = new Dictionary<(Collider, Collider), bool>(); gravity = new Vector3(0, -9.81f, 0); }
+		static int listed = -1;
+		static List<Collider> colliders;
 		internal static List<Collider> All() {
-			var r = new List<Collider>();
-			foreach (var g in Engine.SceneObjects()) if (g.activeInHierarchy) foreach (var c in g.components) if (c is Collider col && col.enabled) r.Add(col);
-			return r;
+			if (listed != Engine.structure) {
+				listed = Engine.structure;
+				colliders = new List<Collider>();
+				foreach (var g in Engine.SceneObjects()) if (g.activeInHierarchy) foreach (var c in g.components) if (c is Collider col) colliders.Add(col);
+			}
+			return colliders;
 		}
 		static bool Pass(Collider c, int mask, QueryTriggerInteraction q) =>
-			(mask & (1 << c.gameObject.layer)) != 0 && (!c.isTrigger || q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+			c.enabled && !c.destroyed && (mask & (1 << c.gameObject.layer)) != 0 && (!c.isTrigger || q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
 
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 dir, float max = float.PositiveInfinity, int mask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) {
 			var ray = new Ray(origin, dir);
 			var r = new List<RaycastHit>();
-			foreach (var c in All()) if (Pass(c, mask, q) && Geometry.Cast(c, ray, radius, max, out var h)) r.Add(h);
+			foreach (var c in All()) {
+				if (!Pass(c, mask, q)) continue;
+				Bounds b = c.bounds;
+				b.Expand(2 * radius);
+				if ((b.Contains(origin) || b.IntersectRay(ray, out float d) && d <= max) && Geometry.Cast(c, ray, radius, max, out var h)) r.Add(h);
+			}
 			return r.OrderBy(h => h.distance).ToArray();
 		}
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 dir, float max = float.PositiveInfinity, int mask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => SphereCastAll(origin, 0, dir, max, mask, q);
@@ -170,7 +206,7 @@ namespace UnityEngine {
 		}
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float max = float.PositiveInfinity, int mask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => SphereCast(ray.origin, radius, ray.direction, out hit, max, mask, q);
 		public static Collider[] OverlapSphere(Vector3 p, float r, int mask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
-			All().Where(c => Pass(c, mask, q) && Geometry.Overlap(c, p, p, r)).ToArray();
+			All().Where(c => Pass(c, mask, q) && (c.bounds.ClosestPoint(p) - p).sqrMagnitude <= r * r && Geometry.Overlap(c, p, p, r)).ToArray();
 		public static bool CheckSphere(Vector3 p, float r, int mask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => OverlapSphere(p, r, mask, q).Length > 0;
 		public static Collider[] OverlapBox(Vector3 c, Vector3 half, Quaternion rot = default, int mask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) {
 			if (rot == default(Quaternion)) rot = Quaternion.identity;
@@ -182,7 +218,7 @@ namespace UnityEngine {
 
 		// One fixed step: rigidbodies move by their velocity (stopping on solid colliders), then contacts send their messages.
 		internal static void Simulate(float dt) {
-			var all = All();
+			var all = All().Where(c => c.enabled && !c.destroyed).ToList();
 			foreach (var rb in all.Select(c => c.attachedRigidbody).Where(r => r != null && !r.isKinematic).Distinct().ToArray()) {
 				if (rb.useGravity) rb.velocity += gravity * dt;
 				rb.velocity *= Math.Max(0, 1 - rb.drag * dt);
@@ -200,16 +236,17 @@ namespace UnityEngine {
 				rb.transform.position += d;
 				if (rb.angularVelocity != Vector3.zero) rb.transform.rotation = Quaternion.AngleAxis(rb.angularVelocity.magnitude * dt * Mathf.Rad2Deg, rb.angularVelocity) * rb.transform.rotation;
 			}
+			all = All().Where(c => c.enabled && !c.destroyed).ToList();
 			var now = new Dictionary<(Collider, Collider), bool>();
 			var bodies = all.Where(c => c.attachedRigidbody != null && c.attachedRigidbody.detectCollisions).ToArray();
 			foreach (var a in bodies) {
 				Bounds ab = a.bounds;
 				foreach (var b in all) {
-					if (a == b || now.ContainsKey((b, a)) || a.attachedRigidbody == b.attachedRigidbody || ignored.Contains((a, b))) continue;
+					if (a == b || !ab.Intersects(b.bounds) || now.ContainsKey((b, a)) || a.attachedRigidbody == b.attachedRigidbody || ignored.Contains((a, b))) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					// Collisions need a body that physics moves; triggers fire for kinematic bodies too.
 					if (!trigger && a.attachedRigidbody.isKinematic && (b.attachedRigidbody == null || b.attachedRigidbody.isKinematic)) continue;
-					if (ab.Intersects(b.bounds) && Geometry.Overlap(a, b)) now[(a, b)] = trigger;
+					if (Geometry.Overlap(a, b)) now[(a, b)] = trigger;
 				}
 			}
 			var old = contacts;
