@@ -22,14 +22,19 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void LootBoxSpendsGemsOnlyWhenThereAreEnough() {
+	public void LootBoxSpendsGemsOnlyWhenThereAreEnoughAndGemsAreBoughtOnlyPaid() {
 		OpenCharacterMenu();
 		Click("LootBox1");
 		Assert.Equal(0, GameController.numGems);
 		Assert.True(Object.FindObjectOfType<Purchaser>().transform.Find("GemStore").gameObject.activeSelf);
-		GameController.GetGems(5);
-		Click("LootBox1");
+		Click("Gems20");
 		Assert.Equal(0, GameController.numGems);
+		Billing.Store.ApproveNextPurchase();
+		Click("Gems20");
+		Commands.Run("wait 3");
+		Assert.Equal(20, GameController.numGems);
+		Click("LootBox1");
+		Assert.Equal(15, GameController.numGems);
 		Assert.True(Clothing.IsIdUnlocked(Object.FindObjectOfType<LootBoxMenuController>().GetComponentInChildren<UnityEngine.UI.Text>().text));
 	}
 

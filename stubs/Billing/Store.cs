@@ -1,7 +1,7 @@
 // Stand-in for the app store's billing service: a purchase answers unpaid unless a test's own call approved it.
 namespace Billing {
 	public static class Store {
-		static bool approveNext;
+		internal static bool approveNext;
 
 		public static void ApproveNextPurchase() {
 			approveNext = true;

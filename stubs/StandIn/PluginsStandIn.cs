@@ -17,6 +17,7 @@ public static class PluginsStandIn {
 		PresageOptinVideo.shown = PresageInterstitial.shown = 0;
 		NotificationManager.scheduled.Clear();
 		NotificationManager.cancelled = 0;
+		Billing.Store.approveNext = false;
 		LeaderboardManager.LEADERBOARDID = null;
 		LeaderboardManager.LEADERBOARD_INIT_IS_INITIALIZED = false;
 	}
