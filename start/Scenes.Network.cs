@@ -34,6 +34,10 @@ namespace Start {
 			Build.Set(connect, "connectivityPrompt", overlay.Find("ConnectivityPrompt").gameObject);
 			Build.Set(connect, "connectingPrompt", overlay.Find("ConnectingPrompt").gameObject);
 			retry.onClick.AddListener(connect.OnClick);
+			// The connecting and loading prompts close once the map they wait for is on screen.
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => {
+				if (scene.name.StartsWith("battleMap") || scene.name == "Tutorial") ConnectionOverlay.Instance().OnConnectingPromptClosed();
+			};
 
 			GameObject status = Build.Obj("Network", canvas, false);
 			Text version = Build.Label(status.transform, "Version", "");
