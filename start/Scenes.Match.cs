@@ -88,7 +88,12 @@ namespace Start {
 		}
 
 		static partial void BuildBattleMap(int n) {
-			Arena arena = Scene<Arena>("Arena", 901);
+			BuildMap(Scene<Arena>("Arena", 901), n);
+			Scene<MatchManager>("MatchManager", 903).gameObject.SetActive(true);
+		}
+
+		// The map without its match manager (the tutorial has its own): n picks the blocks.
+		static void BuildMap(Arena arena, int n) {
 			GameObject arenaGo = arena.gameObject;
 			Transform origin = Build.Obj("origin", arenaGo.transform).transform;
 			origin.position = new Vector3(-100, 0, -100);
@@ -140,7 +145,6 @@ namespace Start {
 			Scenes.arena = arenaGo;
 			wall.gameObject.SetActive(true);
 			rig.SetActive(true);
-			Scene<MatchManager>("MatchManager", 903).gameObject.SetActive(true);
 		}
 
 		// The HUD: the start panel with the countdown and the spawn map; the gameplay group with the
