@@ -195,6 +195,7 @@ namespace Start {
 			// The title animation's events.
 			titleAnim.Invoke("ShotgunBang", 0.2f);
 			titleAnim.Invoke("PlayMusic", 0.5f);
+			titleAnim.Invoke("AlertWindowOn", 1f);
 			titleAnim.Invoke("DoStartStuff", 1f);
 		}
 	}
