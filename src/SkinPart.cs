@@ -1,16 +1,12 @@
 using UnityEngine;
 
-// A mesh drawn in the skin colour: the first part of a body tints its own material and the others
-// share it.
-public class SkinPart : MonoBehaviour {
-
-	public Material Colorize(Color color) {
-		MeshRenderer rend = GetComponent<MeshRenderer>();
-		rend.material.color = color;
-		return rend.material;
-	}
+// A mesh drawn in the skin colour: the first skin part of a body tints its material (BraTech's
+// Colorize) and the others share that material.
+public class SkinPart : BraTech {
 
 	public void ShareMaterial(Material material) {
-		GetComponent<MeshRenderer>().sharedMaterial = material;
+		foreach (MeshRenderer rend in GetComponentsInChildren<MeshRenderer>(true)) {
+			rend.sharedMaterial = material;
+		}
 	}
 }
