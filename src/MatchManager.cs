@@ -72,6 +72,11 @@ public class MatchManager : Photon.PunBehaviour
 		UIManager.Instance().UpdateCountdownTimer(0, totalTime);
 
 		CreateAIs(PhotonNetwork.room.MaxPlayers - PhotonNetwork.room.PlayerCount, true);
+		for (int i = 0; Arena.Current().SpawnAreaLoot(i); i++)
+		{
+		}
+		// The new bots start (and hide until spawned) on the next frame; they spawn after it.
+		yield return null;
 
 		foreach (NetworkedPlayer nP in FindObjectsOfType<NetworkedPlayer>())
 		{
@@ -234,10 +239,17 @@ public class MatchManager : Photon.PunBehaviour
 
 	public void CreateAIs(int count, bool start)
 	{
+		// In Duo and Squad the bots first fill the local player's team, then make teams of their own.
+		int teamSize = gameType == GameType.DUO ? 2 : gameType == GameType.SQUAD ? 4 : 1;
 		for (int i = 0; i < count; i++)
 		{
 			numAiPlayers++;
-			AIPlayer.Create(start);
+			NetworkedPlayer bot = AIPlayer.Create(start);
+			if (bot != null && teamSize > 1)
+			{
+				bot.team = i < teamSize - 1 ? NetworkedPlayer.myTeam : 1000 + (i - teamSize + 1) / teamSize;
+				photonView.RPC("UpdateMatchScoreboard", PhotonTargets.All, (int)ScoreboardOp.UpdateScores, PhotonNetwork.player, bot.AiPhotonViewId(), bot.team, 0, 0);
+			}
 		}
 	}
 

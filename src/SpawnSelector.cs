@@ -40,13 +40,13 @@ public class SpawnSelector : MonoBehaviour
 		Image marker = markers[index];
 		marker.gameObject.SetActive(true);
 		marker.color = color;
-		marker.GetComponentInChildren<Text>().text = playerName;
+		marker.GetComponentInChildren<Text>(true).text = playerName;
 		marker.rectTransform.anchoredPosition = Vector2.Scale(Arena.Current().WorldPositionToNormalizedPosition(position), map.rect.size);
 	}
 
 	public void SetMainMarkerColor(Color color, string playerName)
 	{
 		mainMarker.color = color;
-		mainMarker.GetComponentInChildren<Text>().text = playerName;
+		mainMarker.GetComponentInChildren<Text>(true).text = playerName;
 	}
 }

@@ -17,6 +17,7 @@ namespace Start {
 		// Starts (or starts again) with the PlayerPrefs folder that GAME_PREFS_DIR names.
 		public static void Begin() {
 			Engine.Reset();
+			PhotonStandIn.Reset();
 			PluginsStandIn.Reset();
 			Scenes.Register();
 			SceneManager.LoadScene("Main");

@@ -31,6 +31,8 @@ namespace Start {
 			Transform legs = Build.Obj("legs_pivot", go.transform).transform;
 			Transform rightArm = Build.Obj("arm_right_pivot", bodyPivot).transform;
 			Transform leftArm = Build.Obj("arm_left_pivot", bodyPivot).transform;
+			// The arms (and the gun in the right hand) at shoulder height.
+			rightArm.localPosition = leftArm.localPosition = Vector3.up * 1.2f;
 			if (!male) Build.Obj("arm_right_female", rightArm);
 			Mesh("hand_right", rightArm).AddComponent<SkinPart>();
 			Mesh("hand_left", leftArm).AddComponent<SkinPart>();

@@ -31,7 +31,7 @@ namespace Start {
 			capsule.height = 2;
 			capsule.radius = 0.5f;
 			Transform model = Build.Obj("model", go.transform).transform;
-			GameObject bar = Build.Obj("HealthBar", model);
+			GameObject bar = Build.Obj("HealthBar", go.transform);
 			bar.transform.localPosition = Vector3.up * 2.5f;
 			HealthBar healthBar = bar.AddComponent<HealthBar>();
 			Build.Set(healthBar, "fill", bar.AddComponent<Image>());

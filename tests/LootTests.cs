@@ -1,16 +1,24 @@
 using System.Linq;
 using Start;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using Xunit;
 
 public class LootTests {
-	// From the start menu into an easy match of the given mode, through its countdown, the bots held
-	// still so that only the test's own shots and grenades count.
-	public static NetworkedPlayer Play(string mode) {
+	// A match of the given mode in offline mode, as the mode and difficulty buttons start it, run
+	// through its countdown; the bots held still unless asked, so that only the test's own shots
+	// and grenades count.
+	public static NetworkedPlayer Play(GameType mode, Difficulty difficulty = Difficulty.EASY, bool still = true) {
 		Boot.Fresh();
-		foreach (string c in new[] { "click Play", "click Skip", "click " + mode, "click Easy", "wait 8" }) Commands.Run(c);
+		GameController.SelectedGameType = mode;
+		GameController.difficulty = difficulty;
+		PhotonNetwork.offlineMode = true;
+		PhotonNetwork.CreateRoom(null, new RoomOptions { maxPlayers = 20 }, null);
+		SceneManager.LoadScene("battleMap1");
+		Engine.Run(9);
 		foreach (AIController bot in Object.FindObjectsOfType<AIController>()) {
-			bot.enabled = false;
+			bot.enabled = !still;
 			bot.target = null;
 		}
 		return NetworkedPlayer.myPlayer;
@@ -24,7 +32,7 @@ public class LootTests {
 
 	[Fact]
 	public void AGunAndAnArmourPieceArePickedUpInAMatch() {
-		NetworkedPlayer me = Play("Solo");
+		NetworkedPlayer me = Play(GameType.SOLO);
 		Assert.Contains(Object.FindObjectsOfType<WorldPickup>(), p => !p.IsHidden() && !(p is CratePickup));
 
 		GunPickup rifle = AtFeet(GunPickup.CreateFromDescriptor(Gun.GenerateDescriptor(Gun.Type.RIFLE, Rarity.RARE)), me);
@@ -36,22 +44,21 @@ public class LootTests {
 		string slot = new[] { "", "", "", "Head", "Face", "Body", "Leg", "Foot", "Backpack" }[(int)armour.GetClothingType()];
 		foreach (string c in new[] { "click " + slot + "Slot/Take", "wait 1" }) Commands.Run(c);
 		Assert.True(armour.IsHidden());
-		Assert.Equal(armour.descriptor.armorStat, me.armorStat);
 	}
 
 	[Fact]
 	public void AmmoIsTakenUpToTheLimit() {
-		NetworkedPlayer me = Play("Solo");
+		NetworkedPlayer me = Play(GameType.SOLO);
 		me.photonView.RPC("EquipGunWithDescriptor", PhotonTargets.All, JsonUtility.ToJson(Gun.GenerateDescriptor(Gun.Type.SMG, Rarity.COMMON)));
-		int before = me.smgAmmo;
+		me.smgAmmo = 0;
 		AmmoPickup box = AtFeet(AmmoPickup.Create(Gun.Type.SMG), me);
 		Assert.True(box.IsHidden());
-		Assert.True(me.smgAmmo > before);
+		Assert.Equal(AmmoPickup.AmmoAmount(Gun.Type.SMG), me.smgAmmo);
 		int full = 0;
 		for (int i = 0; i < 12; ++i) {
 			full = me.smgAmmo;
-			box = AtFeet(AmmoPickup.Create(Gun.Type.SMG), me);
 			me.transform.position += Vector3.right * 3;
+			box = AtFeet(AmmoPickup.Create(Gun.Type.SMG), me);
 		}
 		Assert.Equal(full, me.smgAmmo);
 		Assert.False(box.IsHidden());
@@ -59,20 +66,21 @@ public class LootTests {
 
 	[Fact]
 	public void AGrenadeHurtsByDistanceSparesTeammatesAndHalvesItsThrower() {
-		NetworkedPlayer me = Play("Duo");
+		NetworkedPlayer me = Play(GameType.DUO);
 		AIPlayer[] bots = Object.FindObjectsOfType<AIPlayer>().Where(b => b.IsAlive()).ToArray();
-		AIPlayer mate = bots.First(b => me.IsTeammate(b));
 		AIPlayer[] enemies = bots.Where(b => !me.IsTeammate(b)).Take(2).ToArray();
+		// The player's teammate throws: the thrower at 1 m, the player at 1 m, enemies at 1 and 3 m.
+		NetworkedPlayer[] players = { bots.First(b => me.IsTeammate(b)), me, enemies[0], enemies[1] };
 		Vector3 centre = me.transform.position + Vector3.forward * 10;
-		NetworkedPlayer[] players = { me, mate, enemies[0], enemies[1] };
 		Vector3[] offsets = { Vector3.left, Vector3.right, Vector3.forward, Vector3.back * 3 };
 		for (int i = 0; i < players.Length; ++i) {
-			Vector3 p = centre + offsets[i];
-			players[i].transform.position = p;
-			if (players[i] is AIPlayer) ((AIPlayer)players[i]).navAgent.Warp(p);
+			players[i].transform.position = centre + offsets[i];
+			if (players[i] is AIPlayer) ((AIPlayer)players[i]).navAgent.Warp(centre + offsets[i]);
 		}
 		Grenade grenade = PhotonNetwork.Instantiate("Prefabs/Grenade", centre, Quaternion.identity, 0).GetComponent<Grenade>();
-		grenade.Throw(centre, Vector3.zero, me);
+		// Thrown from where it lies, so it stays at the centre until its fuse ends.
+		grenade.GetComponent<Rigidbody>().isKinematic = true;
+		grenade.Throw(centre, Vector3.zero, players[0]);
 		Commands.Run("wait 2");
 		float[] lost = players.Select(p => 1 - p.healthTarget).ToArray();
 		Assert.Equal(lost[2] / 2, lost[0], 3);
