@@ -1,22 +1,15 @@
 using System.Linq;
 using Start;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.StandIn;
 using Xunit;
 
 public class LootTests {
-	// A match of the given mode in offline mode, as the mode and difficulty buttons start it, run
-	// through its countdown; the bots held still unless asked, so that only the test's own shots
-	// and grenades count.
-	public static NetworkedPlayer Play(GameType mode, Difficulty difficulty = Difficulty.EASY, bool still = true) {
+	// From the start menu into an offline match of the given mode and difficulty, through its
+	// countdown; the bots held still unless asked, so that only the test's own shots and grenades
+	// count.
+	public static NetworkedPlayer Play(string mode, string difficulty = "Easy", bool still = true) {
 		Boot.Fresh();
-		GameController.SelectedGameType = mode;
-		GameController.difficulty = difficulty;
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom(null, new RoomOptions { maxPlayers = 20 }, null);
-		SceneManager.LoadScene("battleMap1");
-		Engine.Run(9);
+		foreach (string c in new[] { "click Offline", "click Play", "click " + mode, "click " + difficulty, "wait 9" }) Commands.Run(c);
 		foreach (AIController bot in Object.FindObjectsOfType<AIController>()) {
 			bot.enabled = !still;
 			bot.target = null;
@@ -32,7 +25,7 @@ public class LootTests {
 
 	[Fact]
 	public void AGunAndAnArmourPieceArePickedUpInAMatch() {
-		NetworkedPlayer me = Play(GameType.SOLO);
+		NetworkedPlayer me = Play("Solo");
 		Assert.Contains(Object.FindObjectsOfType<WorldPickup>(), p => !p.IsHidden() && !(p is CratePickup));
 
 		GunPickup rifle = AtFeet(GunPickup.CreateFromDescriptor(Gun.GenerateDescriptor(Gun.Type.RIFLE, Rarity.RARE)), me);
@@ -48,7 +41,7 @@ public class LootTests {
 
 	[Fact]
 	public void AmmoIsTakenUpToTheLimit() {
-		NetworkedPlayer me = Play(GameType.SOLO);
+		NetworkedPlayer me = Play("Solo");
 		me.photonView.RPC("EquipGunWithDescriptor", PhotonTargets.All, JsonUtility.ToJson(Gun.GenerateDescriptor(Gun.Type.SMG, Rarity.COMMON)));
 		me.smgAmmo = 0;
 		AmmoPickup box = AtFeet(AmmoPickup.Create(Gun.Type.SMG), me);
@@ -66,7 +59,7 @@ public class LootTests {
 
 	[Fact]
 	public void AGrenadeHurtsByDistanceSparesTeammatesAndHalvesItsThrower() {
-		NetworkedPlayer me = Play(GameType.DUO);
+		NetworkedPlayer me = Play("Duo");
 		AIPlayer[] bots = Object.FindObjectsOfType<AIPlayer>().Where(b => b.IsAlive()).ToArray();
 		AIPlayer[] enemies = bots.Where(b => !me.IsTeammate(b)).Take(2).ToArray();
 		// The player's teammate throws: the thrower at 1 m, the player at 1 m, enemies at 1 and 3 m.
@@ -80,9 +73,10 @@ public class LootTests {
 		Grenade grenade = PhotonNetwork.Instantiate("Prefabs/Grenade", centre, Quaternion.identity, 0).GetComponent<Grenade>();
 		// Thrown from where it lies, so it stays at the centre until its fuse ends.
 		grenade.GetComponent<Rigidbody>().isKinematic = true;
+		float[] health = players.Select(p => p.healthTarget).ToArray();
 		grenade.Throw(centre, Vector3.zero, players[0]);
 		Commands.Run("wait 2");
-		float[] lost = players.Select(p => 1 - p.healthTarget).ToArray();
+		float[] lost = players.Select((p, i) => health[i] - p.healthTarget).ToArray();
 		Assert.Equal(lost[2] / 2, lost[0], 3);
 		Assert.Equal(0, lost[1]);
 		Assert.True(lost[3] > 0 && lost[3] < lost[2]);
