@@ -38,6 +38,10 @@ public class MenuMatchOverMP : Menu
 	{
 		this.place = place;
 		placeText.text = string.Format("#{0}/{1}", place, total);
+		if (place == 1)
+		{
+			MissionsManager.Instance().ProgressMissions(NetworkManagerTorrinex.IsInOfflineMode() ? MissionGoal.WIN_EASY + (int)GameController.difficulty : MissionGoal.WIN_ONLINE, 1);
+		}
 	}
 
 	public void DoResultsMenu()
