@@ -25,7 +25,10 @@ namespace UnityEngine.StandIn {
 		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
 
 		public static void Reset() {
+			// The old objects are gone (== null), without their callbacks.
+			foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
 			objects = new List<GameObject>();
+			AI.NavMeshAgent.agents.Clear();
 			behaviours = new List<MonoBehaviour>();
 			coroutines = new List<Coroutine>();
 			doomed = new List<(Object, float)>();
@@ -63,6 +66,7 @@ namespace UnityEngine.StandIn {
 		}
 
 		public static void Step() {
+			LoadPending();
 			Time.Advance(FrameTime);
 			keys.Clear(); keys.UnionWith(pressed);
 			pressed.Clear();
@@ -83,14 +87,18 @@ namespace UnityEngine.StandIn {
 
 		internal static void EndOfFrame() {
 			foreach (var d in doomed.ToArray()) if (d.at <= Time.time) { doomed.Remove(d); DestroyNow(d.obj); }
-			if (pendingScene != null) {
-				string s = pendingScene;
-				pendingScene = null;
-				foreach (var g in objects.ToArray()) if (g.transform.parent == null && g.InScene && !g.keep) DestroyNow(g);
-				activeScene = s;
-				scenes[s]();
-				SceneManager.Loaded(s);
-			}
+			LoadPending();
+		}
+
+		// A scene asked for during a frame loads at its end; one asked for between frames loads before the next.
+		static void LoadPending() {
+			if (pendingScene == null) return;
+			string s = pendingScene;
+			pendingScene = null;
+			foreach (var g in objects.ToArray()) if (g.transform.parent == null && g.InScene && !g.keep) DestroyNow(g);
+			activeScene = s;
+			scenes[s]();
+			SceneManager.Loaded(s);
 		}
 
 		internal static void LoadScene(string name) {

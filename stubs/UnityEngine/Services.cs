@@ -346,8 +346,12 @@ namespace UnityEngine.AI {
 		public void Stop() => isStopped = true;
 		public void CompleteOffMeshLink() { }
 		public bool CalculatePath(Vector3 t, NavMeshPath p) => NavMesh.CalculatePath(nextPosition, t, areaMask, p);
+		internal static readonly List<NavMeshAgent> agents = new List<NavMeshAgent>();
+		public NavMeshAgent() { agents.Add(this); }
 		internal static void Tick(float dt) {
-			foreach (NavMeshAgent a in Engine.FindObjects(typeof(NavMeshAgent)).ToArray()) {
+			agents.RemoveAll(a => a.destroyed);
+			foreach (var a in agents.ToArray()) {
+				if (!a.isActiveAndEnabled) continue;
 				a.Place();
 				if (!a.moving || a.isStopped) { a.velocity = Vector3.zero; continue; }
 				Vector3 to = a.dest - a.next;
