@@ -66,6 +66,8 @@ namespace UnityEngine.StandIn {
 		}
 
 		public static void Step() {
+			// What was asked for between frames belongs to the last frame: its end comes before the load.
+			if (pendingScene != null) RunCoroutines(true);
 			LoadPending();
 			Time.Advance(FrameTime);
 			keys.Clear(); keys.UnionWith(pressed);
