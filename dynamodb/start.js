@@ -1,8 +1,8 @@
 // Runs dynalite, a DynamoDB server, on 127.0.0.1 (port: first argument, default 4567) and creates the
-// game's table from src/DDBHelper/GunsRoyale.table.json; prints "ready" once the table is there.
+// game's table from src/DDBHelper/Table.json; prints "ready" once the table is there.
 var http = require('http'), fs = require('fs'), path = require('path')
 var port = +process.argv[2] || 4567
-var schema = fs.readFileSync(path.join(__dirname, '../src/DDBHelper/GunsRoyale.table.json'))
+var schema = fs.readFileSync(path.join(__dirname, '../src/DDBHelper/Table.json'))
 require('dynalite')({ createTableMs: 0 }).listen(port, '127.0.0.1', function () {
   var date = new Date().toISOString().replace(/[-:]|\.\d+/g, '')
   // dynalite checks the form of the signature, not its value.
