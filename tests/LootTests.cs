@@ -9,6 +9,9 @@ public class LootTests {
 	// count.
 	public static NetworkedPlayer Play(string mode, string difficulty = "Easy", bool still = true) {
 		Boot.Fresh();
+		// A player who has played before and won every trophy, for whom every difficulty is open.
+		TrophiesManager.trophyUnlocked = 4;
+		PlayerPrefs.SetInt("hasPlayedFirstGame", 1);
 		foreach (string c in new[] { "click Offline", "click Play", "click " + mode, "click " + difficulty, "wait 9" }) Commands.Run(c);
 		foreach (AIController bot in Object.FindObjectsOfType<AIController>()) {
 			bot.enabled = !still;
