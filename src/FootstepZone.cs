@@ -16,27 +16,27 @@ public class FootstepZone : MonoBehaviour
 		switch( surface )
 		{
 			case SurfaceType.Grass:
-				return tickTock ? GameSound.GRASS_RUNNING_L : GameSound.GRASS_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Grass1 : GameSound.Gameplay_Step_Grass2;
 			case SurfaceType.Snow:
-				return tickTock ? GameSound.SNOW_RUNNING_L : GameSound.SNOW_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Snow1 : GameSound.Gameplay_Step_Snow2;
 			case SurfaceType.Sand:
-				return tickTock ? GameSound.SAND_RUNNING_L : GameSound.SAND_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Sand1 : GameSound.Gameplay_Step_Sand2;
 			case SurfaceType.Tile:
-				return tickTock ? GameSound.TILE_RUNNING_L : GameSound.TILE_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Tile1 : GameSound.Gameplay_Step_Tile2;
 			case SurfaceType.Wood:
-				return tickTock ? GameSound.WOOD_RUNNING_L : GameSound.WOOD_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Wood1 : GameSound.Gameplay_Step_Wood2;
 			case SurfaceType.Stone:
-				return tickTock ? GameSound.STONE_RUNNING_L : GameSound.STONE_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Stone1 : GameSound.Gameplay_Step_Stone2;
 
 			case SurfaceType.Marsh:
-				return tickTock ? GameSound.BOG_RUNNING_L : GameSound.BOG_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Marsh1 : GameSound.Gameplay_Step_Marsh2;
 			case SurfaceType.Dock:
-				return tickTock ? GameSound.DOCK_RUNNING_L : GameSound.DOCK_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Dock1 : GameSound.Gameplay_Step_Dock2;
 			case SurfaceType.Ice:
-				return tickTock ? GameSound.ICE_RUNNING_L : GameSound.ICE_RUNNING_R;
+				return tickTock ? GameSound.Gameplay_Step_Ice1 : GameSound.Gameplay_Step_Ice2;
 
 			default:
-				return tickTock ? GameSound.FOOTSTEP_LEFT : GameSound.FOOTSTEP_RIGHT;
+				return tickTock ? GameSound.Gameplay_Step_Metal1 : GameSound.Gameplay_Step_Metal2;
 		}
 	}
 
