@@ -48,6 +48,8 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	[NonSerialized]
 	public int grenades, healthPacks, smgAmmo, shotgunAmmo, rifleAmmo;
 	[NonSerialized]
+	public float armorStat, speedStat, visibilityStat, capacityStat, healthStat, grenadeStat;
+	[NonSerialized]
 	public Gun.GunDescriptor pistolDescriptor, smgDescriptor, shotgunDescriptor, rifleDescriptor, currentGunDescriptor;
 
 	protected float avgDmg;
@@ -67,7 +69,6 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	private AnimationState animState = (AnimationState)(-1);
 	private bool registeredAsTeammate, teamSpawnShown;
 	private Dictionary<Clothing.Type, Clothing.ClothingComboDescriptor> armor = new Dictionary<Clothing.Type, Clothing.ClothingComboDescriptor>();
-	private float armorStat, speedStat, visibilityStat, capacityStat, healthStat, grenadeStat;
 	private List<WorldPickup> compared = new List<WorldPickup>();
 
 	/// <summary>

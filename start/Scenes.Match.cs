@@ -201,6 +201,38 @@ namespace Start {
 			hud.gameObject.SetActive(true);
 		}
 
+		// The match-over menu's content: the place, the results that its opening animation shows (the
+		// kills, coins and XP) and the buttons home and to play again.
+		static partial void BuildResults() {
+			Transform content = menuRoots[MenuType.MP_MATCH_OVER];
+			MenuMatchOverMP menu = content.parent.GetComponent<MenuMatchOverMP>();
+			Build.Set(menu, "placeText", Build.Label(content, "Place", ""));
+			Transform results = Build.Obj("Results", content, false).transform;
+			Build.Set(menu, "resultsPanel", results.gameObject);
+			Build.Set(menu, "killsText", Build.Label(results, "Kills", ""));
+			Build.Set(menu, "coinsText", Build.Label(results, "Coins", ""));
+			Build.Set(menu, "xpText", Build.Label(results, "XP", ""));
+			DoResultsShim shim = content.gameObject.AddComponent<DoResultsShim>();
+			Build.Set(shim, "menu", menu);
+			content.gameObject.AddComponent<OpeningAnimation>().whenDone = shim.DoResults;
+			Button home = Build.Button(content, "Home", "Home", null);
+			home.onClick.AddListener(home.gameObject.AddComponent<MenuSwitchButton>().OnClick);
+			Build.Button(content, "PlayAgain", "Play again", () => PerkPrompt.Instance().TryShowPerk(true));
+		}
+
+		// A menu's opening animation: its event fires when it has played, a second after the menu opens.
+		public class OpeningAnimation : MonoBehaviour {
+			public UnityEngine.Events.UnityAction whenDone;
+
+			void OnEnable() {
+				Invoke("Done", 1f);
+			}
+
+			void Done() {
+				whenDone();
+			}
+		}
+
 		static Image Marker(Transform parent, string name) {
 			Image marker = Build.Obj(name, parent, false).AddComponent<Image>();
 			Build.Label(marker.transform, "Name", "");
