@@ -28,7 +28,9 @@ namespace Start {
 					Engine.Step();
 					return "";
 				case "key":
+					// A press: down in one frame, up in the next (GameController's Escape reads GetKeyUp).
 					Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(w, 1, line), true));
+					Engine.Step();
 					Engine.Step();
 					return "";
 				case "wait":
