@@ -18,6 +18,8 @@ public class MatchManager : Photon.PunBehaviour
 	private int totalTeams;
 	private MatchState state = MatchState.PrePlay;
 	private int numAiPlayers;
+	private int placeAtDeath;
+	private bool spectating;
 	private List<NetworkedPlayer> networkedPlayers = new List<NetworkedPlayer>();
 	private List<ScoreboardEntry> scores = new List<ScoreboardEntry>();
 
@@ -83,8 +85,9 @@ public class MatchManager : Photon.PunBehaviour
 	}
 
 	/// <summary>
-	/// Once the local player is dead, a solo player (or a team with no one left) gets the results
-	/// and the match ends for them; a team player with living mates spectates them.
+	/// Once the local player is dead, a solo player (placed by those alive when it died) or a team
+	/// with no one left gets the results and the match ends for them; a team player with living
+	/// mates spectates them.
 	/// </summary>
 	protected virtual void Update()
 	{
@@ -98,22 +101,24 @@ public class MatchManager : Photon.PunBehaviour
 		NetworkedPlayer me = NetworkedPlayer.myPlayer;
 		if (state == MatchState.Play && me != null && me.isDead)
 		{
-			state = MatchState.LocalPostPlay;
 			List<NetworkedPlayer> mates = NetworkedPlayers().FindAll(p => p != me && p.IsAlive() && me.IsTeammate(p));
 			if (mates.Count > 0)
 			{
-				UIManager.Instance().Spectate(mates);
-				state = MatchState.Play;
+				if (!spectating)
+				{
+					spectating = true;
+					UIManager.Instance().Spectate(mates);
+				}
 				return;
 			}
-			List<ScoreboardEntry> others = ScoresList().FindAll(s => !(s.player == PhotonNetwork.player && s.aiPhotonViewId < 0));
+			state = MatchState.LocalPostPlay;
 			if (gameType == GameType.SOLO)
 			{
-				MenuMatchOverMP.Instance().Populate(others.Count + 1, TotalPlayers());
+				MenuMatchOverMP.Instance().Populate(placeAtDeath, TotalPlayers());
 			}
 			else
 			{
-				MenuMatchOverMP.Instance().Populate(CountTeams(others) + 1, Totalteams());
+				MenuMatchOverMP.Instance().Populate(RemainingTeams() + 1, Totalteams());
 			}
 			UIManager.Instance().HideGameplayUI();
 			StartCoroutine(WaitThenEndMatch(3));
@@ -313,6 +318,10 @@ public class MatchManager : Photon.PunBehaviour
 			entry.deaths = 1;
 		}
 		scores[index] = entry;
+		if (player == PhotonNetwork.player && aiPhotonViewId < 0 && entry.deaths > 0)
+		{
+			placeAtDeath = ScoresList().Count + 1;
+		}
 		UIManager.Instance().RefreshPlayerList(ScoresList());
 	}
 }

@@ -38,6 +38,7 @@ namespace Start {
 			BuildCore(canvas);
 			BuildNetwork(canvas);
 			BuildMenus(canvas);
+			BuildResults();
 			BuildCharacter(canvas);
 			BuildShop(canvas);
 			BuildMissions(canvas);
@@ -48,6 +49,7 @@ namespace Start {
 		static partial void BuildCore(Transform canvas);
 		static partial void BuildNetwork(Transform canvas);
 		static partial void BuildMenus(Transform canvas);
+		static partial void BuildResults();
 		static partial void BuildCharacter(Transform canvas);
 		static partial void BuildShop(Transform canvas);
 		static partial void BuildMissions(Transform canvas);

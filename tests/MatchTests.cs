@@ -4,10 +4,11 @@ using UnityEngine;
 using Xunit;
 
 public class MatchTests {
-	// From the start menu into an easy solo match, through its countdown.
+	// From the start menu, offline, into an easy solo match, through its countdown; the bots stand still.
 	static NetworkedPlayer Play() {
 		Boot.Fresh();
-		foreach (string c in new[] { "click Play", "click Skip", "click Solo", "click Easy", "wait 8" }) Commands.Run(c);
+		foreach (string c in new[] { "wait 1", "click Offline", "click Play", "click Skip", "click Solo", "click Easy", "wait 7" }) Commands.Run(c);
+		foreach (AIController bot in Object.FindObjectsOfType<AIController>()) bot.enabled = false;
 		Assert.True(NetworkedPlayer.myPlayer.IsAlive());
 		return NetworkedPlayer.myPlayer;
 	}
@@ -37,12 +38,16 @@ public class MatchTests {
 		PlayAreaWall.playZoneCenter = me.transform.position + Vector3.right * 50;
 		PlayAreaWall.playZoneRadius = 10;
 		int coins = GameController.numCoins;
-		Commands.Run("wait 6");
+		Commands.Run("wait 8");
 		Assert.True(me == null || me.isDead);
 		Assert.Equal(MenuType.MP_MATCH_OVER, MenusManager.Instance().GetCurMenuType());
-		Assert.Matches("#[0-9]+/20", Commands.Show());
+		string results = Commands.Show();
+		Assert.Matches("Place: #[0-9]+/20", results);
+		Assert.Contains("Results/Coins: +" + (GameController.numCoins - coins), results);
 		Assert.True(GameController.numCoins > coins);
 		Assert.Equal(1, GameController.playerStats.offlineMatches);
+		Commands.Run("click Home");
+		Assert.Equal(MenuType.START, MenusManager.Instance().GetCurMenuType());
 	}
 
 	[Fact]
@@ -60,7 +65,7 @@ public class MatchTests {
 		Hit(me, bot, 20);
 		Assert.Equal(health - 0.3f, me.healthTarget, 3);
 
-		// The last bot standing... the player kills every bot and wins.
+		// A kill takes the bot off the scoreboard and counts for the player.
 		int left = MatchManager.Instance().RemainingPlayers();
 		Hit(bot, me, 1000);
 		Assert.True(bot.isDead);
