@@ -53,6 +53,7 @@ public class MenuMatchOverMP : Menu
 	{
 		this.place = place;
 		placeText.text = string.Format("#{0}/{1}", place, total);
+<<<<<<< HEAD
 		if (rewardedMatch == MatchManager.Instance())
 		{
 			return;
@@ -100,6 +101,12 @@ public class MenuMatchOverMP : Menu
 			}
 		}
 		PlayerPrefs.SetString("playerStats", JsonUtility.ToJson(stats));
+=======
+		if (place == 1)
+		{
+			MissionsManager.Instance().ProgressMissions(NetworkManagerTorrinex.IsInOfflineMode() ? MissionGoal.WIN_EASY + (int)GameController.difficulty : MissionGoal.WIN_ONLINE, 1);
+		}
+>>>>>>> main
 	}
 
 	public void DoResultsMenu()
