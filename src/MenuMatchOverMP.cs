@@ -53,7 +53,6 @@ public class MenuMatchOverMP : Menu
 	{
 		this.place = place;
 		placeText.text = string.Format("#{0}/{1}", place, total);
-<<<<<<< HEAD
 		if (rewardedMatch == MatchManager.Instance())
 		{
 			return;
@@ -85,7 +84,6 @@ public class MenuMatchOverMP : Menu
 				stats.offlineMediumWins += GameController.difficulty == Difficulty.MEDIUM ? 1 : 0;
 				stats.offlineHardWins += GameController.difficulty == Difficulty.HARD ? 1 : 0;
 				stats.offlineProWins += GameController.difficulty == Difficulty.PRO ? 1 : 0;
-				MissionsManager.Instance().ProgressMissions(MissionGoal.WIN_EASY + (int)GameController.difficulty, 1);
 			}
 		}
 		else
@@ -95,18 +93,12 @@ public class MenuMatchOverMP : Menu
 			stats.onlineFirstPlaces += place == 1 ? 1 : 0;
 			stats.onlineSecondPlaces += place == 2 ? 1 : 0;
 			stats.onlineThirdPlaces += place == 3 ? 1 : 0;
-			if (place == 1)
-			{
-				MissionsManager.Instance().ProgressMissions(MissionGoal.WIN_ONLINE, 1);
-			}
 		}
-		PlayerPrefs.SetString("playerStats", JsonUtility.ToJson(stats));
-=======
 		if (place == 1)
 		{
 			MissionsManager.Instance().ProgressMissions(NetworkManagerTorrinex.IsInOfflineMode() ? MissionGoal.WIN_EASY + (int)GameController.difficulty : MissionGoal.WIN_ONLINE, 1);
 		}
->>>>>>> main
+		PlayerPrefs.SetString("playerStats", JsonUtility.ToJson(stats));
 	}
 
 	public void DoResultsMenu()
