@@ -865,6 +865,11 @@ public class NetworkedPlayer : Photon.PunBehaviour
 		Gun.GunDescriptor descriptor = JsonUtility.FromJson<Gun.GunDescriptor>(descriptorJson);
 		Gun.Type type = descriptor.type;
 		bool alreadyCarrying = Descriptor(type) != null;
+		// The gun it replaces drops back into the world where the player stands.
+		if (alreadyCarrying && photonView.isMine)
+		{
+			Arena.Current().photonView.RPC("DropGunPickup", PhotonTargets.MasterClient, transform.position + Vector3.up * 0.5f, Quaternion.identity, Descriptor(type).worldCounterpartId);
+		}
 		switch (type)
 		{
 			case Gun.Type.PISTOL:
@@ -1000,6 +1005,11 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	protected void EquipClothingWithDescriptor(string descriptorJson)
 	{
 		Clothing.ClothingComboDescriptor descriptor = JsonUtility.FromJson<Clothing.ClothingComboDescriptor>(descriptorJson);
+		// The piece it replaces drops back into the world where the player stands.
+		if (armor.ContainsKey(descriptor.type) && photonView.isMine)
+		{
+			Arena.Current().photonView.RPC("DropClothingPickup", PhotonTargets.MasterClient, transform.position + Vector3.up * 0.5f, Quaternion.identity, armor[descriptor.type].worldCounterpartId);
+		}
 		armor[descriptor.type] = descriptor;
 		armorStat = speedStat = visibilityStat = capacityStat = healthStat = grenadeStat = 0;
 		foreach (Clothing.ClothingComboDescriptor piece in armor.Values)

@@ -35,6 +35,11 @@ public class LootTests {
 		foreach (string c in new[] { "click RifleSlot/Take", "wait 1" }) Commands.Run(c);
 		Assert.Equal(rifle.photonView.viewID, me.rifleDescriptor.worldCounterpartId);
 		Assert.True(rifle.IsHidden());
+		// A better rifle replaces it, and the old one drops back into the world.
+		GunPickup better = AtFeet(GunPickup.CreateFromDescriptor(Gun.GenerateDescriptor(Gun.Type.RIFLE, Rarity.RARE)), me);
+		foreach (string c in new[] { "click RifleSlot/Take", "wait 1" }) Commands.Run(c);
+		Assert.Equal(better.photonView.viewID, me.rifleDescriptor.worldCounterpartId);
+		Assert.False(rifle.IsHidden());
 
 		ClothingPickup armour = AtFeet(ClothingPickup.CreateRandom(Rarity.RARE), me);
 		string slot = new[] { "", "", "", "Head", "Face", "Body", "Leg", "Foot", "Backpack" }[(int)armour.GetClothingType()];
