@@ -207,8 +207,6 @@ namespace UnityEngine {
 		public static Color cyan => new Color(0, 1, 1);
 		public static Color magenta => new Color(1, 0, 1);
 		public static Color grey => new Color(0.5f, 0.5f, 0.5f);
-		public static Color gray => grey;
-		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 		public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
 		public static Color operator *(Color c, Color d) => new Color(c.r * d.r, c.g * d.g, c.b * d.b, c.a * d.a);
@@ -353,7 +351,6 @@ namespace UnityEngine {
 		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
 		public static float Repeat(float t, float len) => Clamp(t - Floor(t / len) * len, 0, len);
 		public static float PingPong(float t, float len) { t = Repeat(t, len * 2); return len - Abs(t - len); }
-		public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360); return d > 180 ? d - 360 : d; }
 		public static float MoveTowards(float a, float b, float d) => Abs(b - a) <= d ? b : a + Sign(b - a) * d;
 		public static float SmoothDamp(float cur, float target, ref float vel, float smoothTime) {
 			smoothTime = Math.Max(0.0001f, smoothTime);
@@ -380,7 +377,6 @@ namespace UnityEngine {
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
-		public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
 		public static Vector3 onUnitSphere { get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-4f); return v.normalized; } }
 		public static Quaternion rotation => Quaternion.LookRotation(onUnitSphere, onUnitSphere);
 	}

@@ -163,7 +163,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value.normalized; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 		public Vector3 position {
 			get { return parentT == null ? lp : parentT.TransformPoint(lp); }
 			set { lp = parentT == null ? value : parentT.InverseTransformPoint(value); }
@@ -218,7 +217,6 @@ namespace UnityEngine {
 			if (p != null) go.keep = false;
 			Engine.Refresh(go);
 		}
-		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 		public void SetSiblingIndex(int i) { if (parentT == null) return; var c = parentT.children; c.Remove(this); c.Insert(Mathf.Clamp(i, 0, c.Count), this); }
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public Transform Find(string path) => FindPath(path, false);
@@ -240,7 +238,6 @@ namespace UnityEngine {
 	public class RectTransform : Transform {
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 		public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); } }
 		public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); } }
 		// The size is the parent's size between the anchors plus sizeDelta; the root canvas is the screen.
@@ -251,6 +248,5 @@ namespace UnityEngine {
 			}
 		}
 		public Rect rect { get { Vector2 s = Size; return new Rect(-Vector2.Scale(s, pivot), s); } }
-		public enum Axis { Horizontal, Vertical }
 	}
 }

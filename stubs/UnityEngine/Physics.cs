@@ -136,7 +136,7 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic, useGravity = true, detectCollisions = true;
-		public float mass = 1, drag, angularDrag = 0.05f;
+		public float mass = 1, drag;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 f, ForceMode m = ForceMode.Force) {

@@ -6,18 +6,14 @@ using UnityEngine.Rendering;
 using UnityEngine.StandIn;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour {
 		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5, depth;
 		public bool orthographic;
-		public int cullingMask = -1;
 		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
-		public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
 		public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
 		public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
 		public float aspect => (float)pixelWidth / pixelHeight;
@@ -62,7 +58,6 @@ namespace UnityEngine {
 		T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public void SetColor(string n, Color c) => props[n] = c;
 		public Color GetColor(string n) => Get(n, Color.white);
@@ -94,7 +89,6 @@ namespace UnityEngine {
 		public Texture2D(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
 		public Texture2D(int w, int h, TextureFormat f, bool mip) : this(w, h) { }
 		internal Texture2D() : this(4, 4) { }
-		public static Texture2D whiteTexture => new Texture2D(4, 4);
 		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public void ReadPixels(Rect r, int x, int y, bool mip = true) { }
@@ -110,7 +104,6 @@ namespace UnityEngine {
 		public RenderTexture(int w, int h, int depth) { width = w; height = h; }
 		internal RenderTexture() { }
 		public bool Create() => true;
-		public void Release() { }
 	}
 
 	public class Sprite : Object {
@@ -120,24 +113,15 @@ namespace UnityEngine {
 	}
 
 	public class Mesh : Object {
-		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
+		public Vector3[] vertices = new Vector3[0];
 		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
-		public int vertexCount => vertices.Length;
-		public void RecalculateBounds() {
-			if (vertices.Length == 0) return;
-			var b = new Bounds(vertices[0], Vector3.zero);
-			foreach (var v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
 	}
 
 	public class MeshFilter : Component {
 		public Mesh sharedMesh = new Mesh();
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Renderer : Component {
@@ -165,18 +149,16 @@ namespace UnityEngine {
 		Vector3[] points = new Vector3[0];
 		public float startWidth = 1, endWidth = 1, widthMultiplier = 1;
 		public Color startColor = Color.white, endColor = Color.white;
-		public bool useWorldSpace = true, loop;
+		public bool loop;
 		public Gradient colorGradient = new Gradient();
 		public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
 		public void SetPosition(int i, Vector3 p) => points[i] = p;
-		public Vector3 GetPosition(int i) => points[i];
 		public void SetPositions(Vector3[] p) { positionCount = p.Length; Array.Copy(p, points, p.Length); }
 	}
 
 	public class TrailRenderer : Renderer {
 		public float time = 5, startWidth = 1, endWidth = 1, widthMultiplier = 1;
 		public Color startColor = Color.white, endColor = Color.white;
-		public bool emitting = true, autodestruct;
 		public Gradient colorGradient = new Gradient();
 		public void Clear() { }
 	}
@@ -189,7 +171,6 @@ namespace UnityEngine {
 		public bool IsName(string n) => state == n || state != null && state.EndsWith("." + n);
 	}
 
-	public class RuntimeAnimatorController : Object { }
 
 	// Keeps its parameters and the state last played; normalizedTime runs one unit a second at speed 1.
 	public class Animator : Behaviour {
@@ -197,10 +178,6 @@ namespace UnityEngine {
 		string state;
 		float playedAt;
 		public float speed = 1;
-		public bool applyRootMotion;
-		public RuntimeAnimatorController runtimeAnimatorController;
-		public bool isInitialized => true;
-		public int layerCount => 1;
 		public void SetBool(string n, bool v) => ps[n] = v;
 		public bool GetBool(string n) => ps.TryGetValue(n, out var v) && v is bool b && b;
 		public void SetFloat(string n, float v) => ps[n] = v;
@@ -223,7 +200,6 @@ namespace UnityEngine {
 		string playing;
 		float playedAt;
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		public AnimationState this[string n] => states.TryGetValue(n, out var s) ? s : states[n] = new AnimationState { name = n };
 		public bool isPlaying => playing != null && Time.time - playedAt < this[playing].length / Math.Max(1e-4f, this[playing].speed);
@@ -252,15 +228,12 @@ namespace UnityEngine {
 		int count;
 		public bool isPlaying => playing && !paused && (main.loop || Time.time - playedAt < main.duration);
 		public bool isStopped => !isPlaying && !paused;
-		public bool isPaused => paused;
 		public bool IsAlive(bool withChildren = true) => isPlaying;
 		public float time => Time.time - playedAt;
-		public int particleCount => isPlaying ? count : 0;
 		public void Play(bool withChildren = true) { playing = true; paused = false; playedAt = Time.time; if (withChildren) foreach (var p in Kids()) p.Play(false); }
 		public void Stop(bool withChildren = true) { playing = paused = false; if (withChildren) foreach (var p in Kids()) p.Stop(false); }
 		public void Pause(bool withChildren = true) { paused = true; if (withChildren) foreach (var p in Kids()) p.Pause(false); }
 		public void Clear(bool withChildren = true) => count = 0;
-		public void Emit(int n) => count += n;
 		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
 		IEnumerable<ParticleSystem> Kids() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 	}
@@ -277,8 +250,8 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, spatialBlend, minDistance = 1, maxDistance = 500, panStereo, time;
-		public bool loop, mute, playOnAwake = true, ignoreListenerPause;
+		public float volume = 1, pitch = 1, maxDistance = 500, time;
+		public bool loop;
 		float playedAt = float.NegativeInfinity;
 		bool playing;
 		// The clips played, in order (the tests may read them).

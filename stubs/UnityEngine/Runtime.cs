@@ -18,7 +18,6 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started, onEnabled;
-		public static void print(object o) => Debug.Log(o);
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			if (!go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!"); return null; }
 			var c = new Coroutine(this, routine);
@@ -70,7 +69,6 @@ namespace UnityEngine {
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone => true;
 		public float progress => 1;
-		public bool allowSceneActivation = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction {
@@ -118,9 +116,7 @@ namespace UnityEngine {
 	public static class Time {
 		static double t, ut;
 		public static float time => (float)t;
-		public static float unscaledTime => (float)ut;
 		public static float realtimeSinceStartup => (float)ut;
-		public static float timeSinceLevelLoad => (float)t;
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
@@ -143,19 +139,15 @@ namespace UnityEngine {
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch {
-		public int fingerId;
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input {
 		public static bool GetKey(KeyCode k) => Engine.keys.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => Engine.keys.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => Engine.keys.Contains(k);
-		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
-		public static int touchCount => touches.Length;
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
@@ -164,7 +156,6 @@ namespace UnityEngine {
 		public static int width = 1920, height = 1080;
 		public static float dpi = 320;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static Rect safeArea => new Rect(0, 0, width, height);
 	}
 
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
@@ -177,21 +168,16 @@ namespace UnityEngine {
 		public static int targetFrameRate = -1;
 		public static bool isEditor => false;
 		public static bool isPlaying => true;
-		public static bool isMobilePlatform => true;
 		public static string version = "1.0";
 		public static string dataPath => Path.GetFullPath("Data");
-		public static string persistentDataPath => PlayerPrefs.Folder;
-		public static bool runInBackground;
 		public static bool quitting { get; private set; }
 		public static void Quit() { if (!quitting) { quitting = true; Engine.Quit(); } }
 		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-		public static bool internetReachability => true;
 		internal static void Reset() { openedUrls.Clear(); quitting = false; }
 	}
 
 	public static class Debug {
 		static readonly bool verbose = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
-		public static bool isDebugBuild => false;
 		public static void Log(object m) { if (verbose) Console.Error.WriteLine(m); }
 		public static void Log(object m, Object ctx) => Log(m);
 		public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
@@ -213,7 +199,6 @@ namespace UnityEngine {
 
 	public static class SystemInfo {
 		public static string deviceModel => "Stand-in device";
-		public static string deviceUniqueIdentifier => "standin-device";
 		public static string operatingSystem => Environment.OSVersion.ToString();
 		public static int graphicsMemorySize => 2048;
 		public static int systemMemorySize => 4096;
@@ -278,9 +263,6 @@ namespace UnityEngine.SceneManagement {
 	public enum LoadSceneMode { Single, Additive }
 	public struct Scene {
 		public string name { get; internal set; }
-		public int buildIndex => Engine.sceneOrder.IndexOf(name);
-		public bool isLoaded => true;
-		public bool IsValid() => name != null;
 	}
 	public static class SceneManager {
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;

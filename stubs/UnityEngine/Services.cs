@@ -254,9 +254,6 @@ namespace UnityEngine.Analytics {
 namespace UnityEngine.SpatialTracking {
 	// The device's pose driver: puts the camera at the device's pose (which the AR device stand-in sets) each frame.
 	public class TrackedPoseDriver : MonoBehaviour {
-		public enum TrackingType { RotationAndPosition, RotationOnly, PositionOnly }
-		public TrackingType trackingType;
-		public bool UseRelativeTransform;
 		public static Vector3 devicePosition;
 		public static Quaternion deviceRotation = Quaternion.identity;
 
@@ -283,16 +280,14 @@ namespace UnityEngine.AI {
 	}
 
 	public struct OffMeshLinkData {
-		public bool activated, valid;
+		public bool activated;
 		public Vector3 startPos, endPos;
 		public OffMeshLink offMeshLink;
 	}
 
 	public class OffMeshLink : Behaviour {
 		public Transform startTransform, endTransform;
-		public bool activated = true, biDirectional = true, autoUpdatePositions;
-		public float costOverride = -1;
-		public int area;
+		public bool activated = true;
 	}
 
 
@@ -322,9 +317,9 @@ namespace UnityEngine.AI {
 
 	// Walks straight to its destination at its speed; the engine moves it once a frame.
 	public class NavMeshAgent : Behaviour {
-		public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
-		public bool updatePosition = true, updateRotation = true, autoBraking = true, autoTraverseOffMeshLink = true, isStopped;
-		public int areaMask = NavMesh.AllAreas, avoidancePriority = 50;
+		public float speed = 3.5f, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
+		public bool updatePosition = true, updateRotation = true, isStopped;
+		public int areaMask = NavMesh.AllAreas;
 		Vector3 next, dest;
 		bool placed, moving;
 		void Place() { if (!placed) { placed = true; next = NavMesh.OnFloor(transform.position); } }
@@ -336,12 +331,9 @@ namespace UnityEngine.AI {
 		public bool isOnNavMesh => isActiveAndEnabled;
 		public bool isOnOffMeshLink => false;
 		public OffMeshLinkData currentOffMeshLinkData => new OffMeshLinkData();
-		public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
 		public NavMeshPath path { get { var p = new NavMeshPath(); NavMesh.CalculatePath(nextPosition, destination, areaMask, p); return p; } }
 		public float remainingDistance => moving ? (dest - nextPosition).magnitude : 0;
 		public Vector3 velocity { get; set; }
-		public Vector3 desiredVelocity => velocity;
-		public Vector3 steeringTarget => destination;
 		public bool Warp(Vector3 p) { placed = true; next = NavMesh.OnFloor(p); moving = false; velocity = Vector3.zero; if (updatePosition) transform.position = next; return true; }
 		public void Stop() => isStopped = true;
 		public void CompleteOffMeshLink() { }

@@ -55,9 +55,7 @@ namespace UnityEngine.EventSystems {
 	public class BaseEventData { public BaseEventData(EventSystem es) { } public GameObject selectedObject; }
 	public class PointerEventData : BaseEventData {
 		public PointerEventData(EventSystem es) : base(es) { }
-		public Vector2 position, delta, pressPosition;
-		public int pointerId, clickCount = 1;
-		public GameObject pointerPress, pointerEnter;
+		public Vector2 position, delta;
 	}
 
 	public interface IEventSystemHandler { }
@@ -68,7 +66,6 @@ namespace UnityEngine.EventSystems {
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get; set; }
 		public int pixelDragThreshold = 10;
-		public bool sendNavigationEvents = true;
 		public GameObject currentSelectedGameObject { get; private set; }
 		public void SetSelectedGameObject(GameObject g) => currentSelectedGameObject = g;
 		public void SetSelectedGameObject(GameObject g, BaseEventData e) => currentSelectedGameObject = g;
@@ -83,17 +80,12 @@ namespace UnityEngine {
 	public class Canvas : Behaviour {
 		public Camera worldCamera;
 		public int sortingOrder;
-		public bool overrideSorting, pixelPerfect;
-		public float scaleFactor = 1, planeDistance = 100;
-		public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-		public Canvas rootCanvas { get { Canvas c = this; foreach (var p in GetComponentsInParent<Canvas>()) c = p; return c; } }
 		public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
-		public static void ForceUpdateCanvases() { }
 	}
 
 	public class CanvasGroup : Behaviour {
 		public float alpha = 1;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+		public bool interactable = true;
 	}
 
 	public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
@@ -102,9 +94,6 @@ namespace UnityEngine {
 	public struct UIVertex {
 		public Vector3 position, normal;
 		public Color32 color;
-		public Vector2 uv0, uv1;
-		public Vector4 tangent;
-		public static UIVertex simpleVert => new UIVertex { color = Color.white };
 	}
 
 
@@ -113,7 +102,6 @@ namespace UnityEngine {
 namespace UnityEngine.UI {
 	public class VertexHelper {
 		readonly List<UIVertex> verts = new List<UIVertex>();
-		public int currentVertCount => verts.Count;
 		public void GetUIVertexStream(List<UIVertex> s) { s.Clear(); s.AddRange(verts); }
 		public void AddUIVertexTriangleStream(List<UIVertex> s) => verts.AddRange(s);
 		public void Clear() => verts.Clear();
@@ -129,7 +117,6 @@ namespace UnityEngine.UI {
 
 	public abstract class Graphic : UIBehaviour {
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		public Material material;
 		public RectTransform rectTransform => (RectTransform)transform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
@@ -142,7 +129,6 @@ namespace UnityEngine.UI {
 		string t = "";
 		public virtual string text { get { return t; } set { t = value ?? ""; } }
 		public int fontSize = 14;
-		public bool supportRichText = true, resizeTextForBestFit;
 		public float lineSpacing = 1;
 		public float preferredWidth => text.Length * fontSize * 0.5f;
 		public float preferredHeight => (text.Count(c => c == '\n') + 1) * fontSize * lineSpacing;
@@ -150,13 +136,9 @@ namespace UnityEngine.UI {
 
 	public class Image : MaskableGraphic {
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-		public Sprite sprite, overrideSprite;
+		public Sprite sprite;
 		public Type type;
-		public FillMethod fillMethod = FillMethod.Radial360;
 		public float fillAmount = 1;
-		public int fillOrigin;
-		public bool fillClockwise = true, preserveAspect, fillCenter = true;
 		public override Texture mainTexture => sprite?.texture;
 	}
 
@@ -207,8 +189,6 @@ namespace UnityEngine.UI {
 	}
 
 	public class InputField : Selectable {
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
@@ -216,11 +196,7 @@ namespace UnityEngine.UI {
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public OnValidateInput onValidateInput;
 		public int characterLimit;
-		public ContentType contentType;
-		public LineType lineType;
 		public Text textComponent;
-		public Graphic placeholder;
-		public bool readOnly;
 		string t = "";
 		public bool isFocused { get; private set; }
 		public string text {
@@ -245,24 +221,18 @@ namespace UnityEngine.UI {
 		public SliderEvent onValueChanged = new SliderEvent();
 		public float minValue, maxValue = 1;
 		public bool wholeNumbers;
-		public RectTransform fillRect, handleRect;
 		public Direction direction;
 		float v;
 		public float value {
 			get { return v; }
 			set { float n = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue); if (n == v) return; v = n; onValueChanged.Invoke(n); }
 		}
-		public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, v); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
 	}
 
 
 	public class ScrollRect : UIBehaviour {
-		public enum MovementType { Unrestricted, Elastic, Clamped }
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-		public RectTransform content, viewport;
-		public bool horizontal = true, vertical = true, inertia = true;
-		public float scrollSensitivity = 1, decelerationRate = 0.135f, elasticity = 0.1f;
-		public MovementType movementType = MovementType.Elastic;
+		public RectTransform content;
 		public Vector2 velocity;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 		Vector2 pos = new Vector2(0, 1);
@@ -290,8 +260,7 @@ namespace UnityEngine.UI {
 
 
 	public class LayoutElement : UIBehaviour {
-		public bool ignoreLayout;
-		public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1;
+		public float minWidth = -1, preferredWidth = -1, preferredHeight = -1;
 	}
 
 }
