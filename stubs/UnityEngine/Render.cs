@@ -69,7 +69,6 @@ namespace UnityEngine {
 		public void SetTexture(string n, Texture t) => props[n] = t;
 		public Texture GetTexture(string n) => Get<Texture>(n, null);
 		public void SetTextureScale(string n, Vector2 v) => props[n + "_ST"] = v;
-		public Vector2 GetTextureScale(string n) => Get(n + "_ST", Vector2.one);
 		public void SetTextureOffset(string n, Vector2 v) => props[n + "_Offset"] = v;
 		public Vector2 GetTextureOffset(string n) => Get(n + "_Offset", Vector2.zero);
 		public void CopyPropertiesFromMaterial(Material m) { props = new Dictionary<string, object>(m.props); shaderKeywords = m.shaderKeywords.ToArray(); }

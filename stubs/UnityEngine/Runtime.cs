@@ -184,7 +184,6 @@ namespace UnityEngine {
 		public static void LogWarning(object m) => Log(m);
 		public static void LogWarning(object m, Object ctx) => Log(m);
 		public static void LogError(object m) => Console.Error.WriteLine("Error: " + m);
-		public static void LogException(Exception e) => StandIn.Engine.Fail(e);
 		public static void LogError(object m, Object ctx) => LogError(m);
 		public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
 		public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }

@@ -235,20 +235,11 @@ namespace UnityEngine.SocialPlatforms.GameCenter {
 }
 
 namespace UnityEngine.Profiling {
-	public static class Profiler {
-		public static void BeginSample(string n) { }
-		public static void BeginSample(string n, Object o) { }
-		public static void EndSample() { }
-	}
+	public static class Profiler { }
 }
 
 namespace UnityEngine.Analytics {
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled }
-	public static class AnalyticsEvent {
-		// The events the game sent, in order.
-		public static readonly List<string> sent = new List<string>();
-		public static AnalyticsResult Custom(string name, IDictionary<string, object> data = null) { sent.Add(name); return AnalyticsResult.Ok; }
-	}
+	public static class AnalyticsEvent { }
 }
 
 namespace UnityEngine.SpatialTracking {
@@ -326,13 +317,10 @@ namespace UnityEngine.AI {
 		public Vector3 nextPosition { get { Place(); return next; } set { placed = true; next = value; } }
 		public Vector3 destination { get { return moving ? dest : nextPosition; } set { SetDestination(value); } }
 		public bool SetDestination(Vector3 d) { Place(); dest = NavMesh.OnFloor(d); moving = true; return true; }
-		public bool hasPath => moving;
-		public bool pathPending => false;
 		public bool isOnNavMesh => isActiveAndEnabled;
 		public bool isOnOffMeshLink => false;
 		public OffMeshLinkData currentOffMeshLinkData => new OffMeshLinkData();
 		public NavMeshPath path { get { var p = new NavMeshPath(); NavMesh.CalculatePath(nextPosition, destination, areaMask, p); return p; } }
-		public float remainingDistance => moving ? (dest - nextPosition).magnitude : 0;
 		public Vector3 velocity { get; set; }
 		public bool Warp(Vector3 p) { placed = true; next = NavMesh.OnFloor(p); moving = false; velocity = Vector3.zero; if (updatePosition) transform.position = next; return true; }
 		public void Stop() => isStopped = true;

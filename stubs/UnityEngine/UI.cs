@@ -52,7 +52,7 @@ namespace UnityEngine.EventSystems {
 		protected virtual void OnDestroy() { }
 	}
 
-	public class BaseEventData { public BaseEventData(EventSystem es) { } public GameObject selectedObject; }
+	public class BaseEventData { public BaseEventData(EventSystem es) { } }
 	public class PointerEventData : BaseEventData {
 		public PointerEventData(EventSystem es) : base(es) { }
 		public Vector2 position, delta;
@@ -202,16 +202,6 @@ namespace UnityEngine.UI {
 		public string text {
 			get { return t; }
 			set { string v = value ?? ""; if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit); if (v == t) return; t = v; if (textComponent != null) textComponent.text = v; onValueChanged.Invoke(v); }
-		}
-		// A user typing: each character passes the validator, then the edit ends.
-		public void Type(string s) {
-			isFocused = true;
-			foreach (char ch in s) {
-				char c = onValidateInput != null ? onValidateInput(t, t.Length, ch) : ch;
-				if (c != '\0' && (characterLimit <= 0 || t.Length < characterLimit)) text = t + c;
-			}
-			isFocused = false;
-			onEndEdit.Invoke(t);
 		}
 	}
 
