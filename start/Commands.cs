@@ -53,8 +53,17 @@ namespace Start {
 			return float.Parse(s, CultureInfo.InvariantCulture);
 		}
 
+		// An object's path; among siblings of the same name the second is NAME[2], the third NAME[3] ...
 		public static string Path(Transform t) {
-			return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+			string name = t.name;
+			if (t.parent != null) {
+				int same = 0;
+				for (int i = 0; i < t.GetSiblingIndex(); ++i) {
+					if (t.parent.GetChild(i).name == t.name) ++same;
+				}
+				if (same > 0) name += "[" + (same + 1) + "]";
+			}
+			return t.parent == null ? name : Path(t.parent) + "/" + name;
 		}
 
 		static IEnumerable<Transform> Active() {

@@ -147,7 +147,7 @@ namespace Start {
 			go.AddComponent<Button>().onClick.AddListener(onClick);
 			GameObject lockObject = Build.Obj("Lock", go.transform);
 			Build.Set(entry, "lockObject", lockObject);
-			Build.Set(entry, "lockText", Build.Label(lockObject.transform, "LockText", ""));
+			Build.Set(entry, "lockText", Build.Label(lockObject.transform, "LockText", "Locked"));
 			Build.Set(entry, "selectedImage", Build.Obj("Selected", go.transform));
 			Build.Set(entry, "contents", Build.Obj("Contents", go.transform));
 			Build.Set(entry, "mainImage", image);
