@@ -58,7 +58,7 @@ namespace Start {
 			string name = t.name;
 			if (t.parent != null) {
 				int same = 0;
-				for (int i = 0; i < t.GetSiblingIndex(); ++i) {
+				for (int i = 0; t.parent.GetChild(i) != t; ++i) {
 					if (t.parent.GetChild(i).name == t.name) ++same;
 				}
 				if (same > 0) name += "[" + (same + 1) + "]";
