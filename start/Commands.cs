@@ -53,13 +53,13 @@ namespace Start {
 			return float.Parse(s, CultureInfo.InvariantCulture);
 		}
 
-		// An object's path; among siblings of the same name the second is NAME[2], the third NAME[3] ...
+		// An object's path; among active siblings of the same name the second is NAME[2], the third NAME[3] ...
 		public static string Path(Transform t) {
 			string name = t.name;
 			if (t.parent != null) {
 				int same = 0;
 				for (int i = 0; t.parent.GetChild(i) != t; ++i) {
-					if (t.parent.GetChild(i).name == t.name) ++same;
+					if (t.parent.GetChild(i).name == t.name && t.parent.GetChild(i).gameObject.activeSelf) ++same;
 				}
 				if (same > 0) name += "[" + (same + 1) + "]";
 			}
