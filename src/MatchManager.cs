@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -334,6 +335,10 @@ public class MatchManager : Photon.PunBehaviour
 		{
 			placeAtDeath = ScoresList().Count + 1;
 		}
+		// The arrow at the screen's edge points at the living player with the most kills.
+		ScoreboardEntry top = ScoresList().Find(s => s.kills > 0 && s.kills == ScoresList().Max(t => t.kills));
+		PlayerIndicators.myPlayer = NetworkedPlayer.myPlayer;
+		PlayerIndicators.topDog = top.kills > 0 ? NetworkedPlayers().Find(p => p.AiPhotonViewId() == top.aiPhotonViewId && (top.aiPhotonViewId >= 0 || p.photonView.owner == top.player)) : null;
 		UIManager.Instance().RefreshPlayerList(ScoresList());
 	}
 }
