@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
@@ -20,8 +24,32 @@ namespace Start {
 			PhotonStandIn.Reset();
 			PluginsStandIn.Reset();
 			Scenes.Register();
+			ResetStatics();
 			SceneManager.LoadScene("Main");
 			Engine.Step();
+		}
+
+		// A new start of the program: the game's static fields as they were at the first start.
+		static List<(FieldInfo field, object value)> statics;
+
+		static void ResetStatics() {
+			if (statics == null) {
+				statics = new List<(FieldInfo, object)>();
+				foreach (Type t in typeof(GameController).Assembly.GetTypes()) {
+					if (t.IsGenericTypeDefinition) continue;
+					RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, f.GetValue(null)));
+					}
+				}
+				return;
+			}
+			foreach ((FieldInfo f, object v) in statics) {
+				object value = v;
+				if (v is Array a) value = a.Clone();
+				else if (v is ICollection && !(v is string)) value = Activator.CreateInstance(v.GetType(), v);
+				f.SetValue(null, value);
+			}
 		}
 	}
 }

@@ -32,7 +32,6 @@ public class LobbyTests {
 	[Fact]
 	public void FriendAddedByLinkAndRemoved() {
 		System.Environment.SetEnvironmentVariable("GAME_DEEP_LINK", "https://invite.example/gunsroyale.html?friendId=FRIEND1&displayName=Bob+B");
-		NetworkManagerTorrinex.onFriendStatusesChanged = null; // an earlier test's panels, gone without OnDisable
 		Boot.Fresh();
 		Commands.Run("wait 3");
 		System.Environment.SetEnvironmentVariable("GAME_DEEP_LINK", null);
