@@ -48,8 +48,10 @@ public class JoinGamePrompt : MonoBehaviour
         Clear();
         if (info == null)
             return;
+        // A lobby invite goes the way of every other way into a lobby: the lobby screen opens
+        // first, and the lobby is joined once chat is connected.
         if (!string.IsNullOrEmpty(info.lobbyId))
-            LobbyManager.Instance().CreateOrJoinGameLobby(info.lobbyId, true);
+            LobbyManager.Instance().TryGameLobby(info.lobbyId, true, GameType.COUNT);
         else
             NetworkManagerTorrinex.Instance().JoinGame(info.roomInfo.Name, false, info.friend, null);
     }

@@ -36,14 +36,18 @@ namespace Start {
 			Build.Set(codePanel, "buttonCover", Build.Button(join.transform, "Cover", "", null).gameObject);
 			Build.Button(codePanel.transform, "Paste", "Paste", codePanel.Paste);
 
+			// The panel's list (contents) holds the entries, their prototype and the dividers, which
+			// RefreshList rebuilds; "No friends yet" stands beside it.
 			MatchmakingPanel friends = Build.Obj("Friends", mm, false).AddComponent<MatchmakingPanel>();
-			Transform fc = friends.transform;
+			Transform fc = Build.Obj("List", friends.transform).transform;
 			Build.Set(friends, "contents", fc);
 			Build.Set(friends, "prototypeEntry", FriendEntryProto(fc));
 			GameObject[] d = Dividers(fc, "IN A LOBBY", "ONLINE", "IN A MATCH", "OFFLINE", "OTHER VERSION");
 			string[] names = { "divider_lobby", "divider_online", "divider_ingame", "divider_offline", "divider_version" };
 			for (int i = 0; i < names.Length; ++i) Build.Set(friends, names[i], d[i]);
-			Build.Set(friends, "defaultText", Build.Label(fc, "NoFriends", "No friends yet").gameObject);
+			GameObject noFriends = Build.Label(friends.transform, "NoFriends", "No friends yet").gameObject;
+			noFriends.SetActive(false);
+			Build.Set(friends, "defaultText", noFriends);
 			GameObject info = Build.Obj("FriendInfo", mm, false);
 			Build.Set(friends, "friendInfoPanel", info);
 			Build.Set(friends, "infoFriendNameText", Build.Label(info.transform, "Name", ""));
@@ -82,8 +86,12 @@ namespace Start {
 			Build.Set(menu, "readyButton", ready.gameObject);
 			Build.Set(menu, "readyButtonText", ready.transform.Find("Text").GetComponent<Text>());
 			Build.Set(menu, "readyButtonImage", ready.GetComponent<Image>());
-			Build.Set(menu, "inviteOnlyCheck", Build.Label(Build.Button(gl, "InviteOnly", "Invite only", lobby.ToggleInviteOnly).transform, "Check", "ON").gameObject);
-			Build.Set(menu, "botsOnlyCheck", Build.Label(Build.Button(gl, "BotsOnly", "Bots only", lobby.ToggleBotsOnly).transform, "Check", "ON").gameObject);
+			// Each switch's "ON" mark stands just after its button (show prints a button's first Text
+			// only), hidden until the lobby says the switch is on.
+			Build.Button(gl, "InviteOnly", "Invite only", lobby.ToggleInviteOnly);
+			Build.Set(menu, "inviteOnlyCheck", Mark(gl, "InviteOnlyCheck"));
+			Build.Button(gl, "BotsOnly", "Bots only", lobby.ToggleBotsOnly);
+			Build.Set(menu, "botsOnlyCheck", Mark(gl, "BotsOnlyCheck"));
 			Build.Button(gl, "Leave", "Leave", () => lobby.LeaveGameLobby(false));
 
 			Transform chat = Build.Obj("Chat", gl).transform;
@@ -101,10 +109,11 @@ namespace Start {
 				Build.Set(menu, cover + "MessageText", Build.Label(c.transform, "Message", ""));
 			}
 
-			// Friends to invite into the lobby.
+			// Friends to invite into the lobby: the list (contents) as in the matchmaking menu, with the
+			// "invited" message and Close beside it.
 			GameInvitePanel invites = Build.Obj("Invites", gl, false).AddComponent<GameInvitePanel>();
 			Build.Set(menu, "inviteButton", Build.Button(gl, "Invite", "Invite", () => invites.gameObject.SetActive(true)).gameObject);
-			Transform ic = invites.transform;
+			Transform ic = Build.Obj("List", invites.transform).transform;
 			Build.Set(invites, "contents", ic);
 			GameInviteEntry invite = Build.Obj("Friend", ic, false).AddComponent<GameInviteEntry>();
 			Build.Set(invite, "nameText", Build.Label(invite.transform, "Name", ""));
@@ -115,8 +124,8 @@ namespace Start {
 			Build.Set(invites, "divider_available", d[1]);
 			Build.Set(invites, "divider_unavailable", d[2]);
 			Build.Set(invites, "divider_version", d[3]);
-			Build.Set(invites, "invitedText", Build.Label(ic, "Invited", ""));
-			Back(ic, "Close", "Close", 3, () => invites.gameObject.SetActive(false));
+			Build.Set(invites, "invitedText", Build.Label(invites.transform, "Invited", ""));
+			Back(invites.transform, "Close", "Close", 3, () => invites.gameObject.SetActive(false));
 
 			// The friends menu: its entries' remove button and the prompt.
 			MenuFriends menuFriends = canvas.Find("FriendsMenu").GetComponent<MenuFriends>();
@@ -129,6 +138,12 @@ namespace Start {
 			Build.Set(menuFriends, "promptText", Build.Label(prompt.transform, "Message", ""));
 			Build.Button(prompt.transform, "Yes", "Yes", menuFriends.OnPromptYes);
 			Build.Button(prompt.transform, "No", "No", menuFriends.OnPromptNo);
+		}
+
+		static GameObject Mark(Transform parent, string name) {
+			GameObject mark = Build.Label(parent, name, "ON").gameObject;
+			mark.SetActive(false);
+			return mark;
 		}
 
 		static FriendEntry FriendEntryProto(Transform parent) {

@@ -28,20 +28,88 @@ public class LobbyTests {
 		Assert.Equal(GameType.SOLO, (GameType)PhotonNetwork.room.customProperties["gameType"]);
 	}
 
-	// Started with a friend's invite link: the friend is added and listed in the matchmaking menu, then removed after the prompt.
-	[Fact]
-	public void FriendAddedByLinkAndRemoved() {
+	// A fresh start from friend FRIEND1's invite link ("Bob B"), who is a friend once the game is up.
+	static void StartedWithFriendsLink() {
 		System.Environment.SetEnvironmentVariable("GAME_DEEP_LINK", "https://invite.example/gunsroyale.html?friendId=FRIEND1&displayName=Bob+B");
 		Boot.Fresh();
 		Commands.Run("wait 3");
 		System.Environment.SetEnvironmentVariable("GAME_DEEP_LINK", null);
 		Assert.True(NetworkManagerTorrinex.Instance().IsFriend("FRIEND1"));
+	}
+
+	// Started with a friend's invite link: the friend is added and listed in the matchmaking menu, then removed after the prompt.
+	[Fact]
+	public void FriendAddedByLinkAndRemoved() {
+		StartedWithFriendsLink();
 		string screen = Commands.Show();
-		Assert.Contains("Matchmaking/Friends/Divider3: OFFLINE", screen);
-		Assert.Contains("Matchmaking/Friends/Friend(Clone)/Name: Bob B", screen);
+		Assert.Contains("Matchmaking/Friends/List/Divider3: OFFLINE", screen);
+		Assert.Contains("Matchmaking/Friends/List/Friend(Clone)/Name: Bob B", screen);
+		Assert.DoesNotContain("No friends yet", screen);
 
 		foreach (string c in new[] { "click Friend(Clone)/Info", "click FriendInfo/Remove", "click RemovePrompt/Yes" }) Commands.Run(c);
 		Assert.False(NetworkManagerTorrinex.Instance().IsFriend("FRIEND1"));
 		Assert.DoesNotContain("Bob B", Commands.Show());
+	}
+
+	// With no friends the matchmaking menu says so; a squad lobby's Invite panel closes; the Invite only and Bots only switches show their marks while on.
+	[Fact]
+	public void LobbyPanelsCloseAndSwitchesShow() {
+		Boot.Fresh();
+		foreach (string c in new[] { "wait 1", "click Party" }) Commands.Run(c);
+		Assert.Contains("Matchmaking/Friends/NoFriends: No friends yet", Commands.Show());
+
+		foreach (string c in new[] { "click Squads", "wait 3", "click GameLobby/Invite" }) Commands.Run(c);
+		Assert.Contains("GameLobby/Invites/Close", Commands.Show());
+		Assert.Equal("", Commands.Run("click Invites/Close"));
+		Assert.DoesNotContain("GameLobby/Invites/", Commands.Show());
+
+		Assert.DoesNotContain("InviteOnlyCheck", Commands.Show());
+		foreach (string c in new[] { "click InviteOnly", "wait 1" }) Commands.Run(c);
+		Assert.Contains("GameLobby/InviteOnlyCheck: ON", Commands.Show());
+		foreach (string c in new[] { "click InviteOnly", "wait 1" }) Commands.Run(c);
+		Assert.DoesNotContain("InviteOnlyCheck", Commands.Show());
+		Assert.DoesNotContain("BotsOnlyCheck", Commands.Show());
+		foreach (string c in new[] { "click BotsOnly", "wait 1" }) Commands.Run(c);
+		Assert.Contains("GameLobby/BotsOnlyCheck: ON", Commands.Show());
+	}
+
+	// A friend in a lobby invites the player (PhotonStandIn plays the friend): the join prompt's Join opens the lobby screen on that lobby.
+	[Fact]
+	public void FriendsLobbyInviteAcceptedOpensTheLobby() {
+		StartedWithFriendsLink();
+
+		// The friend's lobby and its heartbeat, as the friend's game sends it on the lobby's channel.
+		string code = LobbyManager.Instance().CreateGameLobbyId();
+		LobbyManager.LobbyUpdateMessage beat = new LobbyManager.LobbyUpdateMessage {
+			id = code, capacity = 4, gameType = GameType.SQUAD,
+			playerInfo = new LobbyManager.PlayerInfo { id = "FRIEND1", name = "Bob B" }
+		};
+		string heartbeat = JsonUtility.ToJson(beat);
+		PhotonStandIn.ChatPrivateMessage("FRIEND1", PlayerPrefs.GetString("friendId"),
+			JsonUtility.ToJson(new LobbyManager.GameLobbyInvite { id = code, displayName = "Bob B" }));
+		Commands.Run("wait 0.5");
+		Assert.Contains("startPrompt/Panel/Name: Bob B", Commands.Show());
+
+		System.IO.TextWriter stderr = System.Console.Error;
+		System.IO.StringWriter errors = new System.IO.StringWriter();
+		System.Console.SetError(errors);
+		try {
+			Assert.Equal("", Commands.Run("click startPrompt/Panel/Join"));
+			Assert.Contains("GameLobby/fullCover/Message", Commands.Show());
+			for (int i = 0; i < 4; ++i) {
+				PhotonStandIn.ChatMessage(code, "FRIEND1", heartbeat);
+				Commands.Run("wait 1");
+			}
+		} finally {
+			System.Console.SetError(stderr);
+		}
+		Assert.Equal("", errors.ToString());
+		Assert.True(NetworkManagerTorrinex.Instance().IsInGameLobby(code));
+		string screen = Commands.Show();
+		Assert.Contains("GameLobby/GameCode/Code: " + code, screen);
+		Assert.Contains("GameLobby/GameType: SQUAD", screen);
+		Assert.Matches(@"GameLobby/Players/Player\(Clone\)(\[\d\])?/Name: Bob B", screen);
+		Assert.DoesNotContain("GameLobby/fullCover", screen);
+		Assert.DoesNotContain("startPrompt/Panel", screen);
 	}
 }
