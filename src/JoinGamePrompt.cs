@@ -48,8 +48,6 @@ public class JoinGamePrompt : MonoBehaviour
         Clear();
         if (info == null)
             return;
-        // A lobby invite goes the way of every other way into a lobby: the lobby screen opens
-        // first, and the lobby is joined once chat is connected.
         if (!string.IsNullOrEmpty(info.lobbyId))
             LobbyManager.Instance().TryGameLobby(info.lobbyId, true, GameType.COUNT);
         else

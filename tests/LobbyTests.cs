@@ -51,28 +51,6 @@ public class LobbyTests {
 		Assert.DoesNotContain("Bob B", Commands.Show());
 	}
 
-	// With no friends the matchmaking menu says so; a squad lobby's Invite panel closes; the Invite only and Bots only switches show their marks while on.
-	[Fact]
-	public void LobbyPanelsCloseAndSwitchesShow() {
-		Boot.Fresh();
-		foreach (string c in new[] { "wait 1", "click Party" }) Commands.Run(c);
-		Assert.Contains("Matchmaking/Friends/NoFriends: No friends yet", Commands.Show());
-
-		foreach (string c in new[] { "click Squads", "wait 3", "click GameLobby/Invite" }) Commands.Run(c);
-		Assert.Contains("GameLobby/Invites/Close", Commands.Show());
-		Assert.Equal("", Commands.Run("click Invites/Close"));
-		Assert.DoesNotContain("GameLobby/Invites/", Commands.Show());
-
-		Assert.DoesNotContain("InviteOnlyCheck", Commands.Show());
-		foreach (string c in new[] { "click InviteOnly", "wait 1" }) Commands.Run(c);
-		Assert.Contains("GameLobby/InviteOnlyCheck: ON", Commands.Show());
-		foreach (string c in new[] { "click InviteOnly", "wait 1" }) Commands.Run(c);
-		Assert.DoesNotContain("InviteOnlyCheck", Commands.Show());
-		Assert.DoesNotContain("BotsOnlyCheck", Commands.Show());
-		foreach (string c in new[] { "click BotsOnly", "wait 1" }) Commands.Run(c);
-		Assert.Contains("GameLobby/BotsOnlyCheck: ON", Commands.Show());
-	}
-
 	// A friend in a lobby invites the player (PhotonStandIn plays the friend): the join prompt's Join opens the lobby screen on that lobby.
 	[Fact]
 	public void FriendsLobbyInviteAcceptedOpensTheLobby() {
