@@ -143,8 +143,13 @@ namespace Start {
 			foreach (Transform t in Active()) {
 				InputField f = t.GetComponent<InputField>();
 				if (f == null || !Matches(t, name)) continue;
-				f.text = text;
-				f.onEndEdit.Invoke(text);
+				// As a player's typing: each character through the field's validation and its limit, then the field's text.
+				f.text = "";
+				foreach (char c in text) {
+					char v = f.onValidateInput == null ? c : f.onValidateInput(f.text, f.text.Length, c);
+					if (v != '\0') f.text += v;
+				}
+				f.onEndEdit.Invoke(f.text);
 				Engine.Step();
 				return "";
 			}

@@ -25,10 +25,10 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void PlayerNameLosesBadWordsAndTagsAndEmptyBecomesRandom() {
+	public void PlayerNameIsCutTo16AndLosesBadWordsAndTagsAndEmptyBecomesRandom() {
 		Begin();
 		Commands.Run("type PlayerName <b>shit</b> <color=red>x</color>");
-		Assert.Equal("<>****<> <=red>x<>", PlayerPrefs.GetString("playerName"));
+		Assert.Equal("<>****<> <col", PlayerPrefs.GetString("playerName"));
 		Commands.Run("type PlayerName   ");
 		Assert.Matches("^Soldier [0-9]{3}$", PlayerPrefs.GetString("playerName"));
 	}
