@@ -134,6 +134,8 @@ namespace Start {
 			TutBut tutBut = play.gameObject.AddComponent<TutBut>();
 			Build.Set(tutBut, "perkPrompt", perkPrompt);
 			play.onClick.AddListener(tutBut.LaunchGame);
+			// The offline switch (made by the network part) is where a player chooses how to play.
+			canvas.Find("Network/Offline").SetParent(content);
 
 			GameObject tutorialPrompt = Build.Obj("TutorialPrompt", content, false);
 			Build.Label(tutorialPrompt.transform, "Message", "Play the tutorial first?");

@@ -43,7 +43,7 @@ namespace Start {
 			Text version = Build.Label(status.transform, "Version", "");
 			Build.Set(version.gameObject.AddComponent<VersionAndPlayers>(), "text", version);
 
-			// Offline play: the switch enables the object that enters offline mode, or the one that leaves it.
+			// Offline play: the switch enables the object that enters offline mode, or the one that leaves it (the menus' part puts the switch on the start menu).
 			GameObject offline = Build.Obj("OfflineMode", status.transform, false);
 			offline.AddComponent<OfflineMode>();
 			GameObject online = Build.Obj("OnlineMode", status.transform, false);
