@@ -1,4 +1,4 @@
-// Stand-in for Simple Android Notifications: records the notifications scheduled and how often all were cancelled.
+// Stand-in for Simple Android Notifications: records and prints the notifications scheduled and how often all were cancelled.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,11 +15,13 @@ namespace Assets.SimpleAndroidNotifications {
 
 		public static void SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon) {
 			scheduled.Add(new Scheduled { delay = delay, title = title, message = message });
+			Console.WriteLine("[notification] in " + delay.TotalDays + " days: " + message);
 		}
 
 		public static void CancelAll() {
 			scheduled.Clear();
 			cancelled++;
+			Console.WriteLine("[notifications cancelled]");
 		}
 	}
 }

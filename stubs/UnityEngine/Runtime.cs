@@ -161,9 +161,9 @@ namespace UnityEngine {
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 
 	public static class Application {
-		// What the game asked the device to open, in order (the tests read it).
+		// What the game asked the device to open, in order (the tests read it); each is printed as the device would show it.
 		public static readonly List<string> openedUrls = new List<string>();
-		public static void OpenURL(string url) => openedUrls.Add(url);
+		public static void OpenURL(string url) { openedUrls.Add(url); Console.WriteLine("[opens] " + url); }
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static int targetFrameRate = -1;
 		public static bool isEditor => false;

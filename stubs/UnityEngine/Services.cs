@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW (real HTTP), JsonUtility, Network, Social (a local sign-in recorder), NavMesh (a flat walkable floor), Profiler, Analytics and SpatialTracking.
+// Stand-in for Unity's WWW (real HTTP), JsonUtility, Network, Social (a local sign-in recorder that prints the leaderboard it opens), NavMesh (a flat walkable floor), Profiler, Analytics and SpatialTracking.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -202,7 +202,7 @@ namespace UnityEngine.SocialPlatforms {
 		public ILocalUser localUser { get; } = new Impl.LocalUser();
 		public void ReportScore(long score, string board, Action<bool> done) { Social.requests.Add("ReportScore " + board + " " + score); done?.Invoke(localUser.authenticated); }
 		public void ReportProgress(string id, double progress, Action<bool> done) { Social.requests.Add("ReportProgress " + id + " " + progress); done?.Invoke(localUser.authenticated); }
-		public void ShowLeaderboardUI() => Social.requests.Add("ShowLeaderboardUI");
+		public void ShowLeaderboardUI() { Social.requests.Add("ShowLeaderboardUI"); Console.WriteLine("[leaderboard]"); }
 		public void ShowAchievementsUI() => Social.requests.Add("ShowAchievementsUI");
 	}
 }

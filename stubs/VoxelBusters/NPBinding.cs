@@ -1,4 +1,5 @@
-// Stand-in for VoxelBusters' native share sheet: records each share and answers that it was shared.
+// Stand-in for VoxelBusters' native share sheet: records and prints each share and answers that it was shared.
+using System;
 using System.Collections.Generic;
 
 namespace VoxelBusters.NativePlugins {
@@ -26,6 +27,7 @@ namespace VoxelBusters.NativePlugins {
 
 		public void ShowView(ShareSheet sheet, SharingCompletion onCompletion) {
 			shared.Add(sheet);
+			Console.WriteLine("[share] " + sheet.Text + (sheet.URL == null ? "" : " " + sheet.URL) + (sheet.image == null ? "" : " (picture)"));
 			onCompletion(eShareResult.SHARED);
 		}
 	}
