@@ -45,12 +45,15 @@ namespace Start {
 			TeammateListEntry[] entries = new TeammateListEntry[4];
 			EdgeMarker[] markers = new EdgeMarker[4];
 			for (int i = 0; i < entries.Length; ++i) {
-				entries[i] = Build.Obj("Teammate" + i, list.transform).AddComponent<TeammateListEntry>();
-				Image icon = Build.Obj("Icon", entries[i].transform).AddComponent<Image>();
+				// The row is its icon, so a row that TeammateList hides does not run until Populate shows it.
+				Image icon = Build.Obj("Teammate" + i, list.transform).AddComponent<Image>();
+				entries[i] = icon.gameObject.AddComponent<TeammateListEntry>();
 				Build.Set(entries[i], "icon", icon);
 				Build.Set(entries[i], "playerName", Build.Label(icon.transform, "Name", ""));
 				Build.Set(entries[i], "number", Build.Label(icon.transform, "Number", (i + 1).ToString()).gameObject);
-				Build.Set(entries[i], "skullIcon", Build.Obj("Dead", icon.transform, false));
+				GameObject skull = Build.Label(icon.transform, "Skull", "DEAD").gameObject;
+				skull.SetActive(false);
+				Build.Set(entries[i], "skullIcon", skull);
 				Build.Set(entries[i], "spectatingIcon", Build.Obj("Spectating", icon.transform, false));
 				GameObject marker = Build.Obj("Marker" + i, edges.transform, false);
 				marker.AddComponent<Image>();

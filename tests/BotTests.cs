@@ -58,4 +58,19 @@ public class BotTests {
 		Assert.True(mate.IsFiring());
 		Assert.Equal(health, me.healthTarget);
 	}
+
+	[Fact]
+	public void TheTeammateListShowsTheLivingByNumberAndTheDeadBySkull() {
+		LootTests.Play("Squad");
+		string list = Commands.Show();
+		for (int i = 0; i < 4; ++i) Assert.Contains("TeammateList/Teammate" + i + "/Number: " + (i + 1), list);
+		Assert.DoesNotContain("Skull", list);
+		AIPlayer mate = Object.FindObjectsOfType<AIPlayer>().First(b => list.Contains("Teammate1/Name: " + b.name));
+		mate.photonView.RPC("Die", PhotonTargets.All, Vector3.zero, 0f);
+		Commands.Run("wait 1");
+		list = Commands.Show();
+		Assert.Contains("Teammate1/Skull: DEAD", list);
+		Assert.DoesNotContain("Teammate1/Number", list);
+		Assert.Contains("Teammate2/Number: 3", list);
+	}
 }
