@@ -194,6 +194,10 @@ public class AIController : MonoBehaviour
         {
             aiPlayer.SetDestination(wanderNode.position);
         }
+        else
+        {
+            aiPlayer.SetDestination(PlayAreaWall.playZoneCenter);
+        }
     }
 
     /// <summary>
