@@ -148,8 +148,8 @@ namespace Start {
 		}
 
 		// The HUD: the start panel with the countdown and the spawn map; the gameplay group with the
-		// sticks, the players left, messages, the minimap and the leave button; the screen cover. The
-		// slots, the kill feed and spectating come with the loot and the bots.
+		// players left, messages, the minimap and the leave button; the sticks beside it (a prompt hides
+		// the group); the screen cover. The slots, the kill feed and spectating come with the loot and the bots.
 		static void BuildHud(Camera uiCamera) {
 			UIManager ui = Scene<UIManager>("HUD", 904);
 			Transform hud = ui.transform;
@@ -191,7 +191,7 @@ namespace Start {
 			Build.Set(miniMap, "timeText", Build.Label(time.transform, "Text", ""));
 			miniMapGo.SetActive(true);
 
-			GameObject sticks = Build.Obj("Sticks", gameplay.transform, false);
+			GameObject sticks = Build.Obj("Sticks", c, false);
 			InputManager2 input = sticks.AddComponent<InputManager2>();
 			foreach (string field in new[] { "leftThumbImage", "leftOrigin", "rightThumbImage", "rightOrigin" }) {
 				Build.Set(input, field, Build.Obj(field, sticks.transform).AddComponent<Image>());
