@@ -70,6 +70,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	private bool registeredAsTeammate, teamSpawnShown;
 	private Dictionary<Clothing.Type, Clothing.ClothingComboDescriptor> armor = new Dictionary<Clothing.Type, Clothing.ClothingComboDescriptor>();
 	private List<WorldPickup> compared = new List<WorldPickup>();
+	private List<int> ammoPickupIds = new List<int>();
 
 	/// <summary>
 	/// This client's own player, dressed as the character menu left it.
@@ -688,6 +689,19 @@ public class NetworkedPlayer : Photon.PunBehaviour
 		if (photonView.isMine)
 		{
 			MatchManager.Instance().photonView.RPC("UpdateMatchScoreboard", PhotonTargets.All, (int)ScoreboardOp.Remove, photonView.owner != null ? photonView.owner : PhotonNetwork.masterClient, AiPhotonViewId(), team, 0, 1);
+			// The guns and ammo it carried go into its crate, and the crate drops where it died.
+			foreach (Gun.Type type in new Gun.Type[] { Gun.Type.PISTOL, Gun.Type.SMG, Gun.Type.SHOTGUN, Gun.Type.RIFLE })
+			{
+				if (Descriptor(type) != null)
+				{
+					PhotonView.Find(crateId).RPC("AddPickup", PhotonTargets.All, Descriptor(type).worldCounterpartId);
+				}
+			}
+			foreach (int ammoPickupId in ammoPickupIds)
+			{
+				Arena.Current().photonView.RPC("CrateAmmoPickup", PhotonTargets.MasterClient, ammoPickupId, crateId, transform.position + Vector3.up * 0.5f);
+			}
+			Arena.Current().photonView.RPC("DropCratePickup", PhotonTargets.MasterClient, transform.position + Vector3.up * 0.5f, Quaternion.identity, crateId);
 		}
 		if (this is AIPlayer)
 		{
@@ -920,6 +934,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	{
 		Gun.Type gunType = (Gun.Type)type;
 		SetAmmo(gunType, Mathf.Min(AmmoCapacity(gunType), Ammo(gunType) + amount));
+		ammoPickupIds.Add(pickupId);
 		if (this == myPlayer)
 		{
 			UIManager.Instance().DidGetAmmo(gunType);
