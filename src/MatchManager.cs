@@ -83,6 +83,8 @@ public class MatchManager : Photon.PunBehaviour
 
 		foreach (NetworkedPlayer nP in FindObjectsOfType<NetworkedPlayer>())
 		{
+			// Each starting pistol gets a hidden default pistol as its world counterpart, to drop when it is replaced.
+			nP.photonView.RPC("EquipGunWithDescriptor", PhotonTargets.All, JsonUtility.ToJson(GunPickup.CreateDefault().gunDescriptor));
 			nP.photonView.RPC("DoSpawn", nP is AIPlayer ? PhotonNetwork.masterClient : nP.photonView.owner);
 		}
 

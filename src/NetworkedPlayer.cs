@@ -265,7 +265,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 			UIManager.Instance().HideStartPanel();
 			FollowPlayer.Instance().SetPlayer(this);
 			SetObserver(this);
-			UIManager.Instance().DidGetWeapon(pistolDescriptor, false, true);
+			UIManager.Instance().DidGetWeapon(Gun.DefaultDescriptor(), false, true);
 			UIManager.Instance().UpdateHealthPacks(healthPacks, HealthPackCapacity());
 			UIManager.Instance().UpdateGrenades(grenades, GrenadeCapacity());
 			if (PlayerPrefs.HasKey("StartBonusDescriptor"))
