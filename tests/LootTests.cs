@@ -48,6 +48,22 @@ public class LootTests {
 	}
 
 	[Fact]
+	public void ABotKilledInAMatchLeavesACrateWithItsGunWhichThePlayerTakes() {
+		NetworkedPlayer me = Play("Solo");
+		AIPlayer bot = Object.FindObjectsOfType<AIPlayer>().First(b => b.IsAlive());
+		int botPistol = bot.pistolDescriptor.worldCounterpartId, myPistol = me.pistolDescriptor.worldCounterpartId;
+		bot.photonView.RPC("HitCheck", PhotonTargets.All, 1000f, bot.transform.position, Vector3.forward, me.photonView.viewID, -1, 0d, 0d);
+		CratePickup crate = Object.FindObjectsOfType<CratePickup>().Single(c => !c.IsHidden());
+		Assert.True(Vector3.Distance(crate.transform.position, bot.transform.position) < 1);
+
+		// The player walks onto it and takes the bot's pistol; its own starting pistol drops where it stood.
+		me.transform.position = crate.transform.position;
+		foreach (string c in new[] { "wait 0.2", "click PistolSlot/Take", "wait 1" }) Commands.Run(c);
+		Assert.Equal(botPistol, me.pistolDescriptor.worldCounterpartId);
+		Assert.False(PhotonView.Find(myPistol).GetComponent<GunPickup>().IsHidden());
+	}
+
+	[Fact]
 	public void AmmoIsTakenUpToTheLimit() {
 		NetworkedPlayer me = Play("Solo");
 		me.photonView.RPC("EquipGunWithDescriptor", PhotonTargets.All, JsonUtility.ToJson(Gun.GenerateDescriptor(Gun.Type.SMG, Rarity.COMMON)));
