@@ -341,6 +341,11 @@ public class BulletTracer : MonoBehaviour
         // Sort hits by distance
         hitResultsSortList.Sort(CompareRayHitDistance);
 
+        // With no hit, the end is placed 100 units ahead. Range normally ends the flight before
+        // that point is reached.
+        explosionPoint = transform.position + transform.forward * 100f;
+        endPlane = new Plane(transform.forward, explosionPoint);
+
         for (int i = 0; i < hitResultsSortList.Count; ++i)
         {
             RaycastHit hit = hitResultsSortList[i];
@@ -435,13 +440,8 @@ public class BulletTracer : MonoBehaviour
             // player and whether or not doesHit is set.
             explosionPoint = hit.point;
             endPlane = new Plane(transform.forward, hit.point);
-            return;
+            break;
         }
-
-        // With no hit, the end is placed 100 units ahead. Range normally ends the flight before
-        // that point is reached.
-        explosionPoint = transform.position + transform.forward * 100f;
-        endPlane = new Plane(transform.forward, explosionPoint);
 
         // Check render cull
         if (PlayAreaWall.Instance().ArCullTest(transform.position))
