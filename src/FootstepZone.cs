@@ -67,11 +67,11 @@ public class FootstepZone : MonoBehaviour
 			case 1024:	// Bayou - wood_planks
 				return SurfaceType.Wood;
 			case 4096:	// Bayou - rocks
-				return SurfaceType.Marsh;
-			case 8192:	// Bayou - swamp
-				return SurfaceType.Dock;
-			case 16384:	// Bayou - metal_grating
 				return SurfaceType.Stone;
+			case 8192:	// Bayou - swamp
+				return SurfaceType.Marsh;
+			case 16384:	// Bayou - metal_grating
+				return SurfaceType.Dock;
 			case 32768:	// Bayou - ice
 			case 65536:	// FrostyFoothills - ice
 				return SurfaceType.Ice;
