@@ -82,7 +82,7 @@ public class InputManager2 : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        fireInput = attackStart = moveStart = curMove = Vector2.zero;
+        fireInput = attackStart = moveStart = curMove = curAttack = Vector2.zero;
         leftThumbImage.transform.position = new Vector3(225, -130, 0);
         leftOrigin.transform.position = new Vector3(160, -130, 0);
         leftThumbImage.color = new Color(1, 1, 1, 0.5f);
@@ -155,12 +155,12 @@ public class InputManager2 : MonoBehaviour
         {
             curAttack = pos;
 
-            float dist = Vector2.Distance(moveStart, curMove);
+            float dist = Vector2.Distance(attackStart, curAttack);
             if (dist > maxDist)
             {
-                Vector2 dirMove = curMove - moveStart;
+                Vector2 dirMove = curAttack - attackStart;
                 dirMove *= (maxDist / dist);
-                curMove = moveStart + dirMove;
+                curAttack = attackStart + dirMove;
 
             }
 
