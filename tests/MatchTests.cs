@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Start;
 using UnityEngine;
@@ -86,5 +87,34 @@ public class MatchTests {
 		PlayAreaWall.playZoneCenter = me.transform.position + Vector3.right * 20;
 		me.ProcessPlayArea();
 		Assert.Equal(1f - 0.018f * Time.deltaTime, me.healthTarget, 5);
+	}
+
+	[Fact]
+	public void TheAttackStickStopsAtItsLimit() {
+		Play();
+		foreach (string c in new[] { "touch 1 0.7 0.3", "touch 1 0.95 0.3", "release 1" }) Commands.Run(c);
+		Assert.Equal(44f / 500f, InputManager2.Fire().magnitude, 4);
+	}
+
+	[Fact]
+	public void BayouSurfacesHaveTheirOwnFootsteps() {
+		Assert.Equal(SurfaceType.Stone, FootstepZone.NavMaskToSurfaceType(4096));
+		Assert.Equal(SurfaceType.Marsh, FootstepZone.NavMaskToSurfaceType(8192));
+		Assert.Equal(SurfaceType.Dock, FootstepZone.NavMaskToSurfaceType(16384));
+	}
+
+	// In AR only the table-top view is drawn: a tracer cast into a bot far outside it shows no trail.
+	[Fact]
+	public void TracersOutsideTheArViewShowNoTrail() {
+		Boot.Fresh();
+		GameController.arMode = true;
+		foreach (string c in new[] { "wait 1", "click Offline", "click Play", "click Skip", "click Solo", "click Easy", "wait 7" }) Commands.Run(c);
+		Vector3 me = NetworkedPlayer.myPlayer.transform.position;
+		AIPlayer bot = Object.FindObjectsOfType<AIPlayer>().First(b => b.IsAlive() && Vector3.Distance(b.transform.position, me) > 30);
+		GameObject go = ObjectPoolManager.CreatePooled((GameObject)Resources.Load("Prefabs/BulletTracer"), bot.transform.position + Vector3.back * 3 + Vector3.up, Quaternion.identity);
+		BulletTracer tracer = go.GetComponent<BulletTracer>();
+		tracer.Init();
+		tracer.Cast(false, new RaycastHit[16], new List<RaycastHit>());
+		Assert.All(go.GetComponentsInChildren<TrailRenderer>(), t => Assert.False(t.enabled));
 	}
 }
