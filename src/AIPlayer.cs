@@ -396,6 +396,10 @@ public class AIPlayer : NetworkedPlayer
                     yield break;
                 }
             }
+            else
+            {
+                yield return new WaitForSeconds(5f);
+            }
         }
     }
 
@@ -530,8 +534,11 @@ public class AIPlayer : NetworkedPlayer
 
         if (allow)
         {
-            // Bit 3 is toggled, not set, so calling this twice with true turns it back off.
-            navAgent.areaMask ^= (1 << 3);
+            navAgent.areaMask |= (1 << 3);
+        }
+        else
+        {
+            navAgent.areaMask &= ~(1 << 3);
         }
     }
 
@@ -694,7 +701,7 @@ public class AIPlayer : NetworkedPlayer
                     {
                         body.surfaceType = FootstepZone.NavMaskToSurfaceType(surfaceHit.mask);
                     }
-                    lastAim = surfaceHit.mask;
+                    lastArea = surfaceHit.mask;
                 }
             }
             nextSurfaceCheck = Time.time + surfaceCheckCadence;
