@@ -24,8 +24,11 @@ public class TutorialScreen : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Closes itself on start, so the hold countdown only runs if the object is enabled again.
-        DidTutorial();
+        // Closes itself on start once the tutorial is done, so the hold countdown runs only the first time.
+        if (hasDoneTutorial)
+        {
+            DidTutorial();
+        }
     }
 
     void DidTutorial()
