@@ -20,9 +20,9 @@ public class KillReport : MonoBehaviour
         // ignored.
         switch (killType)
         {
-            case KillType.NORMAL:
-            case KillType.STOMP:
-            case KillType.SELF_DESTRUCT:
+            case KillType.AI_Shot:
+            case KillType.AI_Ricochet:
+            case KillType.AI_Telefrag:
                 this.killeeName.text = "AI";
                 break;
             default:
