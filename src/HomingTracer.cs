@@ -96,10 +96,10 @@ public class HomingTracer : BulletTracer
                     // Among valid candidates the closest wins, compared by squared distance.
                     if (target == null || (offset.sqrMagnitude < (target.transform.position + (Vector3.up * 0.5f) - transform.position).sqrMagnitude)) {
                         target = np;
-                        firstTarget = false;
                     }
                 }
             }
+            if (target != null) firstTarget = false;
             nextHitTargetAcquire = Time.time + targetAcquirePeriod;
         }
         if (target != null && !target.IsAlive()) {

@@ -66,6 +66,9 @@ public class Mine : Photon.MonoBehaviour
     void Start() {
         fullModelScale = mineModel.transform.localScale;
         mineModel.transform.localScale = Vector3.zero;
+        // A remote copy holds its spawn pose until the first network state arrives.
+        syncedPosition = transform.position;
+        syncedRotation = transform.rotation;
         StartCoroutine(WaitThenEnableRadiusEffect(0.5f));
         StartCoroutine(FailsafeDestroy(10f));
     }
