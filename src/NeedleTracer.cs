@@ -71,10 +71,10 @@ public class NeedleTracer : BulletTracer
                 if (cDist <= ((firstTarget) ? 85 : 60) && !Physics.Raycast(transform.position, offset.normalized, offset.magnitude, 1024)) {
                     if (target == null || (offset.sqrMagnitude < (target.transform.position + (Vector3.up * 0.5f) - transform.position).sqrMagnitude)) {
                         target = np;
-                        firstTarget = false;
                     }
                 }
             }
+            if (target != null) firstTarget = false;
             nextHitTargetAcquire = Time.time + targetAcquirePeriod;
         }
         if (target != null && !target.IsAlive()) {
