@@ -233,7 +233,6 @@ public class JoinGamePromptController : Photon.PunBehaviour
             if (info != null && !info.Expired())
             {
                 Prompt(info);
-                prompting = true;
             }
             return;
         }
@@ -244,7 +243,6 @@ public class JoinGamePromptController : Photon.PunBehaviour
             if (info != null && !info.Expired())
             {
                 Prompt(info);
-                prompting = true;
             }
         }
     }
@@ -262,6 +260,7 @@ public class JoinGamePromptController : Photon.PunBehaviour
             string.Equals(PhotonNetwork.playerName, (string)promptInfo.roomInfo.CustomProperties["creator"]))
             return;
 
+        prompting = true;
         // OFF has no case, so nothing is shown in that mode.
         switch (displayMode)
         {

@@ -90,4 +90,17 @@ public class LobbyTests {
 		Assert.DoesNotContain("GameLobby/fullCover", screen);
 		Assert.DoesNotContain("startPrompt/Panel", screen);
 	}
+
+	// A newly listed room under the player's own name is not offered, and the next new room still is.
+	[Fact]
+	public void OwnRoomIsNotOfferedButTheNextNewRoomIs() {
+		Boot.Fresh();
+		Commands.Run("wait 3");
+		PhotonStandIn.AddRoom("Own", new ExitGames.Client.Photon.Hashtable { { "creator", PhotonNetwork.playerName } }, 1, 20);
+		Commands.Run("wait 1");
+		Assert.DoesNotContain("Prompt/Panel", Commands.Show());
+		PhotonStandIn.AddRoom("Other", new ExitGames.Client.Photon.Hashtable { { "creator", "Ann" } }, 1, 20);
+		Commands.Run("wait 1");
+		Assert.Contains("startPrompt/Panel/Join", Commands.Show());
+	}
 }
