@@ -14,17 +14,18 @@ public class PingProblemScaler : MonoBehaviour
 	/// </summary>
 	private IEnumerator Start()
 	{
+		endScale = Vector3.one * 0.5f;
+
+		Vector2 startPos = rectTransform.anchoredPosition;
+		endPos = startPos;
+		endPos.y = 0f;
+
 		yield return new WaitForSeconds(3f);
 
 		float startScaleTime = Time.time;
 		float endScaleTime = startScaleTime + 0.8f;
 
 		Vector3 startScale = rectTransform.localScale;
-		endScale = Vector3.one * 0.5f;
-
-		Vector2 startPos = rectTransform.anchoredPosition;
-		endPos = startPos;
-		endPos.y = 0f;
 
 		while (Time.time <= endScaleTime)
 		{

@@ -19,7 +19,7 @@ public class TextSwitcher : MonoBehaviour {
 
 	private int ind;
 
-	private string originalString = string.Empty;
+	private string originalString;
 
 	// Update is called once per frame
 	void Update () {
@@ -33,7 +33,7 @@ public class TextSwitcher : MonoBehaviour {
 		if (Time.time > nextSwitch)
 		{
 			// The first text seen is kept as a prefix and each option is appended to it.
-			if (originalString.Equals(string.Empty))
+			if (originalString == null)
 			{
 				originalString = text.text;
 			}

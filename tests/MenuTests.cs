@@ -1,5 +1,6 @@
 using Start;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests {
@@ -46,5 +47,38 @@ public class MenuTests {
 		Assert.StartsWith("covered", Commands.Run("click Pro"));
 		Assert.Equal("", Commands.Run("click Hard"));
 		Assert.Equal(Difficulty.HARD, GameController.difficulty);
+	}
+
+	// A ping problem panel hidden before its shrink begins shows its end pose when shown again, not a zero scale.
+	[Fact]
+	public void PingProblemPanelHiddenEarlyComesBackAtItsEndPose() {
+		Begin();
+		GameObject panel = Build.Obj("PingProblem", null, false);
+		RectTransform rect = panel.AddComponent<RectTransform>();
+		rect.anchoredPosition = new Vector2(10, 50);
+		Build.Set(panel.AddComponent<PingProblemScaler>(), "rectTransform", rect);
+		panel.SetActive(true);
+		Commands.Run("wait 1");
+		panel.SetActive(false);
+		panel.SetActive(true);
+		Assert.Equal(Vector3.one * 0.5f, rect.localScale);
+		Assert.Equal(new Vector2(10, 0), rect.anchoredPosition);
+	}
+
+	// A text switcher over an empty text shows its options alone, one after the other.
+	[Fact]
+	public void TextSwitcherOverAnEmptyTextShowsOnlyItsOptions() {
+		Begin();
+		GameObject go = Build.Obj("Switcher", null, false);
+		TextSwitcher switcher = go.AddComponent<TextSwitcher>();
+		Text text = Build.Label(go.transform, "Text", "");
+		Build.Set(switcher, "texts", new[] { "a", "b" });
+		Build.Set(switcher, "period", 1f);
+		Build.Set(switcher, "text", text);
+		go.SetActive(true);
+		for (int i = 0; i < 3; ++i) {
+			Commands.Run("wait 1");
+			Assert.Contains(text.text, new[] { "a", "b" });
+		}
 	}
 }
