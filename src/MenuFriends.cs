@@ -70,12 +70,11 @@ public class MenuFriends : Menu {
             if (s1.isOnline && !s2.isOnline) return -1;
             else if (!s1.isOnline && s2.isOnline) return 1;
 
-            if (String.Equals(s1.displayName, "unknown")) return 1;
-            else if (String.Equals(s2.displayName, "unknown")) return -1;
+            if (String.Equals(s1.displayName, "unknown") && !String.Equals(s2.displayName, "unknown")) return 1;
+            else if (!String.Equals(s1.displayName, "unknown") && String.Equals(s2.displayName, "unknown")) return -1;
 
-            // Only the s1 side of this check returns a result. When s2 alone matches the current
-            // version, the comparison falls through to the version string compare.
             if (String.Equals(s1.gameVersion, NetworkManagerTorrinex.Instance().GameVersion()) && !String.Equals(s2.gameVersion, NetworkManagerTorrinex.Instance().GameVersion())) return -1;
+            else if (!String.Equals(s1.gameVersion, NetworkManagerTorrinex.Instance().GameVersion()) && String.Equals(s2.gameVersion, NetworkManagerTorrinex.Instance().GameVersion())) return 1;
 
             if (String.Compare(s1.gameVersion, s2.gameVersion) < 0) return -1;
             else if (String.Compare(s1.gameVersion, s2.gameVersion) > 0) return 1;

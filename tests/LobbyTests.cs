@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -102,5 +103,21 @@ public class LobbyTests {
 		PhotonStandIn.AddRoom("Other", new ExitGames.Client.Photon.Hashtable { { "creator", "Ann" } }, 1, 20);
 		Commands.Run("wait 1");
 		Assert.Contains("startPrompt/Panel/Join", Commands.Show());
+	}
+
+	// The friends menu lists known names before "unknown" ones, and this game version before an older one, whatever order they come in.
+	[Fact]
+	public void FriendsMenuListsKnownNamesAndThisVersionFirst() {
+		Boot.Fresh();
+		Commands.Run("wait 1");
+		MenusManager.Instance().OpenMenu(MenuType.FRIENDS);
+		string version = NetworkManagerTorrinex.Instance().GameVersion();
+		NetworkManagerTorrinex.FriendStatus older = new NetworkManagerTorrinex.FriendStatus(true, "F1", "Ann", "0.0");
+		NetworkManagerTorrinex.FriendStatus same = new NetworkManagerTorrinex.FriendStatus(true, "F2", "Bob", version);
+		NetworkManagerTorrinex.FriendStatus unknownOlder = new NetworkManagerTorrinex.FriendStatus(true, "F3", "unknown", "0.0");
+		NetworkManagerTorrinex.FriendStatus unknownSame = new NetworkManagerTorrinex.FriendStatus(true, "F4", "unknown", version);
+		List<NetworkManagerTorrinex.FriendStatus> list = new List<NetworkManagerTorrinex.FriendStatus> { unknownOlder, unknownSame, older, same };
+		MenuFriends.Instance().Populate(list);
+		Assert.Equal(new[] { same, older, unknownSame, unknownOlder }, list);
 	}
 }
