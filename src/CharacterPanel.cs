@@ -30,8 +30,8 @@ public class CharacterPanel : MonoBehaviour
 		{
 			if(populateJob != null)
 			{
-				// A fill cut short by disabling leaves populated false, so its job is killed here
-				// before restarting.
+				// A fill cut short by disabling is killed by Depopulate; any job still set is
+				// killed here before restarting.
 				populateJob.Kill();
 			}
 
@@ -110,7 +110,7 @@ public class CharacterPanel : MonoBehaviour
 
 	public void Depopulate()
 	{
-		if ( populated )
+		if ( populated || populateJob != null )
 		{
 			if( populateJob != null )
 			{

@@ -59,7 +59,7 @@ public class ClothingPanel : MonoBehaviour {
                 entry.Populate(clothingEntries[i].id, i);
                 // Progress runs 0 to 1 over the entries. With 5 entries, i = 2 gives 0.5 and the
                 // last gives 1.
-                loadingBar.fillAmount = (float) i / (clothingEntries.Length - 1);
+                loadingBar.fillAmount = clothingEntries.Length > 1 ? (float) i / (clothingEntries.Length - 1) : 1f;
                 // Yields after every second entry to spread instantiation across frames.
                 if(i % 2 == 0) {
                     yield return new WaitForEndOfFrame();
@@ -105,7 +105,7 @@ public class ClothingPanel : MonoBehaviour {
     }
 
     public void Depopulate() {
-        if(populated) {
+        if(populated || populateJob != null) {
             if(populateJob != null) {
                 populateJob.Kill();
             }

@@ -411,11 +411,13 @@ public class ClothingPanelEntry : MonoBehaviour {
 
     /// <summary>
     /// Repopulate refreshes the lock visuals, and it instantiates another preview model into the
-    /// same parent.
+    /// same parent, so the old one is destroyed first.
     /// </summary>
     public void Unlock()
     {
         Clothing.UnlockId(id);
+        foreach (Transform oldModel in clothingParentTransform)
+            Destroy(oldModel.gameObject);
         Populate(id, index);
     }
 }

@@ -129,7 +129,7 @@ public class HeadPanel : MonoBehaviour
     // Depopulate - remove all instantiated headId objects
     public void Depopulate()
     {
-        if(this.populated)
+        if(this.populated || this.populateJob != null)
         {
             if(this.populateJob != null)
             {

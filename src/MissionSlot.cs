@@ -190,9 +190,9 @@ public class MissionSlot : MonoBehaviour {
         // otherwise, update the timer in a normal way
         if(waitingState.activeSelf || activeState.activeSelf) {
             timeLeft = mission._endDate.Subtract(UnbiasedTime.Instance.Now());
-            // Only Hours and Minutes are shown, so days are dropped. For example, 1 day 2 h 5 m
-            // displays as "2h 5m".
-            timerString = string.Format("{0}h {1}m", timeLeft.Hours, timeLeft.Minutes);
+            // Only hours and minutes are shown, so days count as hours. For example, 1 day 2 h 5 m
+            // displays as "26h 5m".
+            timerString = string.Format("{0}h {1}m", (int)timeLeft.TotalHours, timeLeft.Minutes);
             for(int i=0; i<timerTexts.Length; i++) {
                 timerTexts[i].text = timerString;
             }
