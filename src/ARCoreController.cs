@@ -23,6 +23,7 @@ public class ARCoreController : MonoBehaviour {
 
     private void OnEnable() {
         enabledTime = Time.time;
+        m_IsQuitting = false;
     }
 
     /// <summary>

@@ -10,10 +10,15 @@ public class ArCoreCameraScaler : MonoBehaviour {
         offset = untransformedOffset * 30f;
     }
 
+    // The position last written here: a frame that still finds it has no new pose to scale.
+    private Vector3 scaledPosition;
+
     void Update() {
-        // This rescales localPosition in place. If nothing rewrites it between frames, the factor
-        // is applied again.
-        transform.localPosition = TransformPoint(transform.localPosition);
+        // This rescales localPosition in place, once for each pose the pose driver writes.
+        if (transform.localPosition != scaledPosition) {
+            scaledPosition = TransformPoint(transform.localPosition);
+            transform.localPosition = scaledPosition;
+        }
     }
 
     /// <summary>
