@@ -142,22 +142,21 @@ public class ArSupportWrapper : MonoBehaviour {
                 GoogleARCoreInternal.LifecycleManager.Instance.NativeSession == null ||
                 GoogleARCoreInternal.LifecycleManager.Instance.NativeSession.SessionApi == null ? "null" : "exists");
         
-        // Only the instance is null-checked here; NativeSession and SessionApi are dereferenced
-        // directly and are logged above for diagnosis.
-        if (LifecycleManager.Instance != null) {
+        // Without a native session (not yet created, or turned off) there is nothing to configure.
+        if (LifecycleManager.Instance != null && LifecycleManager.Instance.NativeSession != null) {
             LifecycleManager.Instance.NativeSession.SessionApi.SetConfiguration(sessionConfig);
         }
     }
 
     public void StopSurfaceDetection() {
         // Same as StartSurfaceDetection but with plane finding off.
-        ARCoreSessionConfig sessionConfig = new ARCoreSessionConfig();
+        ARCoreSessionConfig sessionConfig = ScriptableObject.CreateInstance<ARCoreSessionConfig>();
 
         sessionConfig.EnablePlaneFinding = false;
         sessionConfig.EnableLightEstimation = arCoreSessionConfig.EnableLightEstimation;
         sessionConfig.MatchCameraFramerate = arCoreSessionConfig.MatchCameraFramerate;
 
-        if (LifecycleManager.Instance != null) {
+        if (LifecycleManager.Instance != null && LifecycleManager.Instance.NativeSession != null) {
             LifecycleManager.Instance.NativeSession.SessionApi.SetConfiguration(sessionConfig);
         }
     }
