@@ -36,7 +36,7 @@ public class ObjectToBillboard : MonoBehaviour
         cam.rect = new Rect(0f, 0f, rw, rh);
         Bounds bb = objectToRender.GetComponent<Renderer>().bounds;
         cam.transform.position = bb.center;
-        cam.transform.position = new Vector3(cam.transform.position.x, cam.transform.position.y + 20f * Mathf.Sin(cam.transform.rotation.x), cam.transform.position.z - 10f * Mathf.Cos(cam.transform.rotation.x));
+        cam.transform.position = new Vector3(cam.transform.position.x, cam.transform.position.y + 20f * Mathf.Sin(cam.transform.eulerAngles.x * Mathf.Deg2Rad), cam.transform.position.z - 10f * Mathf.Cos(cam.transform.eulerAngles.x * Mathf.Deg2Rad));
         cam.nearClipPlane = 0.1f;
         cam.farClipPlane = -cam.transform.position.z + 10f + bb.max.z;
         // Half of the larger extent plus a 1% margin, so the object fills the square frame.
@@ -53,9 +53,9 @@ public class ObjectToBillboard : MonoBehaviour
         {
             for (int p = 0; p < imageWidth; p++)
             {
-                // Only the red channel is compared, so any pixel whose red matches the background
-                // becomes transparent.
-                if (tex.GetPixel(p, o).r == bCol.r)
+                // A pixel whose red, green and blue all match the background becomes transparent.
+                Color pixel = tex.GetPixel(p, o);
+                if (pixel.r == bCol.r && pixel.g == bCol.g && pixel.b == bCol.b)
                 {
                     tex.SetPixel(p, o, alpha);
                 }
