@@ -1,8 +1,8 @@
 using UnityEngine;
 
 	/// <summary>
-	/// Single persistent instance reached through Instance(); the last one to wake replaces any
-	/// earlier one.
+	/// Single persistent instance reached through Instance(); the last one to wake replaces and
+	/// destroys any earlier one.
 	/// </summary>
 	public class MenuArena : MonoBehaviour {
 
@@ -14,6 +14,9 @@ using UnityEngine;
 
 		void Awake(){
 			DontDestroyOnLoad(this.gameObject);
+			if (_instance != null && _instance != this) {
+				Destroy(_instance.gameObject);
+			}
 			_instance = this;
 		}
 

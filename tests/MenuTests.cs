@@ -1,5 +1,6 @@
 using Start;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests {
@@ -46,5 +47,13 @@ public class MenuTests {
 		Assert.StartsWith("covered", Commands.Run("click Pro"));
 		Assert.Equal("", Commands.Run("click Hard"));
 		Assert.Equal(Difficulty.HARD, GameController.difficulty);
+	}
+
+	[Fact]
+	public void MainSceneLoadedAgainKeepsOneMenuArena() {
+		Begin();
+		SceneManager.LoadScene("Main");
+		Commands.Run("wait 0.1");
+		Assert.Same(MenuArena.Instance(), Assert.Single(Object.FindObjectsOfType<MenuArena>()));
 	}
 }
