@@ -14,7 +14,13 @@ public class CaptureManager : MonoBehaviour
     void Awake()
     {
         DontDestroyOnLoad(this.gameObject);
-        // The newest Awake becomes the instance, and it clears the capture flags.
+        // The newest Awake becomes the instance, destroys any earlier one with its capture, and
+        // clears the capture flags.
+        if (cm != null && cm != this)
+        {
+            if (cm.lastCapture != null) Destroy(cm.lastCapture);
+            Destroy(cm.gameObject);
+        }
         cm = this;
         Reset();
     }
