@@ -304,13 +304,6 @@ public class MenuArSetup : Menu
     /// </summary>
     bool AdvanceSetup()
     {
-        // Once prevSetupStep is COUNT it is not overwritten here, so the check at the end reports
-        // a change exactly once.
-        if (prevSetupStep != ArSetupStep.COUNT)
-        {
-            prevSetupStep = setupStep;
-        }
-
         switch (setupStep)
         {
             case ArSetupStep.SCAN:
@@ -362,7 +355,11 @@ public class MenuArSetup : Menu
                 break;
         }
 
-        return prevSetupStep != setupStep;
+        // The step is compared with the one of the last call, so a change made since (by Update or
+        // Accept) is reported too, and COUNT set as the previous step is reported exactly once.
+        bool changed = prevSetupStep != setupStep;
+        prevSetupStep = setupStep;
+        return changed;
     }
 
     public void RepopulateArFrame()
