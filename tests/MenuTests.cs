@@ -1,5 +1,6 @@
 using Start;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -80,5 +81,13 @@ public class MenuTests {
 			Commands.Run("wait 1");
 			Assert.Contains(text.text, new[] { "a", "b" });
 		}
+	}
+
+	[Fact]
+	public void MainSceneLoadedAgainKeepsOneMenuArena() {
+		Begin();
+		SceneManager.LoadScene("Main");
+		Commands.Run("wait 0.1");
+		Assert.Same(MenuArena.Instance(), Assert.Single(Object.FindObjectsOfType<MenuArena>()));
 	}
 }
