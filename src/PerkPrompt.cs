@@ -205,6 +205,7 @@ public class PerkPrompt : MonoBehaviour
 		}
 		// Reparent under the scaler and keep the world position just set.
 		bonusPrompt_weaponParentTransform.SetParent(bonusPrompt_scalerTransform, true);
+		bonusPrompt_scalerTransform.localScale = Vector3.one * totalScaleToFit;
 
 		Util.SetLayerRecursively(bonusWeaponObject, LayerMask.NameToLayer("UI"));
 

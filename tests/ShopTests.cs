@@ -49,4 +49,23 @@ public class ShopTests {
 		Assert.Equal(1, GameController.speedLevel);
 		Assert.Equal(0, GameController.numGems);
 	}
+
+	[Fact]
+	public void TheBonusGunIsShrunkToFitItsPrompt() {
+		Boot.Fresh();
+		Commands.Run("wait 1");
+		// Guns a unit across and high, in a prompt area half a unit across and high (the left and
+		// bottom limits at the origin).
+		foreach (Gun.Type type in new[] { Gun.Type.SMG, Gun.Type.SHOTGUN, Gun.Type.RIFLE }) {
+			Build.Obj("Body", Resources.Load<GameObject>("Prefabs/Guns/" + type).transform).AddComponent<MeshRenderer>();
+		}
+		Transform bonus = PerkPrompt.Instance().transform.Find("BonusPrompt");
+		bonus.Find("rightLimit").position = Vector3.right * 0.5f;
+		bonus.Find("topLimit").position = Vector3.up * 0.5f;
+		Assert.True(PerkPrompt.Instance().PresentStartBonusPrompt());
+		MeshRenderer[] parts = bonus.Find("Scaler").GetComponentsInChildren<MeshRenderer>(true);
+		Bounds gun = parts[0].bounds;
+		foreach (MeshRenderer part in parts) gun.Encapsulate(part.bounds);
+		Assert.True(gun.size.x <= 0.501f && gun.size.y <= 0.501f);
+	}
 }
