@@ -126,10 +126,18 @@ public class PlayerIndicators : MonoBehaviour
 		farPt.x = farPt.x / pixelWidth;
 		farPt.y = farPt.y / pixelHeight;
 
+		// Behind the camera (negative depth) the projection comes out mirrored through the centre,
+		// so it is flipped back and never counts as on screen.
+		if (farPt.z < 0.0F)
+		{
+			farPt.x = 1.0F - farPt.x;
+			farPt.y = 1.0F - farPt.y;
+		}
+
 		farVector = farPt - centerPoint;
 
 		// Inside the viewport the player is visible, so the arrow is hidden at once with no fade.
-		if (farPt.x > 0.0F && farPt.x < 1.0F && farPt.y > 0.0F && farPt.y < 1.0F)
+		if (farPt.z > 0.0F && farPt.x > 0.0F && farPt.x < 1.0F && farPt.y > 0.0F && farPt.y < 1.0F)
 		{
 			if (indicator.gameObject.activeSelf)
 			{

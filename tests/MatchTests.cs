@@ -87,4 +87,17 @@ public class MatchTests {
 		me.ProcessPlayArea();
 		Assert.Equal(1f - 0.018f * Time.deltaTime, me.healthTarget, 5);
 	}
+
+	[Fact]
+	public void TheTopPlayerArrowShowsAPlayerBehindTheCamera() {
+		Play();
+		AIPlayer[] bots = Object.FindObjectsOfType<AIPlayer>().Where(b => b.IsAlive()).Take(2).ToArray();
+		Hit(bots[1], bots[0], 1000);
+		// The camera turned away from the top player, who is behind it a little to one side.
+		Transform cam = Camera.main.transform;
+		cam.rotation = Quaternion.LookRotation(Quaternion.Euler(0, 15, 0) * (cam.position - bots[0].transform.position - Vector3.up));
+		Commands.Run("wait 0.5");
+		Assert.Equal(bots[0], PlayerIndicators.topDog);
+		Assert.True(Object.FindObjectOfType<PlayerIndicators>().transform.Find("Arrow").gameObject.activeSelf);
+	}
 }
