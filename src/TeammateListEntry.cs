@@ -37,6 +37,8 @@ public class TeammateListEntry : MonoBehaviour
         // Resetting dead lets a reused row show a new teammate as alive.
         this.teammate = teammate;
         dead = false;
+        number.SetActive(true);
+        skullIcon.SetActive(false);
         icon.color = iconColor;
         playerName.color = playerNameColor;
         playerName.text = teammate.name;

@@ -73,4 +73,19 @@ public class BotTests {
 		Assert.DoesNotContain("Teammate1/Number", list);
 		Assert.Contains("Teammate2/Number: 3", list);
 	}
+
+	[Fact]
+	public void ARowOfADeadTeammateShowsTheLivingOneItIsRefilledWith() {
+		LootTests.Play("Squad");
+		string list = Commands.Show();
+		NetworkedPlayer[] rows = Enumerable.Range(0, 4).Select(i => Object.FindObjectsOfType<NetworkedPlayer>().First(p => list.Contains("Teammate" + i + "/Name: " + p.name + "\n"))).ToArray();
+		rows[1].photonView.RPC("Die", PhotonTargets.All, Vector3.zero, 0f);
+		Commands.Run("wait 1");
+		// Refilled without the dead teammate, its row holds the next one along, who lives.
+		UIManager.Instance().PopulateTeammateUI(new[] { rows[0], rows[2], rows[3] }.ToList());
+		Commands.Run("wait 1");
+		list = Commands.Show();
+		Assert.Contains("Teammate1/Number: 2", list);
+		Assert.DoesNotContain("Skull", list);
+	}
 }
