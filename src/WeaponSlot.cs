@@ -270,8 +270,7 @@ public class WeaponSlot : MonoBehaviour
     }
 
     /// <summary>
-    /// A null pickup, or one without a descriptor, clears the comparison. currentComparisonPickup
-    /// is still set to forPickup at the end either way.
+    /// A null pickup, or one without a descriptor, clears the comparison and currentComparisonPickup.
     /// </summary>
     public void SetComparison(GunPickup forPickup)
     {
@@ -361,8 +360,8 @@ public class WeaponSlot : MonoBehaviour
             Vector3 offsetFromCenter = comparisonCenterTransform.position - bounds.center;
             comparisonGunParentTransform.position = comparisonGunParentTransform.position + offsetFromCenter;
 
-            float xLimitDist = rightLimit.position.x - leftLimit.position.x;
-            float yLimitDist = topLimit.position.y - bottomLimit.position.y;
+            float xLimitDist = comparisonRightLimit.position.x - comparisonLeftLimit.position.x;
+            float yLimitDist = comparisonTopLimit.position.y - comparisonBottomLimit.position.y;
 
             float scale = 1f;
             if (bounds.size.x > xLimitDist)
@@ -400,7 +399,7 @@ public class WeaponSlot : MonoBehaviour
                 a.SetBool("Active", false);
             }
         }
-        currentComparisonPickup = forPickup;
+        currentComparisonPickup = comparedGun != null ? forPickup : null;
     }
 
     /// <summary>

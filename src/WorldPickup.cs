@@ -143,7 +143,7 @@ public class WorldPickup : Photon.PunBehaviour
 
     protected void Show()
     {
-        LaserPointer[] laszorz = GetComponentsInChildren<LaserPointer>();
+        LaserPointer[] laszorz = GetComponentsInChildren<LaserPointer>(true);
         foreach (var l in laszorz)
         {
             l.gameObject.SetActive(true);
@@ -226,7 +226,7 @@ public class WorldPickup : Photon.PunBehaviour
     {
         yield return new WaitForSeconds(3f);
 
-        if (!PhotonNetwork.isMasterClient)
+        if (PhotonNetwork.isMasterClient)
         {
             rigidbody.velocity = Vector3.zero;
             rigidbody.angularVelocity = Vector3.zero;

@@ -32,6 +32,9 @@ public class LootTests {
 		Assert.Contains(Object.FindObjectsOfType<WorldPickup>(), p => !p.IsHidden() && !(p is CratePickup));
 
 		GunPickup rifle = AtFeet(GunPickup.CreateFromDescriptor(Gun.GenerateDescriptor(Gun.Type.RIFLE, Rarity.RARE)), me);
+		// A laser pointer on the gun goes out with it and comes back when the gun drops again.
+		GameObject laser = Build.Obj("Laser", rifle.transform);
+		laser.AddComponent<LaserPointer>();
 		foreach (string c in new[] { "click RifleSlot/Take", "wait 1" }) Commands.Run(c);
 		Assert.Equal(rifle.photonView.viewID, me.rifleDescriptor.worldCounterpartId);
 		Assert.True(rifle.IsHidden());
@@ -40,6 +43,7 @@ public class LootTests {
 		foreach (string c in new[] { "click RifleSlot/Take", "wait 1" }) Commands.Run(c);
 		Assert.Equal(better.photonView.viewID, me.rifleDescriptor.worldCounterpartId);
 		Assert.False(rifle.IsHidden());
+		Assert.True(laser.activeSelf);
 
 		ClothingPickup armour = AtFeet(ClothingPickup.CreateRandom(Rarity.RARE), me);
 		string slot = new[] { "", "", "", "Head", "Face", "Body", "Leg", "Foot", "Backpack" }[(int)armour.GetClothingType()];
@@ -61,6 +65,34 @@ public class LootTests {
 		foreach (string c in new[] { "wait 0.2", "click PistolSlot/Take", "wait 1" }) Commands.Run(c);
 		Assert.Equal(botPistol, me.pistolDescriptor.worldCounterpartId);
 		Assert.False(PhotonView.Find(myPistol).GetComponent<GunPickup>().IsHidden());
+	}
+
+	[Fact]
+	public void AComparedGunFitsTheComparisonPanelAndAPickupNotYetSetUpComparesNothing() {
+		Play("Solo");
+		WeaponSlot slot = GameObject.Find("RifleSlot").GetComponent<WeaponSlot>();
+		// A rifle a unit across and high; the equipped gun's panel is 4 across and high, the
+		// comparison panel 0.5.
+		Build.Obj("Body", Resources.Load<GameObject>("Prefabs/Guns/RIFLE").transform).AddComponent<MeshRenderer>();
+		RectTransform scaler = Build.Obj("Scaler", null).AddComponent<RectTransform>();
+		Build.Set(slot, "comparisonScalerTransform", scaler);
+		foreach (string limit in new[] { "rightLimit", "topLimit", "comparisonRightLimit", "comparisonTopLimit" }) {
+			RectTransform at = Build.Obj(limit, null).AddComponent<RectTransform>();
+			at.position = (limit.StartsWith("comparison") ? 0.5f : 4f) * (limit.EndsWith("ightLimit") ? Vector3.right : Vector3.up);
+			Build.Set(slot, limit, at);
+		}
+		slot.SetComparison(GunPickup.CreateFromDescriptor(Gun.GenerateDescriptor(Gun.Type.RIFLE, Rarity.RARE)));
+		MeshRenderer[] parts = scaler.GetComponentsInChildren<MeshRenderer>();
+		Bounds gun = parts[0].bounds;
+		foreach (MeshRenderer part in parts) gun.Encapsulate(part.bounds);
+		Assert.True(gun.size.x <= 0.501f && gun.size.y <= 0.501f);
+
+		// A pickup whose gun has not arrived yet clears the comparison, and the ammo still shows.
+		GunPickup unset = PhotonNetwork.InstantiateSceneObject("Prefabs/GunPickup", Vector3.down * 10, Quaternion.identity, 0, new object[0]).GetComponent<GunPickup>();
+		slot.SetComparison(unset);
+		Assert.Null(slot.currentComparisonPickup);
+		slot.UpdateAmmo(10, 30, 0);
+		Assert.Contains("RifleSlot/Ammo: 10", Commands.Show());
 	}
 
 	[Fact]
