@@ -124,7 +124,7 @@ public class PlayAreaWall : Photon.MonoBehaviour {
         }
         nextRadius = Radius(stage);
         float deltaRadius = lastRadius - nextRadius;
-        lastPosition = nextPosition;
+        nextPosition = lastPosition;
         if (MatchManager.isInTutorial) {
             lastPosition = TutorialManager.Current().zoneStartPosition.position;
         }
@@ -609,7 +609,7 @@ public class PlayAreaWall : Photon.MonoBehaviour {
         }
         Vector3 localPoint = new Vector3(point.x - arViewCenter.x, 0, point.z - arViewCenter.z);
         localPoint = Quaternion.Euler(0,45,0) * localPoint;
-        return (Mathf.Abs(localPoint.x) < 9 && Mathf.Abs(localPoint.z) < 9);
+        return (Mathf.Abs(localPoint.x) < 9 * arViewSize && Mathf.Abs(localPoint.z) < 9 * arViewSize);
     }
 
     // User Spaces (Ar Mode) skin visibility culling update. Updates ar view size based on rendered camera distance from floor.
