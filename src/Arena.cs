@@ -48,6 +48,7 @@ public partial class Arena : Photon.PunBehaviour {
 		gunPickupColliderDictionary.Clear();
 		clothingPickupColliderDictionary.Clear();
 		ammoPickupColliderDictionary.Clear();
+		healthPickupColliderDictionary.Clear();
 		grenadePickupColliderDictionary.Clear();
 		cratePickupColliderDictionary.Clear();
 	}

@@ -436,7 +436,9 @@ public class Body : BodyPart {
 		}
 
 		for (int i = 0; i < meshRenderers.Length; i++) {
-			meshRenderers[i].material.color = Color.cyan;
+			if (meshRenderers[i] != null) {
+				meshRenderers[i].material.color = Color.cyan;
+			}
 		}
 	}
 
@@ -485,7 +487,9 @@ public class Body : BodyPart {
 		}
 
 		for (int i = 0; i < meshRenderers.Length; i++) {
-			meshRenderers[i].material.color = Color.white;
+			if (meshRenderers[i] != null) {
+				meshRenderers[i].material.color = Color.white;
+			}
 		}
 	}
 

@@ -21,7 +21,7 @@ public class GrenadePickupComparisonButton : MonoBehaviour
     {
         // With no grenade space, the press plays an error sound and flashes the full-ammo icon
         // instead of picking up.
-        if (!NetworkedPlayer.myPlayer.HasGrenadeSpace()) // Button is pressed while full ammo
+        if (NetworkedPlayer.myPlayer != null && !NetworkedPlayer.myPlayer.HasGrenadeSpace()) // Button is pressed while full ammo
         {
             SoundManager.PlaySound2D(GameSound.Menu_Error, 1f);
             StartCoroutine(Flicker(fullAmmo));

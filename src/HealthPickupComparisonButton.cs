@@ -24,7 +24,7 @@ public class HealthPickupComparisonButton : MonoBehaviour
     {
         // Without health pack space, play the error sound and flash the full image instead of
         // starting the fill.
-        if (!NetworkedPlayer.myPlayer.HasHealthPackSpace())
+        if (NetworkedPlayer.myPlayer != null && !NetworkedPlayer.myPlayer.HasHealthPackSpace())
         {
             SoundManager.PlaySound2D(GameSound.Menu_Error, 1f);
             StartCoroutine(Flicker(fullAmmo));
