@@ -19,11 +19,14 @@ namespace Start {
 
 			GameObject db = Build.Obj("DynamoDBHTTP", null, false);
 			DDBHelper.DynamoDBHTTP ddb = db.AddComponent<DDBHelper.DynamoDBHTTP>();
-			// The DynamoDB server (dynalite on this machine, see README) when GAME_DYNAMODB_URL names it.
+			// The DynamoDB server (dynalite on this machine, see README) when GAME_DYNAMODB_URL names it, with
+			// the keys that GAME_DYNAMODB_KEY_ID and GAME_DYNAMODB_SECRET_KEY hold.
 			string dbUrl = Environment.GetEnvironmentVariable("GAME_DYNAMODB_URL");
 			if (!string.IsNullOrEmpty(dbUrl)) {
 				Build.Set(ddb, "endpointUri", dbUrl);
 				Build.Set(ddb, "host", new Uri(dbUrl).Authority);
+				ddb.AWS_ACCESS_KEY_ID = Environment.GetEnvironmentVariable("GAME_DYNAMODB_KEY_ID");
+				ddb.AWS_SECRET_ACCESS_KEY = Environment.GetEnvironmentVariable("GAME_DYNAMODB_SECRET_KEY");
 			}
 			db.SetActive(true);
 

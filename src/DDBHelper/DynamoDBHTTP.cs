@@ -18,8 +18,9 @@ namespace DDBHelper
         public const string Algorithm = "HMAC-SHA256";
         public const string Terminator = "aws4_request";
         private static DynamoDBHTTP _instance;
-        public string AWS_ACCESS_KEY_ID = "AWSACCESSKEY";
-        public string AWS_SECRET_ACCESS_KEY = "AWSSECRETKEYUPDATEME";
+        // The build carries no keys: the device's settings set them with the endpoint.
+        public string AWS_ACCESS_KEY_ID;
+        public string AWS_SECRET_ACCESS_KEY;
         [SerializeField]
         private string host = "dynamodb.us-east-2.amazonaws.com";
         [SerializeField]
