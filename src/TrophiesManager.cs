@@ -65,11 +65,11 @@ public class TrophiesManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The parameter is true when pausing, so this only saves on resume, despite its name.
+	/// The parameter is true when pausing, so this only saves on resume.
 	/// </summary>
-	void OnApplicationPause(bool hasFocus)
+	void OnApplicationPause(bool pauseStatus)
 	{
-		if (hasFocus)
+		if (pauseStatus)
 			return;
 		
 		Save ();
