@@ -10,11 +10,11 @@ public class UISheen : MonoBehaviour
 {
     [SerializeField]
     private Animator anim;
-    private float startTime;
+    private float startDelay;
 
     private void OnEnable()
     {
-        startTime = Random.Range(1f, 3f);
+        startDelay = Random.Range(1f, 3f);
         StartCoroutine(WaitTimer());
     }
 
@@ -31,8 +31,8 @@ public class UISheen : MonoBehaviour
     {
         anim.SetBool("Swipe", false);
         // Uses realtime, so the sheen keeps going while timeScale is zero.
-        yield return new WaitForSecondsRealtime(Random.Range(1 + startTime, 3 + startTime));
-        startTime = 0;
+        yield return new WaitForSecondsRealtime(Random.Range(1 + startDelay, 3 + startDelay));
+        startDelay = 0;
         anim.SetBool("Swipe", true);
     }
 }
