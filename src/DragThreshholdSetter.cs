@@ -11,7 +11,6 @@ public class DragThreshholdSetter : MonoBehaviour
 	{
 		EventSystem system = GetComponent<EventSystem>();
 
-		int prev = system.pixelDragThreshold;
 		// The threshold scales as 5 px per 318 dpi, with 5 px as the minimum. At 636 dpi it is 10
 		// px.
 		system.pixelDragThreshold = Mathf.FloorToInt(5f / 318f * Screen.dpi);

@@ -498,7 +498,6 @@ public class UIManager : Photon.PunBehaviour
             displayCount = scores.Count;
         }
 
-        string lastTxt = playerCountRemaining.text;
         playerCountRemaining.text = Localizer.String("gr_53", true, "" + displayCount);
 
         if (MatchManager.Instance().MatchStarted())
