@@ -46,7 +46,7 @@ public class BestScoresUI : MonoBehaviour {
 			curXPText.text = highScoreVal.ToString() + " / " + curTargetXp.ToString();
 			// Ratio is not clamped, e.g. 150 / 100 gives a fill of 1.5, which the Image caps
 			// visually at 1.
-			killsFill.fillAmount = (float) highScoreVal / (float) curTargetXp;
+			killsFill.fillAmount = (float) highScoreVal / curTargetXp;
 		}
 		
 		highScore.text = Localizer.String("gr_13", true,

@@ -68,7 +68,7 @@ public class CharacterPanel : MonoBehaviour
 			}
 
 			// E.g. five heads, i=2 gives 0.5, reaching 1 on the last head.
-			loadingBar.fillAmount		= (float)i/((float)headEntries.Length - 1.0f);
+			loadingBar.fillAmount		= (float)i/(headEntries.Length - 1.0f);
 
 			// Yields every second entry to spread instantiation over frames.
 			if ( 0 == (i % 2) )

@@ -75,7 +75,7 @@ public class HeadPanel : MonoBehaviour
             }
 
             // Update loading bar
-            this.loadingBar.fillAmount = (float) i / (float) (headEntries.Length - 1);
+            this.loadingBar.fillAmount = (float) i / (headEntries.Length - 1);
 
             // Render every nth iteration
             if(i % 2 == 0)

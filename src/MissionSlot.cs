@@ -86,7 +86,7 @@ public class MissionSlot : MonoBehaviour {
             progressText.text = string.Format("{0}/{1}", mission.goalProgress, mission.goalAmount);
             // Integer progress is cast to float so the fill is a fraction, for example 3 of 12
             // gives 0.25. A goalAmount of zero gives NaN or infinity.
-            progressBar.fillAmount = (float)mission.goalProgress / (float)mission.goalAmount;
+            progressBar.fillAmount = (float)mission.goalProgress / mission.goalAmount;
 
             foreach(Text t in rewardTexts) {
                 t.text = string.Format("+{0}", mission.rewardValue);
@@ -197,7 +197,7 @@ public class MissionSlot : MonoBehaviour {
                 timerTexts[i].text = timerString;
             }
             if(activeState.activeSelf) {
-                progressBar.fillAmount = (float)mission.goalProgress / (float)mission.goalAmount;
+                progressBar.fillAmount = (float)mission.goalProgress / mission.goalAmount;
                 progressText.text = string.Format("{0}/{1}", mission.goalProgress, mission.goalAmount);
                 // Once progress reaches the goal, this re-populates the slot so it moves to the
                 // completed state without waiting for the slot to be re-enabled.

@@ -410,7 +410,7 @@ public class UIManager : Photon.PunBehaviour
         float mapScaleFloat = Mathf.Lerp(0.5f, 1.1f, startProgressBar.fillAmount);
         float cloudsmove = Mathf.Lerp(0, 300, 1 - time / totalTime);
         mapScale.localScale = new Vector3(mapScaleFloat, mapScaleFloat, mapScaleFloat);
-        clouds.localPosition = (Vector2)(-1 * cloudsmove * Vector2.right) + cloudsmove * Vector2.up;
+        clouds.localPosition = -1 * cloudsmove * Vector2.right + cloudsmove * Vector2.up;
     }
 
     /// <summary>
