@@ -143,8 +143,8 @@ public class WorldPickup : Photon.PunBehaviour
 
     protected void Show()
     {
-        LaserPointer[] laszorz = GetComponentsInChildren<LaserPointer>(true);
-        foreach (var l in laszorz)
+        LaserPointer[] lasers = GetComponentsInChildren<LaserPointer>(true);
+        foreach (var l in lasers)
         {
             l.gameObject.SetActive(true);
         }
@@ -176,8 +176,8 @@ public class WorldPickup : Photon.PunBehaviour
 
     protected void Hide()
     {
-        LaserPointer[] laszorz = GetComponentsInChildren<LaserPointer>();
-        foreach (var l in laszorz)
+        LaserPointer[] lasers = GetComponentsInChildren<LaserPointer>();
+        foreach (var l in lasers)
         {
             l.gameObject.SetActive(false);
         }
