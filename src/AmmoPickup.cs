@@ -117,7 +117,7 @@ public class AmmoPickup : WorldPickup {
     }
     protected override void Update() {
         // A crateId of -1 means the pickup is not in a crate.
-        isCrated = crateId != -1;
+        isCrated = crateId != NOCRATE;
         // Only the owner simulates physics, and only while the pickup is free and visible. Crated
         // pickups and remote copies stay kinematic.
         if (!isCrated && !isHidden && photonView.isMine && rigidbody.isKinematic) {

@@ -124,7 +124,7 @@ public class ClothingPickup : WorldPickup {
         }
         // A hidden pickup with crateId -1 has already been taken or is unavailable, so further
         // requests are ignored.
-        if (isHidden && crateId == -1)
+        if (isHidden && crateId == NOCRATE)
         {
 
             return;

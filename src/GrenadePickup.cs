@@ -69,7 +69,7 @@ public class GrenadePickup : WorldPickup
         if (!PhotonNetwork.isMasterClient) return;
 
         // Race condition, someone got the item before this person could
-        if (isHidden && crateId == -1) return;
+        if (isHidden && crateId == NOCRATE) return;
 
         PhotonView view = PhotonView.Find(pickerId);
         NetworkedPlayer player;
