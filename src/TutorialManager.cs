@@ -363,7 +363,7 @@ public class TutorialManager : MatchManager
 			
 			Vector2 pPos = Arena.Current().WorldPositionToNormalizedPosition(NetworkedPlayer.myPlayer.transform.position);
 			
-			Vector2 corr;
+			Vector2 walkablePosition;
 			foreach (AIPlayer ai in FindObjectsOfType<AIPlayer>())
 			{
 				if (ai != null && ai.photonView != null)
@@ -372,7 +372,7 @@ public class TutorialManager : MatchManager
 					// axis, on a random side of each axis.
 					ai.SetSpawnPosition(Arena.Current().NormalizedPositionToWalkablePosition(pPos + new Vector2(UnityEngine.Random.Range(0.1f, 0.2f) * (UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1),
 					                                                                                  UnityEngine.Random.Range(0.1f, 0.2f) * (UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1)),
-																						 out corr, true));
+																						 out walkablePosition, true));
 					
 					ai.photonView.RPC("DoSpawn", ai is AIPlayer ? PhotonNetwork.masterClient : ai.photonView.owner);
 				}
@@ -531,7 +531,6 @@ public class TutorialManager : MatchManager
 	{
         NetworkedPlayer.SetMySpawnPosition(startPosition.position);
 
-		float startWait = Time.time;
 		float endWait = Time.time + 3.5f;
 		
 		while (Time.time < endWait)
@@ -591,7 +590,7 @@ public class TutorialManager : MatchManager
                     Rarity.RARE
                 });
 
-            Vector2 RESCORR;
+            Vector2 walkablePosition;
             switch (Util.WeightedChoice(new float[] {
                     ServerSideSettings.CurrentSettings().extra_weaponDropRate,
                     ServerSideSettings.CurrentSettings().extra_clothingDropRate,
@@ -605,7 +604,7 @@ public class TutorialManager : MatchManager
             case LootArea.LootType.WEAPONS:
                 GunPickup gP = GunPickup.CreateRandom(rarity);
 
-                gP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, (UnityEngine.Random.Range(0, 2) == 0 ? (Quaternion.Euler(Vector3.forward * 180)) : Quaternion.identity) * Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                gP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out walkablePosition) + Vector3.up * 0.5f, (UnityEngine.Random.Range(0, 2) == 0 ? (Quaternion.Euler(Vector3.forward * 180)) : Quaternion.identity) * Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
                 
                 if (gP.GetGunType() != Gun.Type.INVALID)
                 {
@@ -631,7 +630,7 @@ public class TutorialManager : MatchManager
             case LootArea.LootType.CLOTHING:
                 ClothingPickup cP = ClothingPickup.CreateRandom(rarity);
 
-                cP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                cP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out walkablePosition) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                 break;
 
@@ -658,19 +657,19 @@ public class TutorialManager : MatchManager
                         });
 
                     AmmoPickup aP = AmmoPickup.Create(type);
-                    aP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                    aP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out walkablePosition) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                     break;
 
                 case 1:
                     HealthPickup hP = HealthPickup.Create();
-                    hP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                    hP.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out walkablePosition) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                     break;
 
                 case 2:
-                    GrenadePickup gPp = GrenadePickup.Create();
-                    gPp.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out RESCORR) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
+                    GrenadePickup grenadePickup = GrenadePickup.Create();
+                    grenadePickup.Drop(Arena.Current().NormalizedPositionToWalkablePosition(new Vector2(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)), out walkablePosition) + Vector3.up * 0.5f, Quaternion.Euler(Vector3.up * UnityEngine.Random.Range(0f, 360f)), false);
 
                     break;
                 }
