@@ -190,14 +190,14 @@ public class PlayAreaWall : Photon.MonoBehaviour {
         if (!playZoneActive || distance <= playZoneRadius) {
             damage = 0;
         } else {
-            float[] dir = ServerSideSettings.CurrentSettings().zoneDamages;
-            if (dir == null || dir.Length == 0) {
-                dir = new float[]{0.01f, 0.018f, 0.025f, 0.04f, 0.08f, 0.12f, 0.2f};
+            float[] damages = ServerSideSettings.CurrentSettings().zoneDamages;
+            if (damages == null || damages.Length == 0) {
+                damages = new float[]{0.01f, 0.018f, 0.025f, 0.04f, 0.08f, 0.12f, 0.2f};
             }
-            if (stage_static >= 0 && stage_static < dir.Length) {
-                damage = dir[stage_static];
+            if (stage_static >= 0 && stage_static < damages.Length) {
+                damage = damages[stage_static];
             } else {
-                damage = dir[dir.Length - 1];
+                damage = damages[damages.Length - 1];
             }
         }
         if (playZoneActive) {
@@ -453,13 +453,11 @@ public class PlayAreaWall : Photon.MonoBehaviour {
             playZoneRadius = xzScale;
             MiniMap.Instance().UpdatePlayWall(playZoneCenter, playZoneRadius);
 
-            var material = wallMaterial;
-
             SetMaterialProperties(new Vector4(transform.position.x, 0, transform.position.z, 1), xzScale);
             if (xzScale > 0) {
                 // Texture repeats grow with the radius so the pattern keeps its size on the wall;
                 // radius 44 gives 5 repeats.
-                material.SetTextureScale("_MainTex", new Vector2(5 * xzScale/44, 0.9f));
+                wallMaterial.SetTextureScale("_MainTex", new Vector2(5 * xzScale/44, 0.9f));
             }
             
         }
@@ -548,7 +546,7 @@ public class PlayAreaWall : Photon.MonoBehaviour {
 
     float SafeZoneTextureScale(int forStage) {
         if(MatchManager.isInTutorial) {
-            forStage += 2;
+            forStage += visualTutorialCorrection;
         }
         switch(forStage) {
             case 0:
