@@ -57,13 +57,13 @@ public class LevelManager
         // example 2, 3, 0, 1.
         if (hostLevel == Level.COUNT)
         {
-            hostLevel = (Level) Random.Range(0, 4);
+            hostLevel = (Level) Random.Range(0, (int)Level.COUNT);
         }
         
         int toReturn = (int)hostLevel;
 
         // Moves to the next map, wrapping after 3, so repeated hosting cycles through the maps.
-        hostLevel = (Level) ((int)(hostLevel + 1) % 4);
+        hostLevel = (Level) ((int)(hostLevel + 1) % (int)Level.COUNT);
 
         return toReturn;
     }
