@@ -459,7 +459,7 @@ public partial class Arena : Photon.PunBehaviour {
 
 		for (int x = 0; x <= 150; x++) {
 			for (int z = 0; z <= 150; z++) {
-				pointOfInterest = this.NormalizedPositionToWalkablePosition(new Vector2((float)x / 150f, (float)z / 150f), out npos);
+				pointOfInterest = this.NormalizedPositionToWalkablePosition(new Vector2(x / 150f, z / 150f), out npos);
 
 				if (!NavMesh.CalculatePath(pointOfInterest, center, -1, path)) {
 					Debug.DrawLine(pointOfInterest + (Vector3.left + Vector3.back) * scale,

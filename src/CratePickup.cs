@@ -100,7 +100,7 @@ public class CratePickup : WorldPickup {
 	public bool HasGun() {
 		foreach ( WorldPickup wp in contents ) {
 			// A gun with no descriptor or an unassigned type does not count.
-			if ( wp is GunPickup && ((GunPickup)wp).gunDescriptor != null && ( (GunPickup)wp ).gunDescriptor.type != Gun.Type.INVALID ) {
+			if ( wp is GunPickup gun && gun.gunDescriptor != null && gun.gunDescriptor.type != Gun.Type.INVALID ) {
 				return true;
 			}
 		}

@@ -79,7 +79,7 @@ public class PickupXP : MonoBehaviour {
                     if (!Physics.Raycast(transform.position + Vector3.up * 0.5f, diff, diff.magnitude, magnetOccludeMask)) {
                         // XP amount is 10 scaled by the player's multiplier and truncated, e.g.
                         // 1.5 gives 15.
-                        parentArena.photonView.RPC("PickUpXp", PhotonTargets.MasterClient, xInd, zInd, PhotonNetwork.player, np.AiPhotonViewId(), (int)((float)10 * np.XpMultiplier()), np.photonView.viewID, true);
+                        parentArena.photonView.RPC("PickUpXp", PhotonTargets.MasterClient, xInd, zInd, PhotonNetwork.player, np.AiPhotonViewId(), (int)(10f * np.XpMultiplier()), np.photonView.viewID, true);
                         // Hidden locally at once; the master client is told through the arena.
                         gameObject.SetActive(false);
                     }
@@ -97,7 +97,7 @@ public class PickupXP : MonoBehaviour {
                 switch (state) {
                     case State.XP:
                         np.photonView.RPC("ShowVisualEffect", PhotonTargets.All, (int)NetworkedPlayer.VisualEffectType.XP);
-                        parentArena.photonView.RPC("PickUpXp", PhotonTargets.MasterClient, xInd, zInd, PhotonNetwork.player, np.AiPhotonViewId(), (int)((float)10 * np.XpMultiplier()), np.photonView.viewID, false);
+                        parentArena.photonView.RPC("PickUpXp", PhotonTargets.MasterClient, xInd, zInd, PhotonNetwork.player, np.AiPhotonViewId(), (int)(10f * np.XpMultiplier()), np.photonView.viewID, false);
                         break;
                     case State.HEALTH:
                         np.photonView.RPC("ShowVisualEffect", PhotonTargets.All, (int)NetworkedPlayer.VisualEffectType.Health);

@@ -479,9 +479,9 @@ public class WeaponSlot : MonoBehaviour
 
         ammoText.text = string.Format("{0}", ammo);
 
-        float curAmmo = (float)ammo;
-        float curCap = (float)capacity;
-        float bonusCap = (float)bonusCapacity;
+        float curAmmo = ammo;
+        float curCap = capacity;
+        float bonusCap = bonusCapacity;
 
         if (currentAmmo != null)
         {
@@ -512,7 +512,7 @@ public class WeaponSlot : MonoBehaviour
 
         if (currentComparisonPickup != null)
         {
-            float comparedCapacity = (float)currentComparisonPickup.gunDescriptor.capacity;
+            float comparedCapacity = currentComparisonPickup.gunDescriptor.capacity;
 
             if (comparisonAmmoBar != null)
             {
