@@ -100,7 +100,7 @@ public class ClothingPickup : WorldPickup {
 
             transform.rotation = rot;
 
-            name = string.Format("{0}",desc.type.ToString());
+            name = desc.type.ToString();
         }
 
         if(isHidden)

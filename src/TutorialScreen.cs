@@ -40,8 +40,7 @@ public class TutorialScreen : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        bool pressed = false;
-        pressed = leftButton.isPressed && rightButton.isPressed;
+        bool pressed = leftButton.isPressed && rightButton.isPressed;
 
         if (pressed)
         {
