@@ -37,10 +37,10 @@ public class ColliderDictionaryManager : MonoBehaviour {
 			dict.Add( t, new Dictionary<Collider, UnityEngine.Object>() );
 		}
 		// Keyed by the generic argument T, so lookups must use the same T used at registration.
-		Dictionary<Collider, UnityEngine.Object> type = dict[t];
+		Dictionary<Collider, UnityEngine.Object> registered = dict[t];
 
-		if ( !type.ContainsKey( col ) ) {
-			type.Add( col, obj );
+		if ( !registered.ContainsKey( col ) ) {
+			registered.Add( col, obj );
 		} else {
 			return;
 		}
@@ -56,11 +56,11 @@ public class ColliderDictionaryManager : MonoBehaviour {
 			return;
 		}
 
-		Dictionary<Collider, UnityEngine.Object> type = dict[t];
-		if ( !type.ContainsKey( col ) ) {
+		Dictionary<Collider, UnityEngine.Object> registered = dict[t];
+		if ( !registered.ContainsKey( col ) ) {
 			return;
 		}
-		type.Remove( col );
+		registered.Remove( col );
 	}
 
 	/// <summary>
@@ -74,12 +74,12 @@ public class ColliderDictionaryManager : MonoBehaviour {
 			return false;
 		}
 
-		Dictionary<Collider, UnityEngine.Object> type = dict[t];
-		if ( !type.ContainsKey( col ) ) {
+		Dictionary<Collider, UnityEngine.Object> registered = dict[t];
+		if ( !registered.ContainsKey( col ) ) {
 			return false;
 		}
 
-		UnityEngine.Object potential = type[col];
+		UnityEngine.Object potential = registered[col];
 		if ( potential is T ) {
 			obj = potential as T;
 			return true;

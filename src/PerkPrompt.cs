@@ -23,7 +23,7 @@ public class PerkPrompt : MonoBehaviour
 	/// <summary>
 	/// Counts down over TryShowPerk calls, and the offer is made once it reaches zero or below.
 	/// </summary>
-	private int offerInt = 1;
+	private int offerCountdown = 1;
 
 
 	private void Awake () 
@@ -34,11 +34,11 @@ public class PerkPrompt : MonoBehaviour
 		// offers on the first call; later matches may start at 0.
 		if (GameController.matchesRun == 0)
 		{
-			offerInt = Random.Range(1, 3);
+			offerCountdown = Random.Range(1, 3);
 		}
 		else
 		{
-			offerInt = Random.Range(0, 3);
+			offerCountdown = Random.Range(0, 3);
 		}
 	}
 
@@ -56,18 +56,18 @@ public class PerkPrompt : MonoBehaviour
 		inDM = inDeathMenu;
 
 		bool shownBonus;
-		if (offerInt <= 0 && AdController.Instance().IsRewardedVideoAvailable())
+		if (offerCountdown <= 0 && AdController.Instance().IsRewardedVideoAvailable())
 		{
 			shownBonus = PresentStartBonusPrompt();
 
 			// The next offer comes after 1 to 3 further calls.
-			offerInt = Random.Range(1, 4);
+			offerCountdown = Random.Range(1, 4);
 		}
 		else
 		{
 			// The counter also keeps dropping while no rewarded video is ready, so the offer comes
 			// on the first call where one is.
-			offerInt--;
+			offerCountdown--;
 			shownBonus = false;
 		}
 
