@@ -41,23 +41,23 @@ public class ObjectPool : MonoBehaviour
     /// </summary>
     public GameObject Instantiate(Vector3 position, Quaternion rotation)
     {
-        GameObject gameObject;
+        GameObject obj;
         if (this.pool.Count < 1)
         {
-            gameObject = (GameObject)UnityEngine.Object.Instantiate(this.prefab, position, rotation);
+            obj = UnityEngine.Object.Instantiate(this.prefab, position, rotation);
         }
         else
         {
-            gameObject = this.pool.Dequeue();
-            gameObject.transform.parent = null;
-            gameObject.transform.position = position;
-            gameObject.transform.rotation = rotation;
+            obj = this.pool.Dequeue();
+            obj.transform.parent = null;
+            obj.transform.position = position;
+            obj.transform.rotation = rotation;
             // Reactivate, then rerun Start by message, because Unity calls Start only once per
             // object.
-            gameObject.SetActiveRecursively(true);
-            gameObject.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
+            obj.SetActiveRecursively(true);
+            obj.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
         }
-        return gameObject;
+        return obj;
     }
 
     /// <summary>
