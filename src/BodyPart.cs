@@ -28,9 +28,8 @@ public class BodyPart : MonoBehaviour
 
     public static BodyPart CreateRandom()
     {
-        BodyPart bodyPart = null;
         // Only heads are produced here, so every random part is a Head.
-        bodyPart = Head.Create(PrefabFactory.Instance().RandomHeadPrefabId());
+        BodyPart bodyPart = Head.Create(PrefabFactory.Instance().RandomHeadPrefabId());
         // Shadows are switched off on every child renderer, and the whole hierarchy moves to the
         // UI layer, so the part draws only as an interface element.
         foreach (MeshRenderer r in bodyPart.GetComponentsInChildren<MeshRenderer>())
@@ -80,10 +79,10 @@ public class BodyPart : MonoBehaviour
 
     public void StopAnimations()
     {
-        Animator component = base.gameObject.GetComponent<Animator>();
-        if (component != null)
+        Animator animator = base.gameObject.GetComponent<Animator>();
+        if (animator != null)
         {
-            component.enabled = false;
+            animator.enabled = false;
         }
     }
 }
