@@ -97,7 +97,7 @@ public class AIWanderLoop : MonoBehaviour
             {
                 // Segment colour goes from yellow toward red with the index of its start node. The
                 // closing segment from the last node back to the first is drawn fully red.
-                Gizmos.color = Color.Lerp(Color.yellow, Color.red, ((float)i / (float)nodes.Length));
+                Gizmos.color = Color.Lerp(Color.yellow, Color.red, ((float)i / nodes.Length));
                 Gizmos.DrawLine(path.corners[j], path.corners[j + 1]);
             }
         }

@@ -220,7 +220,7 @@ public class FireEffect : MonoBehaviour
 			{
 				BulletTracer prefab = tracer_standard;
 				GameObject instantiatedObject = ObjectPoolManager.CreatePooled(prefab.gameObject, attackOrigin.position,
-						originalRotation * Quaternion.Euler(0, ((((float)i) / ((float)4)) - 0.5f) * descriptor._actualAngle * 2f, 0));
+						originalRotation * Quaternion.Euler(0, ((float)i / 4 - 0.5f) * descriptor._actualAngle * 2f, 0));
 				BulletTracer tracer = instantiatedObject.GetComponent<BulletTracer>();
 				if (tracer != null)
 				{
