@@ -172,8 +172,6 @@ public class InputManager2 : MonoBehaviour
 
     public void OnTouchEnd(Gesture g)
     {
-        var pos = g.NormalizedPosition();
-
         if (g.fingerIndex == moveIndex)
         {
             // Setting the index to -1 frees the left stick for the next touch on that half.
