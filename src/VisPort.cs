@@ -34,7 +34,7 @@ public class VisPort : MonoBehaviour {
     private bool prevHidden;
     private bool hidden;
     private float dist;
-    private float tmpAngle;
+    private float viewAngle;
     [SerializeField] bool large = true;
 
     /// <summary>
@@ -125,8 +125,8 @@ public class VisPort : MonoBehaviour {
 
         if(!hidden)
         {
-            tmpAngle = -Util.AngleSigned(new Vector3(visShape.position.x - NetworkedPlayer.observerTransform.position.x, 0f, visShape.position.z - NetworkedPlayer.observerTransform.position.z), straight, Vector3.up);
-            angleTarget = Quaternion.Euler(0, tmpAngle, 0) * straightRot;
+            viewAngle = -Util.AngleSigned(new Vector3(visShape.position.x - NetworkedPlayer.observerTransform.position.x, 0f, visShape.position.z - NetworkedPlayer.observerTransform.position.z), straight, Vector3.up);
+            angleTarget = Quaternion.Euler(0, viewAngle, 0) * straightRot;
             scaleTarget = Vector3.Lerp(noSize, fullSize, sizeParam);
 
             visShape.localScale = Vector3.Lerp(visShape.localScale, scaleTarget, 5f*Time.deltaTime);
@@ -136,12 +136,12 @@ public class VisPort : MonoBehaviour {
             {
                 visShape.localRotation = angleTarget;
                 // An angle of +90 maps to the left point, -90 to the right and 0 to the middle.
-                visShape.position = Vector3.Lerp(visShape.position, Vector3.Lerp(leftPosition,rightPosition, Mathf.InverseLerp(90f, -90f, tmpAngle)), 5f*Time.deltaTime);
+                visShape.position = Vector3.Lerp(visShape.position, Vector3.Lerp(leftPosition,rightPosition, Mathf.InverseLerp(90f, -90f, viewAngle)), 5f*Time.deltaTime);
             }
             else
             {
                 visShape.localRotation = Quaternion.Slerp(visShape.localRotation, angleTarget, 5f*Time.deltaTime);
-                visShape.position = Vector3.Lerp(visShape.position, Vector3.Lerp(leftPosition,rightPosition, Mathf.InverseLerp(90f, -90f, tmpAngle)), 5f*Time.deltaTime);
+                visShape.position = Vector3.Lerp(visShape.position, Vector3.Lerp(leftPosition,rightPosition, Mathf.InverseLerp(90f, -90f, viewAngle)), 5f*Time.deltaTime);
             }
         }
         else
