@@ -368,13 +368,13 @@ public class BulletTracer : MonoBehaviour
                 continue;
             }
 
-            NetworkedPlayer localNetworkedPlayer;
-            if (!ColliderDictionaryManager.Instance.TryGet(hit.collider, out localNetworkedPlayer))
+            NetworkedPlayer hitNetworkedPlayer;
+            if (!ColliderDictionaryManager.Instance.TryGet(hit.collider, out hitNetworkedPlayer))
             {
-                localNetworkedPlayer = null;
+                hitNetworkedPlayer = null;
             }
 
-            if (localNetworkedPlayer != null && localNetworkedPlayer == this.shooter)
+            if (hitNetworkedPlayer != null && hitNetworkedPlayer == this.shooter)
             {
                 continue; // Ignore collide with shooter
             }
@@ -383,7 +383,7 @@ public class BulletTracer : MonoBehaviour
             {
                 // Every hit needs both photon views, since the RPC and the mission report use
                 // them.
-                if (localNetworkedPlayer != null && localNetworkedPlayer != this.shooter && localNetworkedPlayer.photonView != null && this.shooter != null && this.shooter.photonView != null)
+                if (hitNetworkedPlayer != null && hitNetworkedPlayer != this.shooter && hitNetworkedPlayer.photonView != null && this.shooter != null && this.shooter.photonView != null)
                 {
                     this.hitPlayer = true;
                     // The ray reaches 2 beyond range, so a hit in that margin still stops the
@@ -416,12 +416,12 @@ public class BulletTracer : MonoBehaviour
                         if (this.shooter == NetworkedPlayer.myPlayer)
                         {
                             // When the view has no owner, the master client stands in for it.
-                            MissionsManager.Instance().HitPlayer(localNetworkedPlayer.photonView.owner != null ? localNetworkedPlayer.photonView.owner : PhotonNetwork.masterClient, localNetworkedPlayer.AiPhotonViewId(), goal);
+                            MissionsManager.Instance().HitPlayer(hitNetworkedPlayer.photonView.owner != null ? hitNetworkedPlayer.photonView.owner : PhotonNetwork.masterClient, hitNetworkedPlayer.AiPhotonViewId(), goal);
                         }
                         // Teammates still end the tracer, but no damage RPC is sent to them.
-                        if (!this.shooter.IsTeammate(localNetworkedPlayer))
+                        if (!this.shooter.IsTeammate(hitNetworkedPlayer))
                         {
-                            localNetworkedPlayer.photonView.RPC("HitCheck", localNetworkedPlayer.photonView.owner != null ? localNetworkedPlayer.photonView.owner : PhotonNetwork.masterClient, damage, transform.position, transform.forward, shooter.photonView.viewID, shooter.AiPhotonViewId(), 0d, PhotonNetwork.time);
+                            hitNetworkedPlayer.photonView.RPC("HitCheck", hitNetworkedPlayer.photonView.owner != null ? hitNetworkedPlayer.photonView.owner : PhotonNetwork.masterClient, damage, transform.position, transform.forward, shooter.photonView.viewID, shooter.AiPhotonViewId(), 0d, PhotonNetwork.time);
                         }
                         // Force immediate command send, vs batched
                         PhotonNetwork.SendOutgoingCommands();
