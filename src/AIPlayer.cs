@@ -782,7 +782,7 @@ public class AIPlayer : NetworkedPlayer
             }
 
             Vector3 targetDir = aiController.target.transform.position - transform.position;
-            Vector3 weirdTargetDir = smoothedTarget - transform.position;
+            Vector3 smoothedTargetDir = smoothedTarget - transform.position;
             float magnitude = targetDir.magnitude;
             targetDir.y = 0;
             if (magnitude < range)
@@ -793,9 +793,9 @@ public class AIPlayer : NetworkedPlayer
                 {
                     // The bot aims and strafes toward the smoothed point, not the true position,
                     // so lag in the aim is what makes it miss.
-                    fwdStrafe = new Vector2(weirdTargetDir.x, weirdTargetDir.z).normalized;
+                    fwdStrafe = new Vector2(smoothedTargetDir.x, smoothedTargetDir.z).normalized;
                     navAgent.speed = walkSpeed;
-                    ideal = weirdTargetDir == Vector3.zero ? bodyRotation : Quaternion.LookRotation(weirdTargetDir.normalized, Vector3.up);
+                    ideal = smoothedTargetDir == Vector3.zero ? bodyRotation : Quaternion.LookRotation(smoothedTargetDir.normalized, Vector3.up);
                     rotationSpeed = 200f;
                     aimIsBroken = false;
                     if (aiController != null)
@@ -899,10 +899,9 @@ public class AIPlayer : NetworkedPlayer
         {
             if (cancelOffMeshLink)
             {
-                Vector3 pos = transform.position;
                 // Warping to the current position drops the off-mesh link at once, so a new
                 // destination takes effect.
-                navAgent.Warp(pos);
+                navAgent.Warp(transform.position);
                 cancelOffMeshLink = false;
             }
             else if (navAgent.currentOffMeshLinkData.activated)
