@@ -89,10 +89,10 @@ public class HomingTracer : BulletTracer
 
                 Vector3 offset = np.transform.position + (Vector3.up * 0.5f) - transform.position;
                 // Horizontal angle only, so height differences do not affect the cone test.
-                float cDist = Vector3.Angle(new Vector3(transform.forward.x, 0f, transform.forward.z), new Vector3(offset.x, 0f, offset.z));
+                float angle = Vector3.Angle(new Vector3(transform.forward.x, 0f, transform.forward.z), new Vector3(offset.x, 0f, offset.z));
                 // The first lock allows an 85 degree cone, later ones 60; the ray to the target's
                 // chest (0.5 up) must not cross layer 10.
-                if (cDist <= ((firstTarget) ? 85 : 60) && !Physics.Raycast(transform.position, offset.normalized, offset.magnitude, 1024)) {
+                if (angle <= ((firstTarget) ? 85 : 60) && !Physics.Raycast(transform.position, offset.normalized, offset.magnitude, 1024)) {
                     // Among valid candidates the closest wins, compared by squared distance.
                     if (target == null || (offset.sqrMagnitude < (target.transform.position + (Vector3.up * 0.5f) - transform.position).sqrMagnitude)) {
                         target = np;

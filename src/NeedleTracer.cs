@@ -65,10 +65,10 @@ public class NeedleTracer : BulletTracer
                 if (np == shooter) continue;
 
                 Vector3 offset = np.transform.position + (Vector3.up * 0.5f) - transform.position;
-                float cDist = Vector3.Angle(new Vector3(transform.forward.x, 0f, transform.forward.z), new Vector3(offset.x, 0f, offset.z));
+                float angle = Vector3.Angle(new Vector3(transform.forward.x, 0f, transform.forward.z), new Vector3(offset.x, 0f, offset.z));
                 // The first lock uses an 85 degree horizontal cone, later ones 60; the line of
                 // sight must not cross layer 10.
-                if (cDist <= ((firstTarget) ? 85 : 60) && !Physics.Raycast(transform.position, offset.normalized, offset.magnitude, 1024)) {
+                if (angle <= ((firstTarget) ? 85 : 60) && !Physics.Raycast(transform.position, offset.normalized, offset.magnitude, 1024)) {
                     if (target == null || (offset.sqrMagnitude < (target.transform.position + (Vector3.up * 0.5f) - transform.position).sqrMagnitude)) {
                         target = np;
                     }
