@@ -158,9 +158,9 @@ public class InputManager2 : MonoBehaviour
             float dist = Vector2.Distance(attackStart, curAttack);
             if (dist > maxDist)
             {
-                Vector2 dirMove = curAttack - attackStart;
-                dirMove *= (maxDist / dist);
-                curAttack = attackStart + dirMove;
+                Vector2 dirAttack = curAttack - attackStart;
+                dirAttack *= (maxDist / dist);
+                curAttack = attackStart + dirAttack;
 
             }
 
