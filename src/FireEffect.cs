@@ -67,8 +67,8 @@ public class FireEffect : MonoBehaviour
         // Set up tracers and ensure there are 10 raycast tracers in the object pool for the gun of this type.
         for (int i = 0; i < 10; i++)
         {
-            GameObject b = ObjectPoolManager.CreatePooled(tracer_standard.gameObject, Vector3.zero + Vector3.down * 100f, Quaternion.identity);
-            BulletTracer tracer = b.GetComponent<BulletTracer>();
+            GameObject instantiatedObject = ObjectPoolManager.CreatePooled(tracer_standard.gameObject, Vector3.zero + Vector3.down * 100f, Quaternion.identity);
+            BulletTracer tracer = instantiatedObject.GetComponent<BulletTracer>();
             tracer.shooter = shooter;
 
             tracer.range = 10f;
