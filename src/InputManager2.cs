@@ -158,9 +158,9 @@ public class InputManager2 : MonoBehaviour
             float dist = Vector2.Distance(attackStart, curAttack);
             if (dist > maxDist)
             {
-                Vector2 dirMove = curAttack - attackStart;
-                dirMove *= (maxDist / dist);
-                curAttack = attackStart + dirMove;
+                Vector2 dirAttack = curAttack - attackStart;
+                dirAttack *= (maxDist / dist);
+                curAttack = attackStart + dirAttack;
 
             }
 
@@ -172,8 +172,6 @@ public class InputManager2 : MonoBehaviour
 
     public void OnTouchEnd(Gesture g)
     {
-        var pos = g.NormalizedPosition();
-
         if (g.fingerIndex == moveIndex)
         {
             // Setting the index to -1 frees the left stick for the next touch on that half.
