@@ -113,9 +113,9 @@ public class GameController : MonoBehaviour {
 		const int memoryWeight = 40;
 		const int gpuWeight = 70;
 
-		float memory = Mathf.RoundToInt(Mathf.Lerp(SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize, (float)memoryWeight / 100f));     // getting the average memory size
+		float memory = Mathf.RoundToInt(Mathf.Lerp(SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize, memoryWeight / 100f));     // getting the average memory size
 		float cpu = SystemInfo.processorFrequency * SystemInfo.processorCount;  // calculating CPU freq and number of cores
-		performanceRating = UnityEngine.Mathf.RoundToInt(Mathf.Lerp(memory, cpu, (float)gpuWeight / 100f));
+		performanceRating = UnityEngine.Mathf.RoundToInt(Mathf.Lerp(memory, cpu, gpuWeight / 100f));
 
 		var statsJson = PlayerPrefs.GetString("playerStats", string.Empty);
 		var stats = JsonUtility.FromJson<Stats>(statsJson);
@@ -220,9 +220,9 @@ public class GameController : MonoBehaviour {
 		SoundManager.PlaySound2D(GameSound.Menu_Forward);
 
 		if (Social.Active.localUser == null || !Social.Active.localUser.authenticated) {
-			ShowCloudPrompt(Localizer.String("gr_194", false, "Google Play") + " " + Localizer.String("gr_198", false), (Action)(() => {
+			ShowCloudPrompt(Localizer.String("gr_194", false, "Google Play") + " " + Localizer.String("gr_198", false), () => {
 				AuthenticateForBackup();
-			}));
+			});
 		} else {
 			OnAuthenticatedForBackup();
 		}
@@ -232,9 +232,9 @@ public class GameController : MonoBehaviour {
 		SoundManager.PlaySound2D(GameSound.Menu_Forward);
 
 		if (Social.Active.localUser == null || !Social.Active.localUser.authenticated) {
-			ShowCloudPrompt(Localizer.String("gr_195", false, "Google Play") + " " + Localizer.String("gr_198", false), (Action)(() => {
+			ShowCloudPrompt(Localizer.String("gr_195", false, "Google Play") + " " + Localizer.String("gr_198", false), () => {
 				AuthenticateForRestore();
-			}));
+			});
 		} else {
 			OnAuthenticatedForRestore();
 		}
@@ -261,15 +261,15 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void OnAuthenticatedForBackup() {
-		ShowCloudPrompt(Localizer.String("gr_200", false), (Action)(() => {
+		ShowCloudPrompt(Localizer.String("gr_200", false), () => {
 			StoreSaveState();
-		}));
+		});
 	}
 
 	public void OnAuthenticatedForRestore() {
-		ShowCloudPrompt(Localizer.String("gr_200", false), (Action)(() => {
+		ShowCloudPrompt(Localizer.String("gr_200", false), () => {
 			RestoreSaveState();
-		}));
+		});
 	}
 
 	private void ShowCloudPrompt(string message, Action acceptAction) {
