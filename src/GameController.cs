@@ -401,7 +401,7 @@ public class GameController : MonoBehaviour {
 	[Serializable]
 	public class DBRestoreResponse {
 		[Serializable]
-		public class i {
+		public class ItemAttributes {
 			[Serializable]
 			public class StringSet {
 				public string[] SS;
@@ -427,7 +427,7 @@ public class GameController : MonoBehaviour {
 			public Integer trophyUnlocked;
 			public String friendId;
 		}
-		public i Item;
+		public ItemAttributes Item;
 	}
 
 	private void OnSaveStateRestored(WWW response) {
@@ -495,9 +495,9 @@ public class GameController : MonoBehaviour {
 					}
 
 					if (restore.Item.trophyUnlocked != null && !string.IsNullOrEmpty(restore.Item.trophyUnlocked.N)) {
-						var i = int.Parse(restore.Item.trophyUnlocked.N);
-						TrophiesManager.trophyUnlocked = i;
-						PlayerPrefs.SetInt("trophyUnlocked", i);
+						var trophyUnlocked = int.Parse(restore.Item.trophyUnlocked.N);
+						TrophiesManager.trophyUnlocked = trophyUnlocked;
+						PlayerPrefs.SetInt("trophyUnlocked", trophyUnlocked);
 					}
 
 					if (restore.Item.friendId != null && !string.IsNullOrEmpty(restore.Item.friendId.S)) {
