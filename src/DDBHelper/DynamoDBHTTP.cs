@@ -48,8 +48,8 @@ namespace DDBHelper
             string service = "dynamodb";
             string region = "us-east-2";
 
-            Dictionary<string, string> h2 = new Dictionary<string, string>();
-            // Step 1: Create the Canonical Request
+            Dictionary<string, string> headers = new Dictionary<string, string>();
+            // Create the Canonical Request
             // Get todays date
             DateTime GMTZero = DateTime.UtcNow;
 
@@ -84,13 +84,13 @@ namespace DDBHelper
             sha256.Initialize();
             // A null payload throws here. An empty payload still hashes, to the hash of zero
             // bytes.
-            byte[] bs = Encoding.UTF8.GetBytes(payload);
+            byte[] payloadBytes = Encoding.UTF8.GetBytes(payload);
             sha256.Initialize();
-            var amzPayload = ToHex(sha256.ComputeHash(bs), true);
+            var amzPayload = ToHex(sha256.ComputeHash(payloadBytes), true);
             // Layout: method, path "/", an empty query line, one "name:value" line per header, a
             // blank line, the signed header list, then the payload hash. Header names must be
             // lowercase and sorted the same way as in canonicalHeaders. Each value must match what
-            // is sent in h2, or the server computes a different signature.
+            // is sent in headers, or the server computes a different signature.
             string canonicalRequest = method +
                                         "\n" + "/" +
                                         "\n" + // query
@@ -145,15 +145,15 @@ namespace DDBHelper
 
             // Only the four headers named in canonicalHeaders are signed. The cache headers below
             // can change without affecting the signature.
-            h2.Add("Authorization", authorizationHeader);
-            h2.Add("host", host);
-            h2.Add(amzdateHeader, dateString);
-            h2.Add(amztargetHeader, targetString);
-            h2.Add("content-type", "application/x-amz-json-1.0");
-            h2.Add("Cache-Control", "no-cache, no-store, must-revalidate");
-            h2.Add("Pragma", "no-cache");
-            h2.Add("Expires", "0");
-            WWW www = new WWW(endpointUri, Encoding.UTF8.GetBytes(payload), h2);
+            headers.Add("Authorization", authorizationHeader);
+            headers.Add("host", host);
+            headers.Add(amzdateHeader, dateString);
+            headers.Add(amztargetHeader, targetString);
+            headers.Add("content-type", "application/x-amz-json-1.0");
+            headers.Add("Cache-Control", "no-cache, no-store, must-revalidate");
+            headers.Add("Pragma", "no-cache");
+            headers.Add("Expires", "0");
+            WWW www = new WWW(endpointUri, Encoding.UTF8.GetBytes(payload), headers);
 
             // The coroutine runs on this component, so it stops if the object is disabled or
             // destroyed. In that case onComplete is never called.
