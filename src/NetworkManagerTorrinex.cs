@@ -56,8 +56,7 @@ public class NetworkManagerTorrinex : Photon.PunBehaviour, IChatClientListener
         {
             if (string.IsNullOrEmpty(this.gameVersion))
                 return true;
-            bool v = (string.Equals(this.gameVersion, NetworkManagerTorrinex.Instance().GameVersion()));
-            return v;
+            return string.Equals(this.gameVersion, NetworkManagerTorrinex.Instance().GameVersion());
         }
     }
     [System.Serializable]
@@ -850,7 +849,7 @@ public class NetworkManagerTorrinex : Photon.PunBehaviour, IChatClientListener
         roomOptions.isVisible = false;
         roomOptions.maxPlayers = 1;
         ExitGames.Client.Photon.Hashtable customProperties = new ExitGames.Client.Photon.Hashtable();
-        customProperties.Add("map", 5);
+        customProperties.Add("map", (int)Level.TUTORIAL);
         string settings = JsonUtility.ToJson(ServerSideSettings.settings);
         customProperties.Add("settings", settings);
         customProperties.Add("creator", PhotonNetwork.playerName);
@@ -881,7 +880,7 @@ public class NetworkManagerTorrinex : Photon.PunBehaviour, IChatClientListener
 
         int level = LevelManager.HostLevel();
         
-        customProperties.Add("map", (int)level);
+        customProperties.Add("map", level);
         roomOptions.maxPlayers = (byte)ServerSideSettings.settings.MaxPlayers(level, GameController.SelectedGameType);
         string settings = JsonUtility.ToJson(ServerSideSettings.settings);
         customProperties.Add("settings", settings);
@@ -1066,7 +1065,7 @@ public class NetworkManagerTorrinex : Photon.PunBehaviour, IChatClientListener
 
         int level = LevelManager.HostLevel();
         
-        customProperties.Add("map", (int)level);
+        customProperties.Add("map", level);
         roomOptions.maxPlayers = (byte)ServerSideSettings.settings.MaxPlayers(level, GameController.SelectedGameType);
         string settings = JsonUtility.ToJson(ServerSideSettings.settings);
         customProperties.Add("settings", settings);
