@@ -239,23 +239,23 @@ public class LobbyManager : Photon.PunBehaviour, IChatClientListener
 			// true only if no present member is unready. Away members count for neither. For
 			// example, with A ready, B away and C unready, matchmaking runs with the 30 second
 			// countdown.
-			bool allReady = false;
+			bool anyReady = false;
 			this.fastMatchmake = true;
 			foreach (PlayerInfo playerInfo in players.Values)
             {
 				if (playerInfo.ready && !playerInfo.away)
-					allReady = true;
+					anyReady = true;
 				else if (!playerInfo.ready && !playerInfo.away)
 					this.fastMatchmake = false;
-				if (allReady && !this.fastMatchmake)
+				if (anyReady && !this.fastMatchmake)
 					break; 
             }
 
-			// An empty player list gives allReady false anyway. connecting blocks matchmaking
+			// An empty player list gives anyReady false anyway. connecting blocks matchmaking
 			// until the join check has finished.
 			if (players.Count == 0 || connecting)
-				allReady = false;
-			matchmaking = allReady;
+				anyReady = false;
+			matchmaking = anyReady;
 			if (msg.setInviteOnly || !inviteOnlySet)
             {
 				inviteOnly = msg.inviteOnly;
@@ -434,7 +434,7 @@ public class LobbyManager : Photon.PunBehaviour, IChatClientListener
 		/// </summary>
 		private void CullPlayers()
         {
-			string playerName = string.Empty;
+			string playerId = string.Empty;
 			
 			foreach(KeyValuePair<string, PlayerInfo> kvp in players)
             {
@@ -442,14 +442,14 @@ public class LobbyManager : Photon.PunBehaviour, IChatClientListener
 				// only guards the loop.
 				if (kvp.Key != null && kvp.Value.Expired())
                 {
-					playerName = kvp.Key;
+					playerId = kvp.Key;
 					break; 
                 }
             }
 
-			if (!string.IsNullOrEmpty(playerName))
+			if (!string.IsNullOrEmpty(playerId))
             {
-				players.Remove(playerName);
+				players.Remove(playerId);
 				GameLobbyInfo info = new GameLobbyInfo(null, id, gameType, capacity, players.Count, inviteOnly, botsOnly);
 				NetworkManagerTorrinex.Instance().UpdateStatus(info);
 
@@ -743,7 +743,7 @@ public class LobbyManager : Photon.PunBehaviour, IChatClientListener
 						return false;
 					}
 					return true;
-				}, new Action (() => {
+				}, () => {
 					if (currentGameLobby != null)
 					{
 						// leaveIfEmpty is for joining by code. If no member has sent a heartbeat
@@ -772,7 +772,7 @@ public class LobbyManager : Photon.PunBehaviour, IChatClientListener
 					{
 						NetworkManagerTorrinex.Instance().LeaveAllGameLobbies();
 					}
-				})));
+				}));
 				return true;
 			}
 			return false;
