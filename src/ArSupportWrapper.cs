@@ -103,14 +103,10 @@ public class ArSupportWrapper : MonoBehaviour {
         if (didCacheSupportResult) {
             return cachedSupportResult;
         }
-        bool arIsSupported = true;
-
-        arIsSupported = isArCoreSupported;
-
         didCacheSupportResult = checkedArCoreSupport;
-        cachedSupportResult = arIsSupported;
+        cachedSupportResult = isArCoreSupported;
 
-        return arIsSupported;
+        return isArCoreSupported;
     }
 
     // Starts ARCore session if start is true, or kills it otherwise.
