@@ -24,7 +24,7 @@ public class CreateGamePrompt : MonoBehaviour
     public void SetGameName(string name)
     {
         // An empty name falls back to a random code, so the prompt never shows an empty name.
-        if (name == string.Empty || name == string.Empty)
+        if (name == string.Empty)
         {
             SetRandomName();
         }
