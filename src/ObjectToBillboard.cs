@@ -14,7 +14,7 @@ public class ObjectToBillboard : MonoBehaviour
 
     private void Start()
     {
-        if ((bool)objectToRender)
+        if (objectToRender)
         {
             StartCoroutine(ConvertToImage());
         }
@@ -44,20 +44,20 @@ public class ObjectToBillboard : MonoBehaviour
         // Pixels can be read only after this frame has finished rendering.
         yield return new WaitForEndOfFrame();
         Texture2D tex = new Texture2D(imageWidth, imageHeight, TextureFormat.ARGB32, false);
-        tex.ReadPixels(new Rect(0f, 0f, (float)imageWidth, (float)imageHeight), 0, 0);
+        tex.ReadPixels(new Rect(0f, 0f, imageWidth, imageHeight), 0, 0);
         tex.Apply();
         Color bCol = cam.backgroundColor;
         Color alpha = bCol;
         alpha.a = 0f;
-        for (int o = 0; o < imageHeight; o++)
+        for (int y = 0; y < imageHeight; y++)
         {
-            for (int p = 0; p < imageWidth; p++)
+            for (int x = 0; x < imageWidth; x++)
             {
                 // A pixel whose red, green and blue all match the background becomes transparent.
-                Color pixel = tex.GetPixel(p, o);
+                Color pixel = tex.GetPixel(x, y);
                 if (pixel.r == bCol.r && pixel.g == bCol.g && pixel.b == bCol.b)
                 {
-                    tex.SetPixel(p, o, alpha);
+                    tex.SetPixel(x, y, alpha);
                 }
             }
         }
