@@ -7,6 +7,6 @@ namespace Com.Google.Android.Gms.Games.Stats
 		/// <summary>
 		/// The result arrives later through the returned PendingResult, not on return.
 		/// </summary>
-		PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+		PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient apiClient, bool arg_bool_2);
 	}
 }
