@@ -113,9 +113,9 @@ public class GameController : MonoBehaviour {
 		const int memoryWeight = 40;
 		const int gpuWeight = 70;
 
-		float memory = Mathf.RoundToInt(Mathf.Lerp(SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize, (float)memoryWeight / 100f));     // getting the average memory size
+		float memory = Mathf.RoundToInt(Mathf.Lerp(SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize, memoryWeight / 100f));     // getting the average memory size
 		float cpu = SystemInfo.processorFrequency * SystemInfo.processorCount;  // calculating CPU freq and number of cores
-		performanceRating = UnityEngine.Mathf.RoundToInt(Mathf.Lerp(memory, cpu, (float)gpuWeight / 100f));
+		performanceRating = UnityEngine.Mathf.RoundToInt(Mathf.Lerp(memory, cpu, gpuWeight / 100f));
 
 		var statsJson = PlayerPrefs.GetString("playerStats", string.Empty);
 		var stats = JsonUtility.FromJson<Stats>(statsJson);
@@ -220,9 +220,9 @@ public class GameController : MonoBehaviour {
 		SoundManager.PlaySound2D(GameSound.Menu_Forward);
 
 		if (Social.Active.localUser == null || !Social.Active.localUser.authenticated) {
-			ShowCloudPrompt(Localizer.String("gr_194", false, "Google Play") + " " + Localizer.String("gr_198", false), (Action)(() => {
+			ShowCloudPrompt(Localizer.String("gr_194", false, "Google Play") + " " + Localizer.String("gr_198", false), () => {
 				AuthenticateForBackup();
-			}));
+			});
 		} else {
 			OnAuthenticatedForBackup();
 		}
@@ -232,9 +232,9 @@ public class GameController : MonoBehaviour {
 		SoundManager.PlaySound2D(GameSound.Menu_Forward);
 
 		if (Social.Active.localUser == null || !Social.Active.localUser.authenticated) {
-			ShowCloudPrompt(Localizer.String("gr_195", false, "Google Play") + " " + Localizer.String("gr_198", false), (Action)(() => {
+			ShowCloudPrompt(Localizer.String("gr_195", false, "Google Play") + " " + Localizer.String("gr_198", false), () => {
 				AuthenticateForRestore();
-			}));
+			});
 		} else {
 			OnAuthenticatedForRestore();
 		}
@@ -261,15 +261,15 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void OnAuthenticatedForBackup() {
-		ShowCloudPrompt(Localizer.String("gr_200", false), (Action)(() => {
+		ShowCloudPrompt(Localizer.String("gr_200", false), () => {
 			StoreSaveState();
-		}));
+		});
 	}
 
 	public void OnAuthenticatedForRestore() {
-		ShowCloudPrompt(Localizer.String("gr_200", false), (Action)(() => {
+		ShowCloudPrompt(Localizer.String("gr_200", false), () => {
 			RestoreSaveState();
-		}));
+		});
 	}
 
 	private void ShowCloudPrompt(string message, Action acceptAction) {
@@ -401,7 +401,7 @@ public class GameController : MonoBehaviour {
 	[Serializable]
 	public class DBRestoreResponse {
 		[Serializable]
-		public class i {
+		public class ItemAttributes {
 			[Serializable]
 			public class StringSet {
 				public string[] SS;
@@ -427,7 +427,7 @@ public class GameController : MonoBehaviour {
 			public Integer trophyUnlocked;
 			public String friendId;
 		}
-		public i Item;
+		public ItemAttributes Item;
 	}
 
 	private void OnSaveStateRestored(WWW response) {
@@ -495,9 +495,9 @@ public class GameController : MonoBehaviour {
 					}
 
 					if (restore.Item.trophyUnlocked != null && !string.IsNullOrEmpty(restore.Item.trophyUnlocked.N)) {
-						var i = int.Parse(restore.Item.trophyUnlocked.N);
-						TrophiesManager.trophyUnlocked = i;
-						PlayerPrefs.SetInt("trophyUnlocked", i);
+						var trophyUnlocked = int.Parse(restore.Item.trophyUnlocked.N);
+						TrophiesManager.trophyUnlocked = trophyUnlocked;
+						PlayerPrefs.SetInt("trophyUnlocked", trophyUnlocked);
 					}
 
 					if (restore.Item.friendId != null && !string.IsNullOrEmpty(restore.Item.friendId.S)) {
